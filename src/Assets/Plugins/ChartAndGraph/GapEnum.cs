@@ -1,0 +1,10 @@
+namespace ChartAndGraph
+{
+    public enum GapEnum
+    {
+        Day,
+        Week,
+        Month,
+        Year
+    }
+}

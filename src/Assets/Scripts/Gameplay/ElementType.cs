@@ -1,0 +1,18 @@
+public enum ElementType
+{
+    None,
+    Physical,
+    Fire,
+    Light,
+    Lightning,
+    Dark,
+    Life,
+    Poison,
+    Acid,
+    Water,
+    Ice,
+    Earth,
+    Wind,
+    Divine,
+    Chaos
+}

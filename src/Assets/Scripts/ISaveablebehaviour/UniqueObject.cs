@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class UniqueObject:MonoBehaviour
+{
+    public UniqueId ID;
+}

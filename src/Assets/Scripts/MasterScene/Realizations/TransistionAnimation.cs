@@ -1,0 +1,43 @@
+using UnityEngine;
+namespace Sollevik.MasterScene
+{
+    public class TransistionAnimation : MonoBehaviour
+    {
+        public Animation AnimationComponent;
+
+
+        void Start()
+        {
+            AnimationComponent = GetComponent<Animation>();
+            MasterScene_Manager._onTransistioning += SceneManagement_onTransistioning;
+            MasterScene_Manager._onStartTransistioning += MasterScene_Manager__onStartTransistioning;
+            MasterScene_Manager._onFinishTransistioning += MasterScene_Manager__onFinishTransistioning;
+            if (AnimationComponent)
+            {
+                AnimationComponent.playAutomatically = false;
+                AnimationComponent.Stop();
+                if (AnimationComponent && AnimationComponent.clip != null)
+                    AnimationComponent.clip.SampleAnimation(gameObject, 0);
+            }
+            gameObject.SetActive(false);
+        }
+
+
+
+        private void MasterScene_Manager__onFinishTransistioning()
+        {
+            gameObject.SetActive(false);
+        }
+
+        private void MasterScene_Manager__onStartTransistioning()
+        {
+            gameObject.SetActive(true);
+        }
+
+        private void SceneManagement_onTransistioning(float Transistion)
+        {
+            if (AnimationComponent && AnimationComponent.clip != null)
+                AnimationComponent.clip.SampleAnimation(gameObject, Transistion);
+        }
+    }
+}

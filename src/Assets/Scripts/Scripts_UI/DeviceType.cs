@@ -1,0 +1,9 @@
+namespace Essentials.UI
+{
+    public enum DeviceType
+    {
+        TABLET_43,
+        PHONE_PORTRAIT,
+        TABLET_169
+    }
+}

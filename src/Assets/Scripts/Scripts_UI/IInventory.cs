@@ -1,0 +1,7 @@
+namespace UnityEngine.EventSystems
+{
+    public interface IInventory : IEventSystemHandler
+    {
+        void HasChanged(int Index);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Essentials.UI.Screens
+{
+    public class MainMenuScreen : UIScreen
+    {
+        public MainMenuScreen() { }
+     
+    }
+}

@@ -1,0 +1,7 @@
+namespace Essentials.UI.UIElements
+{
+    public interface IToggleEffect
+    {
+        void UpdateToggleState();
+    }
+}

@@ -1,0 +1,6 @@
+public enum WalletConnectMode
+{
+    Cookie,
+    WalletConenct,
+    PreferCookie
+}

@@ -1,0 +1,22 @@
+using TMPro;
+using UnityEngine;
+
+[RequireComponent(typeof(TextMeshProUGUI))]
+public class HODLScore : MonoBehaviour
+{
+	private TMPro.TextMeshProUGUI Label;
+    // Start is called before the first frame update
+    void Start()
+    {
+		Label = GetComponent<TextMeshProUGUI>();
+
+		HODLController.OnScoreChanged -= HODLController_OnScoreChanged;
+		HODLController.OnScoreChanged += HODLController_OnScoreChanged;
+		HODLController_OnScoreChanged(HODLController.Score);
+	}
+
+	private void HODLController_OnScoreChanged(int score)
+	{
+		Label.text = score + "";
+	}
+}

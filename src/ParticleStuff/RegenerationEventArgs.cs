@@ -1,0 +1,6 @@
+public class RegenerationCalculationEventArgs 
+{
+    public float HealthRegeneration;
+    public float ManaRegeneration;
+    public GameobjectData Target;
+}
