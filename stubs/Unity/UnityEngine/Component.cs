@@ -1,0 +1,91 @@
+// Stand-in for the Unity engine (not Unity's code): Component, Behaviour and MonoBehaviour, written from Unity's documented behaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject gameObjectField;
+
+        public GameObject gameObject => gameObjectField;
+        public Transform transform => gameObjectField.transform;
+        public override string name { get => gameObjectField.name; set => gameObjectField.name = value; }
+        public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
+        public bool CompareTag(string tag) => gameObjectField.CompareTag(tag);
+
+        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
+        public T GetComponent<T>() => gameObjectField.GetComponent<T>();
+        public bool TryGetComponent<T>(out T component) => gameObjectField.TryGetComponent(out component);
+        public T[] GetComponents<T>() => gameObjectField.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => gameObjectField.GetComponents(results);
+        public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => gameObjectField.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObjectField.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>();
+        public T GetComponentInParent<T>(bool includeInactive) => gameObjectField.GetComponentInParent<T>(includeInactive);
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectField.GetComponentsInParent<T>(includeInactive);
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabledField = true;
+
+        public bool enabled
+        {
+            get => enabledField;
+            set { if (enabledField == value) return; enabledField = value; if (this is MonoBehaviour mb) EngineLoop.UpdateActivation(mb); }
+        }
+
+        public bool isActiveAndEnabled => enabledField && gameObject && gameObject.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, enabledCalled;
+
+        public bool useGUILayout { get; set; } = true;
+
+        public static void print(object message) => Debug.Log(message);
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                return null;
+            }
+            var coroutine = new Coroutine(this, routine);
+            EngineLoop.Coroutines.Add(coroutine);
+            coroutine.Advance();
+            return coroutine;
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+            return StartCoroutine((IEnumerator)method.Invoke(this, null));
+        }
+
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+        public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineLoop.Coroutines.Where(c => c.owner == this && c.Routine == routine).ToList()) c.Stop(); }
+        public void StopAllCoroutines() { foreach (var c in EngineLoop.Coroutines.Where(c => c.owner == this).ToList()) c.Stop(); }
+
+        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            EngineLoop.Invokes.Add(new EngineLoop.InvokeTimer { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+        }
+
+        public void CancelInvoke() => EngineLoop.Invokes.RemoveAll(i => i.owner == this);
+        public void CancelInvoke(string methodName) => EngineLoop.Invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+        public bool IsInvoking() => EngineLoop.Invokes.Any(i => i.owner == this);
+        public bool IsInvoking(string methodName) => EngineLoop.Invokes.Any(i => i.owner == this && i.method == methodName);
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in for the Unity engine (not Unity's code): Time, Debug, Application, ScriptableObject and the script attributes,
+// written from Unity's documented behaviour.
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static double timeD, fixedTimeD, unscaledTimeD;
+        static float frameDelta, unscaledFrameDelta;
+        static bool inFixedStep;
+
+        public static float time => (float)(inFixedStep ? fixedTimeD : timeD);
+        public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
+        public static float unscaledTime => (float)unscaledTimeD;
+        public static float unscaledDeltaTime => inFixedStep ? fixedDeltaTime : unscaledFrameDelta;
+        public static float fixedTime => (float)fixedTimeD;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup => (float)unscaledTimeD;
+        public static bool inFixedTimeStep => inFixedStep;
+
+        internal static void BeginFrame(float delta)
+        {
+            frameCount++;
+            unscaledFrameDelta = delta;
+            unscaledTimeD += delta;
+            frameDelta = delta * timeScale;
+            timeD += frameDelta;
+        }
+
+        internal static void BeginFixedStep() { fixedTimeD += fixedDeltaTime; inFixedStep = true; }
+        internal static void EndFixedStep() => inFixedStep = false;
+
+        internal static void Reset()
+        {
+            timeD = fixedTimeD = unscaledTimeD = 0;
+            frameDelta = unscaledFrameDelta = 0;
+            frameCount = 0;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+            inFixedStep = false;
+        }
+    }
+
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => LogException(exception, null);
+
+        public static void LogException(Exception exception, Object context) =>
+            Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace);
+
+        static void Write(LogType type, object message, string stackTrace = "")
+        {
+            string text = message == null ? "Null" : message.ToString();
+            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Application.RaiseLog(text, stackTrace ?? "", type);
+        }
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>The stand-in's setting: this environment variable, when set, is the persistent data folder.</summary>
+        public const string PersistentDataPathVariable = "UNITY_PERSISTENT_DATA_PATH";
+
+        internal static bool quitRequested;
+
+        public static event LogCallback logMessageReceived;
+        public static event Action quitting;
+
+        public static string productName => "Game";
+        public static string companyName => "DefaultCompany";
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static int targetFrameRate { get; set; } = -1;
+        public static string dataPath => AppContext.BaseDirectory;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable(PersistentDataPathVariable);
+                if (string.IsNullOrEmpty(path))
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), companyName, productName);
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static bool CanStreamedLevelBeLoaded(string levelName) => SceneManagement.SceneManager.IndexOf(levelName) >= 0;
+
+        public static void Quit()
+        {
+            if (quitRequested) return;
+            quitRequested = true;
+            PlayerPrefs.Save();
+            quitting?.Invoke();
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialization.Fill(instance);
+            return instance;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute
+    {
+        public string menuName { get; set; }
+        public string fileName { get; set; }
+        public int order { get; set; }
+    }
+}

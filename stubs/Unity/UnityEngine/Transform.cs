@@ -1,0 +1,109 @@
+// Stand-in for the Unity engine (not Unity's code): Transform and RectTransform, written from Unity's documented behaviour.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World = 0, Self = 1 }
+
+    public class Transform : Component, IEnumerable
+    {
+        Transform parentField;
+        internal List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        internal void TakeOver(Transform other)
+        {
+            gameObjectField = other.gameObjectField;
+            localPosition = other.localPosition; localRotation = other.localRotation; localScale = other.localScale;
+            parentField = other.parentField;
+            if (parentField != null) parentField.children[parentField.children.IndexOf(other)] = this;
+            children = other.children;
+            foreach (var child in children) child.parentField = this;
+        }
+
+        public Transform parent { get => parentField; set => SetParent(value, true); }
+        public Transform root => parentField == null ? this : parentField.root;
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+        public void SetParent(Transform parent) => SetParent(parent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (newParent == parentField) return;
+            Vector3 position = this.position; Quaternion rotation = this.rotation; Vector3 scale = lossyScale;
+            var scene = root.gameObject.sceneData;
+            parentField?.children.Remove(this);
+            parentField = newParent;
+            if (newParent != null) newParent.children.Add(this);
+            else gameObject.sceneData = scene;
+            if (worldPositionStays)
+            {
+                this.rotation = rotation;
+                this.position = position;
+                Vector3 parentScale = newParent == null ? Vector3.one : newParent.lossyScale;
+                localScale = new Vector3(Divide(scale.x, parentScale.x), Divide(scale.y, parentScale.y), Divide(scale.z, parentScale.z));
+            }
+            EngineLoop.Activate(gameObject);
+        }
+
+        static float Divide(float a, float b) => b == 0 ? a : a / b;
+
+        public Vector3 position
+        {
+            get => parentField == null ? localPosition : parentField.TransformPoint(localPosition);
+            set => localPosition = parentField == null ? value : parentField.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => parentField == null ? localRotation : parentField.rotation * localRotation;
+            set => localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
+        }
+
+        public Vector3 lossyScale => parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);
+            return parentField == null ? p : parentField.TransformPoint(p);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            Vector3 p = Quaternion.Inverse(localRotation) * ((parentField == null ? point : parentField.InverseTransformPoint(point)) - localPosition);
+            return new Vector3(Divide(p.x, localScale.x), Divide(p.y, localScale.y), Divide(p.z, localScale.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
+        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
+
+        public bool IsChildOf(Transform parent) => this == parent || parentField != null && parentField.IsChildOf(parent);
+        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (var part in path.Split('/'))
+            {
+                current = current.children.Find(c => c.gameObject.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test starts a fresh world in the engine stand-in, with its own persistent data folder, and keeps the log.</summary>
+    public abstract class EngineTest : IDisposable
+    {
+        protected const float Frame = 1f / 60f;
+        protected readonly List<(string text, LogType type)> Log = new List<(string, LogType)>();
+        readonly string dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected EngineTest()
+        {
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, dataFolder);
+            EngineLoop.Reset();
+            ForgetStaticEvents();
+            Application.logMessageReceived += Record;
+        }
+
+        // As in a fresh start of the program: the game's static events hold no handlers of an earlier test's objects.
+        static void ForgetStaticEvents()
+        {
+            foreach (var type in typeof(Sollevik.MasterScene.MasterScene_Manager).Assembly.GetTypes())
+                foreach (var e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+        }
+
+        void Record(string text, string stackTrace, LogType type) => Log.Add((text, type));
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Record;
+            EngineLoop.Reset();
+            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+        }
+
+        /// <summary>Registers a scene built by <paramref name="build"/>, loads it alone and runs its first frame.</summary>
+        protected static void LoadScene(string name, Action build)
+        {
+            EngineLoop.RegisterScene(name, build);
+            SceneManager.LoadScene(name);
+            EngineLoop.Step(Frame);
+        }
+
+        protected static void RunUntil(Func<bool> condition, float maxSeconds = 10f)
+        {
+            for (float t = 0; t < maxSeconds && !condition(); t += Frame) EngineLoop.Step(Frame);
+            Assert.True(condition(), "condition not reached within " + maxSeconds + " s of game time");
+        }
+
+        protected static T Add<T>(string name, Transform parent = null, params Type[] components) where T : Component
+        {
+            var go = new GameObject(name, components);
+            if (parent) go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+    }
+}
