@@ -1,2 +1,2 @@
 // Namespaces that the project's files import while nothing they use from them is in the build yet.
-namespace PritaRel.Basics { }
+namespace Sollevik.Utility.Curves { }

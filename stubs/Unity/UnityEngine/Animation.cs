@@ -88,5 +88,6 @@ namespace UnityEngine
 
         public bool Play() { isPlaying = clip != null; return isPlaying; }
         public void Stop() => isPlaying = false;
+        public void Rewind() => clip?.SampleAnimation(gameObject, 0f);
     }
 }

@@ -34,6 +34,9 @@ namespace UnityEngine
         /// <summary>Adds a scene to the build settings' list: loading it by name or index runs <paramref name="build"/>.</summary>
         public static void RegisterScene(string name, Action build) => SceneManager.Register(name, build);
 
+        /// <summary>Makes <paramref name="asset"/> (a prefab, say) what Resources.Load(<paramref name="path"/>) returns.</summary>
+        public static void RegisterResource(string path, Object asset) => Resources.Registered[path] = asset;
+
         /// <summary>Runs one frame of <paramref name="deltaTime"/> seconds.</summary>
         public static void Step(float deltaTime)
         {
@@ -73,6 +76,10 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.Reset();
             Application.quitRequested = false;
+            Physics.gravity = new Vector3(0f, -9.81f, 0f);
+            Physics2D.gravity = new Vector2(0f, -9.81f);
+            InputSystem.InputSystem.Reset();
+            Resources.Reset();
             PlayerPrefs.Reload();
         }
 

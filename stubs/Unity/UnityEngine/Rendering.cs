@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): render settings, lights, materials and textures hold their values; nothing is drawn.
+// Stand-in for the Unity engine (not Unity's code): render settings, lights, materials, textures, sprites, renderers and gizmos hold their values; nothing is drawn.
 namespace UnityEngine.Rendering
 {
     public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
@@ -22,9 +22,55 @@ namespace UnityEngine
 
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
 
-    public class Texture : Object { }
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public int depth { get; set; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+    }
+
     public class Material : Object { }
     public class Light : Behaviour { }
+
+    public sealed class Sprite : Object
+    {
+        // The stand-in's own (Unity makes sprites from imported art): a blank placeholder sprite.
+        public Sprite() { }
+    }
+
+    // A renderer is a Component with its own enabled flag (not a Behaviour), as in Unity.
+    public class Renderer : Component
+    {
+        [SerializeField] internal bool m_Enabled = true;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        [SerializeField] internal Sprite m_Sprite;
+
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+    }
+
+    // Gizmos are drawn by the editor only: no-ops.
+    public static class Gizmos
+    {
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+    }
 
     public static class RenderSettings
     {

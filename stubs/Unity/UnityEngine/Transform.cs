@@ -73,6 +73,8 @@ namespace UnityEngine
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
+        public Matrix4x4 localToWorldMatrix => parentField == null ? Matrix4x4.TRS(localPosition, localRotation, localScale) : parentField.localToWorldMatrix * Matrix4x4.TRS(localPosition, localRotation, localScale);
+
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);
@@ -90,6 +92,7 @@ namespace UnityEngine
 
         public bool IsChildOf(Transform parent) => this == parent || parentField != null && parentField.IsChildOf(parent);
         public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
+        public void SetAsLastSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Add(this); }
 
         public Transform Find(string path)
         {

@@ -25,6 +25,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] internal Color m_Color = Color.white;
@@ -34,14 +35,68 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic { }
 
-    public class Image : MaskableGraphic { }
+    public class Image : MaskableGraphic
+    {
+        [SerializeField] internal Sprite m_Sprite;
 
-    public class Selectable : UIBehaviour
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField] internal Texture m_Texture;
+
+        public Texture texture { get => m_Texture; set => m_Texture = value; }
+    }
+
+    // Selection state only: the colour or sprite transitions that Unity draws from it are not kept.
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField] internal bool m_Interactable = true;
+        internal bool isPointerInside;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public virtual bool IsInteractable() => m_Interactable;
+
+        public virtual void OnPointerEnter(PointerEventData eventData) => isPointerInside = true;
+        public virtual void OnPointerExit(PointerEventData eventData) => isPointerInside = false;
+        public virtual void OnDeselect(BaseEventData eventData) { } // no selection is tracked: the EventSystem's selected object is the selection
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] internal float m_MinValue = 0f;
+        [SerializeField] internal float m_MaxValue = 1f;
+        [SerializeField] internal float m_Value;
+        [SerializeField] internal SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
+        public virtual float value { get => m_Value; set => Set(value); }
+
+        // The value is kept within [minValue, maxValue]; onValueChanged is raised only when the kept value changes.
+        void Set(float input)
+        {
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == newValue) return;
+            m_Value = newValue;
+            m_OnValueChanged.Invoke(newValue);
+        }
+    }
+
+    // Holds its mode; the size it would give the RectTransform is layout, which the stand-in does not run.
+    [RequireComponent(typeof(RectTransform))]
+    public class AspectRatioFitter : UIBehaviour
+    {
+        public enum AspectMode { None = 0, WidthControlsHeight = 1, HeightControlsWidth = 2, FitInParent = 3, EnvelopeParent = 4 }
+
+        [SerializeField] internal AspectMode m_AspectMode = AspectMode.None;
+
+        public AspectMode aspectMode { get => m_AspectMode; set => m_AspectMode = value; }
     }
 
     public class Button : Selectable

@@ -1,0 +1,9 @@
+public class IXRATORGameSettings
+{
+    public enum PCGQuality
+    {
+        Low,
+        Medium,
+        High
+    }
+}

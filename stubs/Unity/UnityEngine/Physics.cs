@@ -1,0 +1,291 @@
+// Stand-in for the Unity engine (not Unity's code): 3D physics (Rigidbody, colliders, ConstantForce, trigger and collision
+// messages), written from Unity's documented behaviour. Bodies integrate forces, gravity and drag in each fixed step;
+// colliders are tested by their world bounds (spheres as spheres); there is no collision response.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    public class Rigidbody : Component
+    {
+        const float MaxAngularVelocity = 7f;
+        [SerializeField] float m_Mass = 1f, m_Drag, m_AngularDrag = 0.05f;
+        [SerializeField] bool m_UseGravity = true, m_IsKinematic;
+        Vector3 acceleration, velocityChange, movePosition;
+        Quaternion moveRotation;
+        bool moving, rotating;
+
+        public Rigidbody() => Physics.Hook();
+
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-7f); }
+        public float drag { get => m_Drag; set => m_Drag = Mathf.Max(value, 0f); }
+        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = Mathf.Max(value, 0f); }
+        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
+        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+
+        // Both moves take effect in the next fixed step (a dynamic body is placed there, as by setting position).
+        public void MovePosition(Vector3 position) { movePosition = position; moving = true; }
+        public void MoveRotation(Quaternion rot) { moveRotation = rot; rotating = true; }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (m_IsKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: acceleration += force / m_Mass; break;
+                case ForceMode.Acceleration: acceleration += force; break;
+                case ForceMode.Impulse: velocityChange += force / m_Mass; break;
+                default: velocityChange += force; break;
+            }
+        }
+
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
+
+        internal void Step(float dt)
+        {
+            if (moving) transform.position = movePosition;
+            if (rotating) transform.rotation = moveRotation;
+            moving = rotating = false;
+            Vector3 a = acceleration, dv = velocityChange;
+            acceleration = velocityChange = Vector3.zero;
+            if (m_IsKinematic) return;
+            velocity = (velocity + dv + (a + (m_UseGravity ? Physics.gravity : Vector3.zero)) * dt) * Mathf.Clamp01(1f - m_Drag * dt);
+            angularVelocity = Vector3.ClampMagnitude(angularVelocity * Mathf.Clamp01(1f - m_AngularDrag * dt), MaxAngularVelocity);
+            if (velocity != Vector3.zero) transform.position += velocity * dt;
+            float turn = angularVelocity.magnitude;
+            if (turn > 0f) transform.rotation = Quaternion.AngleAxis(turn * dt * Mathf.Rad2Deg, angularVelocity / turn) * transform.rotation;
+        }
+    }
+
+    [RequireComponent(typeof(Rigidbody))]
+    public class ConstantForce : Behaviour
+    {
+        [SerializeField] Vector3 m_Force, m_RelativeForce;
+
+        public Vector3 force { get => m_Force; set => m_Force = value; }
+        public Vector3 relativeForce { get => m_RelativeForce; set => m_RelativeForce = value; }
+
+        internal void Apply()
+        {
+            var body = GetComponent<Rigidbody>();
+            if (body == null) return;
+            body.AddForce(m_Force);
+            body.AddRelativeForce(m_RelativeForce);
+        }
+    }
+
+    public class Collider : Component
+    {
+        [SerializeField] bool m_Enabled = true, m_IsTrigger;
+
+        public Collider() => Physics.Hook();
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+
+        // The nearest Rigidbody on this object or its parents.
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var body = t.gameObject.GetComponent<Rigidbody>();
+                    if (body != null) return body;
+                }
+                return null;
+            }
+        }
+
+        // World axis-aligned box; empty when the collider is disabled or its object inactive.
+        public Bounds bounds => m_Enabled && gameObject.activeInHierarchy ? WorldBounds() : new Bounds();
+
+        internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
+
+        internal static Bounds Enclose(IEnumerable<Vector3> points)
+        {
+            var list = points.ToList();
+            var b = new Bounds(list[0], Vector3.zero);
+            foreach (var p in list) b.Encapsulate(p);
+            return b;
+        }
+
+        internal static float MaxAbs(float a, float b) => Mathf.Max(Mathf.Abs(a), Mathf.Abs(b));
+    }
+
+    public class BoxCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center, m_Size = Vector3.one;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
+
+        internal override Bounds WorldBounds()
+        {
+            Vector3 e = m_Size * 0.5f;
+            return Enclose(from sx in new[] { -1f, 1f } from sy in new[] { -1f, 1f } from sz in new[] { -1f, 1f }
+                           select transform.TransformPoint(m_Center + new Vector3(e.x * sx, e.y * sy, e.z * sz)));
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] float m_Radius = 0.5f;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+
+        internal Vector3 WorldCenter => transform.TransformPoint(m_Center);
+
+        internal float WorldRadius
+        {
+            get { Vector3 s = transform.lossyScale; return m_Radius * MaxAbs(MaxAbs(s.x, s.y), s.z); }
+        }
+
+        internal override Bounds WorldBounds() => new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] float m_Radius = 0.5f, m_Height = 2f;
+        [SerializeField] int m_Direction = 1;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+        public int direction { get => m_Direction; set => m_Direction = value; }
+
+        // The bounds of the two end spheres: the radius scales with the larger of the two cross axes.
+        internal override Bounds WorldBounds()
+        {
+            Vector3 s = transform.lossyScale, axis = Vector3.zero;
+            axis[m_Direction] = 1f;
+            float r = m_Radius * MaxAbs(s[(m_Direction + 1) % 3], s[(m_Direction + 2) % 3]);
+            float half = Mathf.Max(m_Height * Mathf.Abs(s[m_Direction]) * 0.5f - r, 0f);
+            Vector3 c = transform.TransformPoint(m_Center), d = transform.rotation * axis * half;
+            var b = new Bounds(c - d, Vector3.one * (2f * r));
+            b.Encapsulate(new Bounds(c + d, Vector3.one * (2f * r)));
+            return b;
+        }
+    }
+
+    public class Collision
+    {
+        internal Collision(Collider other, Rigidbody otherBody, Vector3 relativeVelocity)
+        {
+            collider = other; rigidbody = otherBody; this.relativeVelocity = relativeVelocity;
+        }
+
+        public Collider collider { get; }
+        public Rigidbody rigidbody { get; }
+        public Vector3 relativeVelocity { get; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
+    }
+
+    public static class Physics
+    {
+        static readonly Dictionary<(int, int, bool), Contact<Collider, Rigidbody>> touching = new Dictionary<(int, int, bool), Contact<Collider, Rigidbody>>();
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        static Physics() => EngineLoop.FixedStep += Simulate;
+
+        internal static void Hook() { }
+
+        static void Simulate()
+        {
+            var objects = EngineLoop.LiveObjects.Where(g => g.activeInHierarchy).ToList();
+            foreach (var cf in objects.SelectMany(g => g.GetComponents<ConstantForce>()).Where(c => c.enabled).ToList()) cf.Apply();
+            foreach (var body in objects.SelectMany(g => g.GetComponents<Rigidbody>()).ToList()) body.Step(Time.fixedDeltaTime);
+
+            var colliders = objects.SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled)
+                .Select(c => (c, b: c.WorldBounds(), body: c.attachedRigidbody)).OrderBy(e => e.b.min.x).ToList();
+            var now = new List<Contact<Collider, Rigidbody>>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count && colliders[j].b.min.x <= colliders[i].b.max.x; j++)
+                {
+                    var (a, ba, ra) = colliders[i];
+                    var (b, bb, rb) = colliders[j];
+                    if (ra == rb) continue; // no body, or the same body
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
+                    if (Overlap(a, ba, b, bb)) now.Add(new Contact<Collider, Rigidbody>(a, ra, b, rb, trigger));
+                }
+            Contact<Collider, Rigidbody>.Raise(touching, now, "", (self, selfBody, other, otherBody) =>
+                new Collision(other, otherBody, (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero)));
+        }
+
+        static bool Overlap(Collider a, Bounds ba, Collider b, Bounds bb)
+        {
+            if (!ba.Intersects(bb)) return false;
+            var sa = a as SphereCollider;
+            var sb = b as SphereCollider;
+            if (sa != null && sb != null)
+            {
+                float r = sa.WorldRadius + sb.WorldRadius;
+                return (sa.WorldCenter - sb.WorldCenter).sqrMagnitude <= r * r;
+            }
+            if (sa != null) return bb.SqrDistance(sa.WorldCenter) <= sa.WorldRadius * sa.WorldRadius;
+            if (sb != null) return ba.SqrDistance(sb.WorldCenter) <= sb.WorldRadius * sb.WorldRadius;
+            return true;
+        }
+    }
+
+    // A touching pair of colliders, and Unity's message rules for such pairs, shared by 3D and 2D physics: Enter on the first
+    // step a pair touches, Stay on each step after, Exit when it no longer touches (also when a side was disabled or destroyed).
+    // Each side gets the message on its collider's object and on its Rigidbody's object if that is another; disabled
+    // MonoBehaviours get it too, as in Unity.
+    internal sealed class Contact<TC, TB> where TC : Component where TB : Component
+    {
+        readonly TC a, b;
+        readonly TB ra, rb;
+        readonly bool trigger;
+
+        internal Contact(TC a, TB ra, TC b, TB rb, bool trigger)
+        {
+            if (a.GetInstanceID() > b.GetInstanceID()) { (a, b) = (b, a); (ra, rb) = (rb, ra); }
+            this.a = a; this.b = b; this.ra = ra; this.rb = rb; this.trigger = trigger;
+        }
+
+        (int, int, bool) Key => (a.GetInstanceID(), b.GetInstanceID(), trigger);
+
+        internal static void Raise(Dictionary<(int, int, bool), Contact<TC, TB>> touching, List<Contact<TC, TB>> now, string suffix, Func<TC, TB, TC, TB, object> collision)
+        {
+            var last = new Dictionary<(int, int, bool), Contact<TC, TB>>(touching);
+            touching.Clear();
+            foreach (var c in now) touching[c.Key] = c;
+            foreach (var c in now) c.Raise(last.ContainsKey(c.Key) ? "Stay" : "Enter", suffix, collision);
+            foreach (var c in last.Values) if (!touching.ContainsKey(c.Key)) c.Raise("Exit", suffix, collision);
+        }
+
+        void Raise(string phase, string suffix, Func<TC, TB, TC, TB, object> collision)
+        {
+            string message = (trigger ? "OnTrigger" : "OnCollision") + phase + suffix;
+            Send(a, ra, message, trigger ? b : collision(a, ra, b, rb));
+            Send(b, rb, message, trigger ? a : collision(b, rb, a, ra));
+        }
+
+        static void Send(Component self, Component body, string message, object arg)
+        {
+            GameObject go = self.gameObjectField, bodyObject = body is null ? null : body.gameObjectField;
+            SendTo(go, message, arg);
+            if (bodyObject is not null && !ReferenceEquals(bodyObject, go)) SendTo(bodyObject, message, arg);
+        }
+
+        static void SendTo(GameObject go, string message, object arg)
+        {
+            if (!go || !go.activeInHierarchy) return;
+            foreach (var mb in go.GetComponents<MonoBehaviour>())
+                if (mb && go.activeInHierarchy) EngineLoop.Send(mb, message, arg);
+        }
+    }
+}

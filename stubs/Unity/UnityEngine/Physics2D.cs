@@ -1,0 +1,218 @@
+// Stand-in for the Unity engine (not Unity's code): 2D physics (Rigidbody2D, 2D colliders, ConstantForce2D, 2D trigger and
+// collision messages), written from Unity's documented behaviour. Bodies integrate forces, gravity and drag in the XY plane
+// in each fixed step; colliders are tested by their world bounds (circles as circles); there is no collision response.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force = 0, Impulse = 1 }
+
+    public class Rigidbody2D : Component
+    {
+        [SerializeField] float m_Mass = 1f, m_LinearDrag, m_AngularDrag = 0.05f, m_GravityScale = 1f;
+        [SerializeField] bool m_IsKinematic;
+        Vector2 acceleration, velocityChange, movePosition;
+        float moveRotation;
+        bool moving, rotating;
+
+        public Rigidbody2D() => Physics2D.Hook();
+
+        public Vector2 velocity { get; set; }
+        // Degrees per second about the Z axis.
+        public float angularVelocity { get; set; }
+        public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-4f); }
+        public float drag { get => m_LinearDrag; set => m_LinearDrag = Mathf.Max(value, 0f); }
+        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = Mathf.Max(value, 0f); }
+        public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
+        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
+
+        // Both moves take effect in the next fixed step.
+        public void MovePosition(Vector2 position) { movePosition = position; moving = true; }
+        public void MoveRotation(float angle) { moveRotation = angle; rotating = true; }
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (m_IsKinematic) return;
+            if (mode == ForceMode2D.Force) acceleration += force / m_Mass;
+            else velocityChange += force / m_Mass;
+        }
+
+        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) => AddForce(transform.TransformDirection(relativeForce), mode);
+
+        internal void Step(float dt)
+        {
+            if (moving) position = movePosition;
+            if (rotating) transform.rotation = Quaternion.Euler(0f, 0f, moveRotation);
+            moving = rotating = false;
+            Vector2 a = acceleration, dv = velocityChange;
+            acceleration = velocityChange = Vector2.zero;
+            if (!m_IsKinematic) // a kinematic body still moves by its velocity, untouched by forces, gravity and drag
+            {
+                velocity = (velocity + dv + (a + Physics2D.gravity * m_GravityScale) * dt) * (1f / (1f + m_LinearDrag * dt));
+                angularVelocity *= 1f / (1f + m_AngularDrag * dt);
+            }
+            if (velocity != Vector2.zero) position += velocity * dt;
+            if (angularVelocity != 0f) transform.rotation = Quaternion.AngleAxis(angularVelocity * dt, Vector3.forward) * transform.rotation;
+        }
+    }
+
+    [RequireComponent(typeof(Rigidbody2D))]
+    public class ConstantForce2D : Behaviour
+    {
+        [SerializeField] Vector2 m_Force, m_RelativeForce;
+
+        public Vector2 force { get => m_Force; set => m_Force = value; }
+        public Vector2 relativeForce { get => m_RelativeForce; set => m_RelativeForce = value; }
+
+        internal void Apply()
+        {
+            var body = GetComponent<Rigidbody2D>();
+            if (body == null) return;
+            body.AddForce(m_Force);
+            body.AddRelativeForce(m_RelativeForce);
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        [SerializeField] bool m_IsTrigger;
+        [SerializeField] Vector2 m_Offset;
+
+        public Collider2D() => Physics2D.Hook();
+
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
+
+        // The nearest Rigidbody2D on this object or its parents.
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var body = t.gameObject.GetComponent<Rigidbody2D>();
+                    if (body != null) return body;
+                }
+                return null;
+            }
+        }
+
+        // World axis-aligned box at the object's depth; empty when the collider is disabled or its object inactive.
+        public Bounds bounds
+        {
+            get
+            {
+                if (!isActiveAndEnabled) return new Bounds();
+                var b = WorldBounds();
+                b.center = new Vector3(b.center.x, b.center.y, transform.position.z);
+                return b;
+            }
+        }
+
+        // Flat (z = 0) so that only X and Y count in overlap tests.
+        internal virtual Bounds WorldBounds() => new Bounds((Vector2)transform.position, Vector3.zero);
+
+        internal Vector2 WorldPoint(Vector2 local) => transform.TransformPoint(local);
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        [SerializeField] Vector2 m_Size = Vector2.one;
+
+        public Vector2 size { get => m_Size; set => m_Size = value; }
+
+        internal override Bounds WorldBounds()
+        {
+            Vector2 e = m_Size * 0.5f;
+            var b = new Bounds(WorldPoint(offset - e), Vector3.zero);
+            b.Encapsulate((Vector3)WorldPoint(offset + e));
+            b.Encapsulate((Vector3)WorldPoint(offset + new Vector2(e.x, -e.y)));
+            b.Encapsulate((Vector3)WorldPoint(offset + new Vector2(-e.x, e.y)));
+            return b;
+        }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        [SerializeField] float m_Radius = 0.5f;
+
+        public float radius { get => m_Radius; set => m_Radius = value; }
+
+        internal Vector2 WorldCenter => WorldPoint(offset);
+
+        internal float WorldRadius
+        {
+            get { Vector3 s = transform.lossyScale; return m_Radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); }
+        }
+
+        internal override Bounds WorldBounds() => new Bounds((Vector3)WorldCenter, new Vector3(2f * WorldRadius, 2f * WorldRadius, 0f));
+    }
+
+    public class Collision2D
+    {
+        internal Collision2D(Collider2D self, Rigidbody2D selfBody, Collider2D other, Rigidbody2D otherBody)
+        {
+            otherCollider = self; otherRigidbody = selfBody; collider = other; rigidbody = otherBody;
+            relativeVelocity = (otherBody != null ? otherBody.velocity : Vector2.zero) - (selfBody != null ? selfBody.velocity : Vector2.zero);
+        }
+
+        public Collider2D collider { get; }
+        public Collider2D otherCollider { get; }
+        public Rigidbody2D rigidbody { get; }
+        public Rigidbody2D otherRigidbody { get; }
+        public Vector2 relativeVelocity { get; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
+    }
+
+    public static class Physics2D
+    {
+        static readonly Dictionary<(int, int, bool), Contact<Collider2D, Rigidbody2D>> touching = new Dictionary<(int, int, bool), Contact<Collider2D, Rigidbody2D>>();
+
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+
+        static Physics2D() => EngineLoop.FixedStep += Simulate;
+
+        internal static void Hook() { }
+
+        static void Simulate()
+        {
+            var objects = EngineLoop.LiveObjects.Where(g => g.activeInHierarchy).ToList();
+            foreach (var cf in objects.SelectMany(g => g.GetComponents<ConstantForce2D>()).Where(c => c.enabled).ToList()) cf.Apply();
+            foreach (var body in objects.SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList()) body.Step(Time.fixedDeltaTime);
+
+            var colliders = objects.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled)
+                .Select(c => (c, b: c.WorldBounds(), body: c.attachedRigidbody)).OrderBy(e => e.b.min.x).ToList();
+            var now = new List<Contact<Collider2D, Rigidbody2D>>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count && colliders[j].b.min.x <= colliders[i].b.max.x; j++)
+                {
+                    var (a, ba, ra) = colliders[i];
+                    var (b, bb, rb) = colliders[j];
+                    if (ra == rb) continue; // no body, or the same body
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
+                    if (Overlap(a, ba, b, bb)) now.Add(new Contact<Collider2D, Rigidbody2D>(a, ra, b, rb, trigger));
+                }
+            Contact<Collider2D, Rigidbody2D>.Raise(touching, now, "2D", (self, selfBody, other, otherBody) => new Collision2D(self, selfBody, other, otherBody));
+        }
+
+        static bool Overlap(Collider2D a, Bounds ba, Collider2D b, Bounds bb)
+        {
+            if (!ba.Intersects(bb)) return false;
+            var ca = a as CircleCollider2D;
+            var cb = b as CircleCollider2D;
+            if (ca != null && cb != null)
+            {
+                float r = ca.WorldRadius + cb.WorldRadius;
+                return (ca.WorldCenter - cb.WorldCenter).sqrMagnitude <= r * r;
+            }
+            if (ca != null) return bb.SqrDistance(ca.WorldCenter) <= ca.WorldRadius * ca.WorldRadius;
+            if (cb != null) return ba.SqrDistance(cb.WorldCenter) <= cb.WorldRadius * cb.WorldRadius;
+            return true;
+        }
+    }
+}
