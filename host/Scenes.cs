@@ -1,12 +1,14 @@
 // The host's part of the scenes: Unity would build these objects from the scene files and fill their inspector values.
 // Here each scene is code registered under its name in the engine stand-in's scene list.
 using System.Collections;
+using System.Linq;
 using Essentials.UI.Screens;
 using Essentials.UI.UIElements;
 using Sollevik.MasterScene;
 using Sollevik.MasterScene.WorldManager;
 using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
 namespace Host
@@ -83,6 +85,19 @@ namespace Host
             loading.GetComponent<Animation>().clip = slideIn;
             loading.AddComponent<TransistionAnimation>();
 
+            var hud = Child(canvas, "HUD", typeof(RectTransform)).AddComponent<HUD>();
+            hud.InfoText = Child(hud.gameObject, "Info", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            hud.WinMessage = Child(hud.gameObject, "WinMessage", typeof(RectTransform));
+            hud.WinMessage.SetActive(false);
+
+            // Prefabs that Resources.Load finds (Unity's Resources folder); the inactive root keeps them from running.
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var bulletManager = Child(prefabs, "BulletManager").AddComponent<BulletPoolmanager>();
+            bulletManager.root = Child(bulletManager.gameObject, "Bullets");
+            bulletManager.expirationroot = Child(bulletManager.gameObject, "Expirations");
+            EngineLoop.RegisterResource("BulletManager", bulletManager.gameObject);
+
             var flow = new GameObject("HostFlow").AddComponent<HostFlow>();
             flow.Root = root;
             flow.Splash = splash;
@@ -108,10 +123,99 @@ namespace Host
             var activator = worldState.AddComponent<WorldManager_Activator>();
             activator.RequiredKey = "Visited";
             activator.TargetObjects = new[] { welcomeBack };
+
+            var player = BuildPlayerShip(BuildCore());
+            player.AddComponent<HostPlayerInput>();
+
+            var target = new GameObject("Target");
+            target.transform.position = new Vector3(12, 0, 0);
+            target.AddComponent<SphereCollider>().radius = 1f;
+            var targetData = target.AddComponent<GameobjectData>();
+            targetData.Manaregeneration_Second = 0;
+            targetData.OnDamaged += damage => Debug.Log($"[host] target hit for {damage.Damage}, health {targetData.Health}");
+            targetData.OnKilled.AddListener(() => Debug.Log("[host] target destroyed"));
+        }
+
+        // A core item (an asset) whose model carries the weapon: a launcher, its bullet prefab and their pool (a BulletContainer asset).
+        static Core BuildCore()
+        {
+            var templates = new GameObject("Templates");
+            templates.SetActive(false);
+            var bullet = Child(templates, "Bullet");
+            var body = bullet.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.useGravity = false;
+            var collider = bullet.AddComponent<SphereCollider>();
+            collider.radius = 0.25f;
+            collider.isTrigger = true;
+            var bulletScript = bullet.AddComponent<StandardBullet3D>();
+            bulletScript.moveSpeed = 50f;
+            bulletScript.Damage = 10f;
+            bulletScript.Lifetime = 100f;
+            bullet.GetComponent<GameobjectData>().Manaregeneration_Second = 0;
+            var container = ScriptableObject.CreateInstance<BulletContainer>();
+            container.name = "BulletContainer";
+            container.OriginalBulletPrefab = bulletScript;
+            bulletScript.Container = container;
+
+            var model = Child(templates, "PulseCannon");
+            var launcher = Child(model, "Launcher");
+            launcher.transform.localPosition = new Vector3(1, 0, 0);
+            var controller = launcher.AddComponent<BulletLauncherController>();
+            controller.RapidFire = true;
+            controller.Launcher = launcher.AddComponent<BulletLauncher>();
+            controller.Launcher.Bullet = bulletScript;
+            controller.Launcher.BulletContainer = container;
+
+            var core = ScriptableObject.CreateInstance<Core>();
+            core.name = core.itemName = "Pulse Core";
+            core.itemType = ItemType.Cores;
+            core.itemModel = model;
+            return core;
+        }
+
+        // The player's ship: its item slots by group, its core in the main slot, and the player's input actions.
+        static GameObject BuildPlayerShip(Core core)
+        {
+            var actions = ScriptableObject.CreateInstance<InputActionAsset>();
+            var map = actions.AddActionMap("Player");
+            map.AddAction("Movement", "<Keyboard>/wasd", "<Gamepad>/leftStick");
+            map.AddAction("MouseMovement", "<Mouse>/position");
+            foreach (var (action, key) in new[] { ("Attack", "space"), ("Defense", "leftShift"), ("Spell1", "q"), ("Spell2", "e"), ("Focus", "leftCtrl"),
+                ("Stop Rotation", "r"), ("Menu", "escape"), ("Accelerate", "d"), ("Brake", "a") })
+                map.AddAction(action, "<Keyboard>/" + key);
+
+            var ship = new GameObject("Player");
+            ship.layer = 8;
+            var body = ship.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.useGravity = false;
+            ship.AddComponent<SphereCollider>().radius = 0.5f;
+            ship.AddComponent<PlayerInput>().actions = actions;
+            ship.AddComponent<GameobjectData>().Classifier = GameobjectData.ObjectClassifier.PlayerShip;
+            ship.AddComponent<ShipController>().speed = 10f;
+            ship.AddComponent<Player>().MovementType = Player.MovementMode.FreeMovement;
+
+            var slots = new[] { "MainCore", "DefaultAttack", "DefenseCore", "DefaultDefense", "Spell_1", "Spell_2" }
+                .ToDictionary(group => group, group => Child(ship, group).AddComponent<ItemSlot>());
+            foreach (var slot in slots) slot.Value.Identifier = slot.Key;
+            slots["MainCore"].InitialItem = core;
+            return ship;
         }
 
         static void SetField(object target, string field, object value) =>
             target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>What the player does in the level: holds the Attack button once the ship's weapons are up.</summary>
+    public class HostPlayerInput : MonoBehaviour
+    {
+        IEnumerator Start()
+        {
+            yield return new WaitForSeconds(1.5f);
+            Debug.Log("[host] holding Attack");
+            GetComponent<PlayerInput>().actions["Attack"].Press();
+        }
     }
 
     /// <summary>What the player does at the start: watches the splash screen, then presses Play in the main menu.</summary>
