@@ -8,6 +8,8 @@ using Sollevik.MasterScene;
 using Sollevik.MasterScene.WorldManager;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
@@ -17,12 +19,17 @@ namespace Host
     {
         public const string Master = "MasterScene";
         public const string FirstLevel = "Level_01";
+        public const string MainMenu = "MainMenu";
+
+        // The game's input actions asset, which the master scene's InputManagement and the player's PlayerInput share.
+        static InputActionAsset actions;
 
         /// <summary>Adds the game's scenes to the build settings' list; the master scene comes first.</summary>
         public static void Register()
         {
             EngineLoop.RegisterScene(Master, BuildMasterScene);
             EngineLoop.RegisterScene(FirstLevel, BuildFirstLevel);
+            EngineLoop.RegisterScene(MainMenu, () => new GameObject("MainMenuBackdrop"));
         }
 
         public static MasterScene_Selector Selector(string sceneName)
@@ -46,6 +53,18 @@ namespace Host
             var managers = new GameObject("MasterScene_Manager");
             managers.AddComponent<MasterScene_Manager>();
             managers.AddComponent<WorldManager>();
+            var saves = managers.AddComponent<SaveSystem>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var cursors = new GameObject("CursorManager").AddComponent<CursorManager>();
+            cursors._NormalCursor = new Texture2D(32, 32);
+            cursors._HoverCursor = new Texture2D(32, 32);
+
+            var mixer = new AudioMixer("Master", "Music", "Sound", "Ambient", "Voice", "ToggleMusic", "ToggleSound", "Technical");
+            var audio = new GameObject("AudioManagement").AddComponent<AudioManagement>();
+            audio.Mixer = mixer;
+            foreach (AudioElementEntry element in System.Enum.GetValues(typeof(AudioElementEntry)))
+                Child(audio.gameObject, element.ToString()).AddComponent<AudioSource>();
+            actions = BuildActions();
 
             var canvas = new GameObject("Canvas", typeof(RectTransform));
             var root = canvas.AddComponent<UIRoot>();
@@ -60,6 +79,7 @@ namespace Host
             mainMenu.ScreenType = UIScreenType.MainMenu;
             var play = Child(mainMenu.gameObject, "PlayButton", typeof(RectTransform)).AddComponent<Button>();
             var firstLevel = Selector(FirstLevel);
+            play.onClick.AddListener(saves._CreateNewSave);
             play.onClick.AddListener(() => MasterScene_Manager._Instance._ChangeScene(firstLevel));
             play.onClick.AddListener(root.DisableAllScreens);
 
@@ -85,6 +105,25 @@ namespace Host
             loading.GetComponent<Animation>().clip = slideIn;
             loading.AddComponent<TransistionAnimation>();
 
+            var settings = Child(canvas, "SettingsScreen", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<CloseAbleScreen>();
+            settings.ScreenType = UIScreenType.Settings;
+            settings.MainMenu = Child(settings.gameObject, "Back", typeof(RectTransform)).AddComponent<Button>();
+            BuildSystemMenu(settings.gameObject, mixer);
+            var openSettings = Child(mainMenu.gameObject, "SettingsButton", typeof(RectTransform)).AddComponent<Button>();
+            openSettings.onClick.AddListener(() => root.Screen = UIScreenType.Settings);
+            openSettings.onClick.AddListener(() => SystemMenu.Instance.gameObject.SetActive(true));
+
+            var input = new GameObject("InputManagement").AddComponent<InputManagement>();
+            input.playerInput = input.gameObject.AddComponent<PlayerInput>();
+            input.playerInput.actions = actions;
+            input.alphaFadeConnected = Fader(canvas, "ControllerConnected");
+            input.alphaFadeDisconnected = Fader(canvas, "ControllerDisconnected");
+
+            var panels = Child(canvas, "MasterUI", typeof(RectTransform)).AddComponent<MasterUIManager>();
+            var leaveScreen = Child(panels.gameObject, "LeaveScreen", typeof(RectTransform)).AddComponent<MasterUIElement>();
+            leaveScreen.Key = "LeaveScreen";
+            leaveScreen.fader = leaveScreen.gameObject.AddComponent<AlphaFade>();
+
             var hud = Child(canvas, "HUD", typeof(RectTransform)).AddComponent<HUD>();
             hud.InfoText = Child(hud.gameObject, "Info", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             hud.WinMessage = Child(hud.gameObject, "WinMessage", typeof(RectTransform));
@@ -103,6 +142,70 @@ namespace Host
             flow.Splash = splash;
             flow.MainMenu = mainMenu;
             flow.Play = play;
+        }
+
+        static AlphaFade Fader(GameObject parent, string name)
+        {
+            var fader = Child(parent, name, typeof(RectTransform)).AddComponent<AlphaFade>();
+            fader.StartDisabled = true;
+            return fader;
+        }
+
+        static InputActionAsset BuildActions()
+        {
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            var map = asset.AddActionMap("Player");
+            map.AddAction("Movement", "<Keyboard>/wasd", "<Gamepad>/leftStick");
+            map.AddAction("MouseMovement", "<Mouse>/position");
+            foreach (var (action, key, button) in new[] { ("Attack", "space", "buttonSouth"), ("Defense", "leftShift", "buttonEast"),
+                ("Spell1", "q", "leftShoulder"), ("Spell2", "e", "rightShoulder"), ("Focus", "leftCtrl", "leftTrigger"),
+                ("Stop Rotation", "r", "rightTrigger"), ("Menu", "escape", "start"), ("Accelerate", "d", "dpad/right"), ("Brake", "a", "dpad/left") })
+                map.AddAction(action, "<Keyboard>/" + key, "<Gamepad>/" + button);
+            return asset;
+        }
+
+        // The settings of the main menu: audio, graphics and controls tabs.
+        static void BuildSystemMenu(GameObject parent, AudioMixer mixer)
+        {
+            var menu = Child(parent, "SystemMenu", typeof(RectTransform)).AddComponent<SystemMenu>();
+
+            var audioTab = Child(menu.gameObject, "Audio", typeof(RectTransform));
+            var audio = menu.audiosettings = audioTab.AddComponent<SystemAudio>();
+            audio.Mixer = mixer;
+            audio.TestSound = audioTab.AddComponent<AudioSource>();
+            audio.TestSound.clip = new AudioClip("TestSound", 0.5f);
+            audio.AudioVolumeOption = Child(audioTab, "Volume", typeof(RectTransform)).AddComponent<Slider>();
+            audio.AudioMusicOption = Child(audioTab, "Music", typeof(RectTransform)).AddComponent<Slider>();
+            audio.AudioSoundOption = Child(audioTab, "Sound", typeof(RectTransform)).AddComponent<Slider>();
+            audio.AudioAmbientOption = Child(audioTab, "Ambient", typeof(RectTransform)).AddComponent<Slider>();
+            audio.AudioVoiceOption = Child(audioTab, "Voice", typeof(RectTransform)).AddComponent<Slider>();
+            audio.ResetAudioButton = Child(audioTab, "Reset", typeof(RectTransform)).AddComponent<Button>();
+            audio.MuteMusicToggle = Child(audioTab, "MuteMusic", typeof(RectTransform)).AddComponent<Toggle>();
+            audio.MuteSoundToggle = Child(audioTab, "MuteSound", typeof(RectTransform)).AddComponent<Toggle>();
+
+            var graphicsTab = Child(menu.gameObject, "Graphics", typeof(RectTransform));
+            var graphics = graphicsTab.AddComponent<SystemGraphics>();
+            graphics.AntiAliasingOption = Child(graphicsTab, "AntiAliasing", typeof(RectTransform)).AddComponent<TMP_Dropdown>();
+            graphics.ResolutionOption = Child(graphicsTab, "Resolution", typeof(RectTransform)).AddComponent<TMP_Dropdown>();
+            graphics.FullscreenOption = Child(graphicsTab, "Fullscreen", typeof(RectTransform)).AddComponent<Toggle>();
+            graphics.LimitFPSToggle = Child(graphicsTab, "LimitFPS", typeof(RectTransform)).AddComponent<Toggle>();
+
+            var controlsTab = Child(menu.gameObject, "Controls", typeof(RectTransform));
+            var controls = controlsTab.AddComponent<SystemControlls>();
+            controls.ResetRemappings = Child(controlsTab, "ResetAll", typeof(RectTransform)).AddComponent<Button>();
+            foreach (var action in new[] { "Attack", "Defense", "Spell1", "Spell2", "Menu" })
+            {
+                var element = Child(controlsTab, action, typeof(RectTransform)).AddComponent<InputRemappingElement>();
+                element.RemapIdentifier = action;
+                element.RemapButtonContainer = element.transform;
+                element.RemoveBindingButton = Child(element.gameObject, "Reset", typeof(RectTransform)).AddComponent<Button>();
+                element.RemapTemplate = Child(element.gameObject, "Binding", typeof(RectTransform)).AddComponent<InputRemappingBinding>();
+                element.RemapTemplate.RemapButton = element.RemapTemplate.gameObject.AddComponent<Button>();
+                SetField(element.RemapTemplate, "RemapButtonText", Child(element.RemapTemplate.gameObject, "Device", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+                SetField(element.RemapTemplate, "RemapButtonControl", Child(element.RemapTemplate.gameObject, "Control", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+                controls.remappingElements.Add(element);
+            }
+            menu.Menues = new[] { audioTab, graphicsTab, controlsTab };
         }
 
         // The first level: it remembers in the world state that it has been visited, and welcomes the player back.
@@ -126,6 +229,8 @@ namespace Host
 
             var player = BuildPlayerShip(BuildCore());
             player.AddComponent<HostPlayerInput>();
+            BuildMenus();
+            worldState.AddComponent<SaveWorld>().ID.uniqueId = FirstLevel + "/World";
 
             var target = new GameObject("Target");
             target.transform.position = new Vector3(12, 0, 0);
@@ -134,6 +239,30 @@ namespace Host
             targetData.Manaregeneration_Second = 0;
             targetData.OnDamaged += damage => Debug.Log($"[host] target hit for {damage.Damage}, health {targetData.Health}");
             targetData.OnKilled.AddListener(() => Debug.Log("[host] target destroyed"));
+        }
+
+        // The in-game menus: the inventory (with its tooltip), the leave menu and the settings.
+        static void BuildMenus()
+        {
+            var canvas = new GameObject("GameMenus", typeof(RectTransform));
+            var menus = canvas.AddComponent<Menus>();
+            var root = canvas.AddComponent<InventoryRoot>();
+            root.ItemDragSlot = Child(canvas, "DragSlot", typeof(RectTransform)).transform;
+            var inventory = Child(canvas, "Inventory", typeof(RectTransform)).AddComponent<Inventory>();
+            inventory.SlotCollection = Child(inventory.gameObject, "Slots", typeof(RectTransform)).transform;
+            for (int i = 0; i < 8; i++) Child(inventory.SlotCollection.gameObject, "Slot" + i, typeof(RectTransform)).AddComponent<InventorySlot>();
+            inventory.Tooltip = Child(inventory.gameObject, "ToolTip", typeof(RectTransform)).AddComponent<ToolTip>();
+            foreach (var key in new[] { "ItemName", "ItemDescription", "ItemEffect_0" })
+            {
+                var entry = Child(inventory.Tooltip.gameObject, key, typeof(RectTransform)).AddComponent<ToolTipEntry>();
+                entry.Key = key;
+                entry.TextElement = entry.gameObject.AddComponent<TextMeshProUGUI>();
+            }
+            menus.leaveMenue = Child(canvas, "LeaveMenu", typeof(RectTransform));
+            Child(menus.leaveMenue, "LeaveButton", typeof(RectTransform)).AddComponent<Button>().onClick.AddListener(menus.LeaveGane);
+            menus.SystemMenue = Child(canvas, "SystemMenu", typeof(RectTransform));
+            menus.Helptext = Child(canvas, "Helptext", typeof(RectTransform)).AddComponent<Text>();
+            menus.Hover = Child(canvas, "Hover", typeof(RectTransform)).GetComponent<RectTransform>();
         }
 
         // A core item (an asset) whose model carries the weapon: a launcher, its bullet prefab and their pool (a BulletContainer asset).
@@ -177,21 +306,13 @@ namespace Host
         // The player's ship: its item slots by group, its core in the main slot, and the player's input actions.
         static GameObject BuildPlayerShip(Core core)
         {
-            var actions = ScriptableObject.CreateInstance<InputActionAsset>();
-            var map = actions.AddActionMap("Player");
-            map.AddAction("Movement", "<Keyboard>/wasd", "<Gamepad>/leftStick");
-            map.AddAction("MouseMovement", "<Mouse>/position");
-            foreach (var (action, key) in new[] { ("Attack", "space"), ("Defense", "leftShift"), ("Spell1", "q"), ("Spell2", "e"), ("Focus", "leftCtrl"),
-                ("Stop Rotation", "r"), ("Menu", "escape"), ("Accelerate", "d"), ("Brake", "a") })
-                map.AddAction(action, "<Keyboard>/" + key);
-
             var ship = new GameObject("Player");
             ship.layer = 8;
             var body = ship.AddComponent<Rigidbody>();
             body.isKinematic = true;
             body.useGravity = false;
             ship.AddComponent<SphereCollider>().radius = 0.5f;
-            ship.AddComponent<PlayerInput>().actions = actions;
+            ship.AddComponent<PlayerInput>().actions = actions ?? BuildActions();
             ship.AddComponent<GameobjectData>().Classifier = GameobjectData.ObjectClassifier.PlayerShip;
             ship.AddComponent<ShipController>().speed = 10f;
             ship.AddComponent<Player>().MovementType = Player.MovementMode.FreeMovement;
@@ -207,7 +328,7 @@ namespace Host
             target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    /// <summary>What the player does in the level: holds the Attack button once the ship's weapons are up.</summary>
+    /// <summary>What the player does in the level: holds Attack once the ship's weapons are up, and leaves when the target is down.</summary>
     public class HostPlayerInput : MonoBehaviour
     {
         IEnumerator Start()
@@ -215,6 +336,15 @@ namespace Host
             yield return new WaitForSeconds(1.5f);
             Debug.Log("[host] holding Attack");
             GetComponent<PlayerInput>().actions["Attack"].Press();
+            yield return new WaitUntil(() => !GameObject.Find("Target"));
+            GetComponent<PlayerInput>().actions["Attack"].Release();
+            Debug.Log("[host] pressing Escape");
+            Input.SetKey(KeyCode.Escape, true);
+            yield return null;
+            Input.SetKey(KeyCode.Escape, false);
+            yield return new WaitUntil(() => GameObject.Find("LeaveButton"));
+            Debug.Log("[host] pressing Leave");
+            GameObject.Find("LeaveButton").GetComponent<Button>().onClick.Invoke();
         }
     }
 

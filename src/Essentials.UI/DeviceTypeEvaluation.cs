@@ -21,6 +21,7 @@ namespace Essentials.UI
             diagonal = Mathf.Sqrt((Screen.width * Screen.width) + (Screen.height * Screen.height)) / Screen.dpi;
             screenWidth = Screen.width;
             screenHeight = Screen.height;
+            SetDefaultDeviceOrientation();
         }
 
         public void Start()

@@ -19,7 +19,7 @@ public class InputRemappingBinding : MonoBehaviour
 
     public void FormatControlPath(string controlPath)
     {
-        Match match = Regex.Match(controlPath, @"^<([^>]+)>/(.+)$");
+        Match match = Regex.Match(controlPath, @"^<?/?([^>/]+)>?/(.+)$");
 
         if (!match.Success)
         {

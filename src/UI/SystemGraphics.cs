@@ -80,7 +80,7 @@ public class SystemGraphics : MonoBehaviour
     }
     public void ChangeAntiAliasing(int value)
     {
-        int aaLevel = (int)Mathf.Pow(2, value);
+        int aaLevel = value == 0 ? 0 : (int)Mathf.Pow(2, value - 1);
         QualitySettings.antiAliasing = aaLevel;
 
         PlayerPrefs.SetInt(PREF_AA, value);

@@ -19,6 +19,7 @@ public class SaveSystem:MonoBehaviour
         SaveableBehaviourMap = new Dictionary<string, SaveableBehaviour>();
         instance = this;
         MasterScene_Manager._onBeginUnloadingLevel += SceneManagement_onBeginUnloadingLevel;
+        MasterScene_Manager._onFinishedLoadingLevel += () => _ApplyData();
     }
 
     void SceneManagement_onBeginUnloadingLevel()
@@ -106,7 +107,7 @@ public class SaveSystem:MonoBehaviour
     {
         Load();
         savedGames.Clear();
-        _Save();
+        ForceSave();
         Debug.Log("All Savegames deleted");
     }
     public void _DeleteSaveGame(int ID)

@@ -14,7 +14,7 @@ public class UniqueId
 
     public UniqueId()
     {
-        uniqueId = "";
+        uniqueId = Guid.NewGuid().ToString();
     }
 
     public string uniqueId;

@@ -65,7 +65,11 @@ namespace UnityEngine
         float Duration(AudioClip c) => pitch == 0f ? float.PositiveInfinity : c.length / Mathf.Abs(pitch);
     }
 
-    public sealed class AudioListener : Behaviour { }
+    public sealed class AudioListener : Behaviour
+    {
+        // Held only: nothing is heard, and sources keep their playing state.
+        public static bool pause { get; set; }
+    }
 }
 
 namespace UnityEngine.Audio

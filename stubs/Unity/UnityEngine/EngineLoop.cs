@@ -40,8 +40,17 @@ namespace UnityEngine
         /// <summary>Runs one frame of <paramref name="deltaTime"/> seconds.</summary>
         public static void Step(float deltaTime)
         {
+            var outer = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(MainThreadContext.Current);
+            try { StepFrame(deltaTime); }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(outer); }
+        }
+
+        static void StepFrame(float deltaTime)
+        {
             Time.BeginFrame(deltaTime);
             SceneManager.ProcessPending();
+            Networking.UnityWebRequest.CompleteFinished();
             RunStarts();
             while (Time.fixedTimeD + Time.fixedDeltaTime <= Time.timeD + 1e-6)
             {
@@ -53,6 +62,7 @@ namespace UnityEngine
             }
             foreach (var mb in Running()) Send(mb, "Update");
             RunCoroutines(Phase.Update);
+            MainThreadContext.Current.Run();
             RunInvokes();
             foreach (var mb in Running()) Send(mb, "LateUpdate");
             RunCoroutines(Phase.EndOfFrame);
@@ -76,10 +86,14 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.Reset();
             Application.quitRequested = false;
+            Application.targetFrameRate = -1;
+            MainThreadContext.Reset();
             Physics.gravity = new Vector3(0f, -9.81f, 0f);
             Physics2D.gravity = new Vector2(0f, -9.81f);
             InputSystem.InputSystem.Reset();
             Resources.Reset();
+            Screen.Reset(); QualitySettings.Reset(); Cursor.Reset(); Shader.Reset();
+            AudioListener.pause = false;
             PlayerPrefs.Reload();
         }
 

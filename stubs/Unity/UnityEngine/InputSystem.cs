@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.InputSystem.Controls;
 using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
@@ -18,6 +19,9 @@ namespace UnityEngine.InputSystem
         {
             var device = (TDevice)Activator.CreateInstance(typeof(TDevice), true);
             device.displayName = name ?? typeof(TDevice).Name;
+            // Unity makes device names unique with a number: "Gamepad", "Gamepad1" ...; control paths start with it.
+            device.name = device.displayName;
+            for (int i = 1; devices.Any(d => d.name == device.name); i++) device.name = device.displayName + i;
             devices.Add(device);
             device.OnAdded();
             onDeviceChange?.Invoke(device, InputDeviceChange.Added);
@@ -31,11 +35,13 @@ namespace UnityEngine.InputSystem
             onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
         }
 
-        // For EngineLoop.Reset: unplugs every device without raising events.
+        // For EngineLoop.Reset: unplugs every device without raising events, and clears the legacy Input's state and Cinemachine's input hook.
         internal static void Reset()
         {
             foreach (var device in devices.ToList()) device.OnRemoved();
             devices.Clear();
+            Input.Reset();
+            Cinemachine.CinemachineCore.Reset();
         }
     }
 
@@ -43,16 +49,98 @@ namespace UnityEngine.InputSystem
 
     public class InputDevice
     {
+        InputControl[] controls = Array.Empty<InputControl>();
+
         public string displayName { get; internal set; }
+        internal string name;
+
+        public ReadOnlyArray<InputControl> allControls => new ReadOnlyArray<InputControl>(controls);
+
+        // A control by its path below the device ("space", "leftButton", "dpad/up"), case-insensitive as in Unity.
+        public InputControl this[string path] =>
+            controls.FirstOrDefault(c => string.Equals(c.name, path, StringComparison.OrdinalIgnoreCase))
+            ?? throw new KeyNotFoundException($"Cannot find control '{path}' as child of '{name}'");
+
+        internal TControl[] AddControls<TControl>(params string[] names) where TControl : InputControl
+        {
+            var added = names.Select(n => (TControl)Activator.CreateInstance(typeof(TControl), true)).ToArray();
+            for (int i = 0; i < added.Length; i++) { added[i].name = names[i]; added[i].device = this; }
+            controls = controls.Concat(added).ToArray();
+            return added;
+        }
 
         internal virtual void OnAdded() { }
         internal virtual void OnRemoved() { }
+        internal virtual void OnButtonChanged() { }
     }
 
-    // The last gamepad or joystick added is current; removing it leaves none current, as in Unity.
+    // A control of a device; the stand-in's controls other than buttons hold no value.
+    public class InputControl
+    {
+        internal string name;
+        internal InputDevice device;
+
+        internal InputControl() { }
+
+        public string path => "/" + device.name + "/" + name;
+    }
+
+    // The last device of a kind added is current; removing it leaves none current, as in Unity.
+    public class Keyboard : InputDevice
+    {
+        public static Keyboard current { get; private set; }
+
+        readonly KeyControl[] keys;
+
+        public AnyKeyControl anyKey { get; }
+        public ReadOnlyArray<KeyControl> allKeys => new ReadOnlyArray<KeyControl>(keys);
+
+        internal Keyboard()
+        {
+            anyKey = AddControls<AnyKeyControl>("anyKey")[0];
+            keys = AddControls<KeyControl>(new[] { "space", "enter", "tab", "backquote", "quote", "semicolon", "comma", "period",
+                    "slash", "backslash", "leftBracket", "rightBracket", "minus", "equals" }
+                .Concat(Enumerable.Range('a', 26).Select(c => ((char)c).ToString()))
+                .Concat(new[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0", "leftShift", "rightShift", "leftAlt", "rightAlt",
+                    "leftCtrl", "rightCtrl", "leftMeta", "rightMeta", "contextMenu", "escape", "leftArrow", "rightArrow", "upArrow",
+                    "downArrow", "backspace", "pageDown", "pageUp", "home", "end", "insert", "delete", "capsLock", "numLock",
+                    "printScreen", "scrollLock", "pause", "numpadEnter", "numpadDivide", "numpadMultiply", "numpadPlus",
+                    "numpadMinus", "numpadPeriod", "numpadEquals" })
+                .Concat(Enumerable.Range(0, 10).Select(i => "numpad" + i))
+                .Concat(Enumerable.Range(1, 12).Select(i => "f" + i)).ToArray());
+        }
+
+        // anyKey is pressed while any key is held.
+        internal override void OnButtonChanged() => anyKey.Set(keys.Any(k => k.held) ? 1f : 0f);
+
+        internal override void OnAdded() => current = this;
+        internal override void OnRemoved() { if (current == this) current = null; }
+    }
+
+    public class Mouse : InputDevice
+    {
+        public static Mouse current { get; private set; }
+
+        internal Mouse()
+        {
+            AddControls<InputControl>("position", "delta", "scroll");
+            AddControls<ButtonControl>("leftButton", "rightButton", "middleButton", "forwardButton", "backButton");
+        }
+
+        internal override void OnAdded() => current = this;
+        internal override void OnRemoved() { if (current == this) current = null; }
+    }
+
     public class Gamepad : InputDevice
     {
         public static Gamepad current { get; private set; }
+
+        internal Gamepad()
+        {
+            AddControls<InputControl>("dpad", "leftStick", "rightStick");
+            AddControls<ButtonControl>("dpad/up", "dpad/down", "dpad/left", "dpad/right", "buttonSouth", "buttonEast", "buttonWest",
+                "buttonNorth", "leftShoulder", "rightShoulder", "leftTrigger", "rightTrigger", "start", "select", "leftStickPress", "rightStickPress");
+        }
 
         internal override void OnAdded() => current = this;
         internal override void OnRemoved() { if (current == this) current = null; }
@@ -61,6 +149,12 @@ namespace UnityEngine.InputSystem
     public class Joystick : InputDevice
     {
         public static Joystick current { get; private set; }
+
+        internal Joystick()
+        {
+            AddControls<InputControl>("stick");
+            AddControls<ButtonControl>("trigger");
+        }
 
         internal override void OnAdded() => current = this;
         internal override void OnRemoved() { if (current == this) current = null; }
@@ -233,8 +327,42 @@ namespace UnityEngine.InputSystem
 
 namespace UnityEngine.InputSystem.Controls
 {
-    // Only here for the files' using directive: the stand-in's actions hold their own state, not device controls.
-    public class ButtonControl { }
+    // A press set between frames shows from the next frame that EngineLoop.Step runs; wasPressedThisFrame is true in that frame.
+    // Device controls do not drive the stand-in's actions, which hold their own state.
+    public class ButtonControl : InputControl
+    {
+        const float PressPoint = 0.5f; // Unity's default press point for buttons
+        float value;
+        int pressFrame = int.MinValue;
+
+        internal ButtonControl() { }
+
+        internal bool held => value >= PressPoint;
+
+        public bool wasPressedThisFrame => pressFrame == Time.frameCount;
+
+        // --- The stand-in's own API (not Unity's): the host or a test presses and releases the control, as the device would. ---
+        public void Press() => Set(1f);
+        public void Release() => Set(0f);
+
+        internal void Set(float newValue)
+        {
+            bool wasHeld = held;
+            value = newValue;
+            if (!wasHeld && held) pressFrame = Time.frameCount + 1;
+            if (wasHeld != held && !(this is AnyKeyControl)) device.OnButtonChanged();
+        }
+    }
+
+    public class KeyControl : ButtonControl
+    {
+        internal KeyControl() { }
+    }
+
+    public class AnyKeyControl : ButtonControl
+    {
+        internal AnyKeyControl() { }
+    }
 }
 
 namespace UnityEngine.InputSystem.Utilities

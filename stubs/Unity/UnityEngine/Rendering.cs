@@ -28,11 +28,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
     public class RenderTexture : Texture
     {
         public int depth { get; set; }
@@ -40,7 +35,12 @@ namespace UnityEngine
     }
 
     public class Material : Object { }
-    public class Light : Behaviour { }
+    public class Light : Behaviour
+    {
+        [SerializeField] internal float m_Range = 10f;
+
+        public float range { get => m_Range; set => m_Range = value; }
+    }
 
     public sealed class Sprite : Object
     {

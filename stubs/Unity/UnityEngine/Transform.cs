@@ -106,7 +106,37 @@ namespace UnityEngine
         }
     }
 
+    // No layout system: the rect is worked out from sizeDelta, the anchors and the pivot, and the parent's rect when the
+    // parent is a RectTransform (else the parent's size is zero), so rect.size == sizeDelta when the anchors coincide.
     public class RectTransform : Transform
     {
+        public enum Axis { Horizontal = 0, Vertical = 1 }
+
+        [SerializeField] internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
+        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
+
+        Vector2 ParentSize => parent is RectTransform p ? p.rect.size : Vector2.zero;
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = m_SizeDelta + Vector2.Scale(m_AnchorMax - m_AnchorMin, ParentSize);
+                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            m_SizeDelta[i] = size - ParentSize[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
+        }
     }
 }

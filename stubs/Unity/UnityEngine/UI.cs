@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): UI components keep their state and raise their events; nothing is drawn.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -50,7 +51,7 @@ namespace UnityEngine.UI
     }
 
     // Selection state only: the colour or sprite transitions that Unity draws from it are not kept.
-    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         [SerializeField] internal bool m_Interactable = true;
         internal bool isPointerInside;
@@ -60,7 +61,9 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerEnter(PointerEventData eventData) => isPointerInside = true;
         public virtual void OnPointerExit(PointerEventData eventData) => isPointerInside = false;
-        public virtual void OnDeselect(BaseEventData eventData) { } // no selection is tracked: the EventSystem's selected object is the selection
+        // The EventSystem's selected object is the selection; these are where Unity would draw the transition.
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
     public class Slider : Selectable
@@ -99,7 +102,7 @@ namespace UnityEngine.UI
         public AspectMode aspectMode { get => m_AspectMode; set => m_AspectMode = value; }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -107,6 +110,47 @@ namespace UnityEngine.UI
         [SerializeField] internal ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+        // A left click on an active, interactable button raises onClick.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] internal bool m_IsOn;
+        [SerializeField] public ToggleEvent onValueChanged = new ToggleEvent();
+
+        // onValueChanged is raised only when the state changes.
+        public bool isOn
+        {
+            get => m_IsOn;
+            set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+        }
+
+        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
+
+        // A left click on an active, interactable toggle flips it.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] internal string m_Text = "";
+        [SerializeField] internal int m_FontSize = 14;
+
+        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
     }
 }
 
@@ -123,4 +167,51 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
+
+    // Keeps its options and the chosen index; the list and the caption are not drawn.
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField] internal string m_Text;
+            [SerializeField] internal Sprite m_Image;
+
+            public OptionData() { }
+            public OptionData(string text) { m_Text = text; }
+
+            public string text { get => m_Text; set => m_Text = value; }
+            public Sprite image { get => m_Image; set => m_Image = value; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField] internal List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] internal int m_Value;
+        [SerializeField] internal DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public List<OptionData> options { get => m_Options; set => m_Options = value; }
+        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
+        // The value is kept within the options' indices; onValueChanged is raised only when the kept value changes.
+        public int value
+        {
+            get => m_Value;
+            set
+            {
+                if (m_Options.Count == 0) return;
+                int newValue = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                if (m_Value == newValue) return;
+                m_Value = newValue;
+                m_OnValueChanged.Invoke(newValue);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.UIElements
+{
+    // The UI Toolkit is not stood in for: the namespace exists for the files that import it.
+    public class VisualElement { }
 }

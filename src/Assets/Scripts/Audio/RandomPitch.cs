@@ -71,6 +71,9 @@ public class RandomPitch : MonoBehaviour
         if (UseSoundSystem)
         {
             current = AudioManagement.GetRandomSoundElement();
+            current.clip = Audio.clip;
+            current.pitch = Audio.pitch;
+            current.volume = Audio.volume;
             current.Play();
         }
         else

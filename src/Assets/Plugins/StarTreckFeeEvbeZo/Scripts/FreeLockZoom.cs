@@ -61,6 +61,7 @@ namespace EvbeZo.StarTrek
             if (freelook.m_Orbits != null)
             {
                 currentScale = Mathf.Clamp01(currentScale - (difference *0.001f));
+                targetScale = currentScale;
                 float scale = Mathf.Lerp(minScale, maxScale, currentScale);
                 for (int i = 0; i < freelook.m_Orbits.Length; i++)
                 {

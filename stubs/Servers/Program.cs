@@ -1,0 +1,78 @@
+// Loopback stand-in for the web services the game calls (not their code), for the host and the tests; nothing here
+// leaves this machine. So far: the Google Drive API v3 as GoogleImageDownloadService calls it, serving the image files
+// under drive/<folderId>/ (small blank placeholders: the real folder's art is not had here). The API key is not
+// checked (a stand-in). Run: dotnet run --project stubs/Servers [-- --port N] (default 5080); it prints one line when
+// ready and stops on Ctrl+C. Point the game at it with UNITY_HOST_MAP="www.googleapis.com=127.0.0.1:5080"
+// (see stubs/Unity/UnityEngine/Networking.cs).
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+int port = 5080;
+for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--port") port = int.Parse(args[i + 1]);
+
+var builder = WebApplication.CreateSlimBuilder();
+builder.Logging.ClearProviders();
+builder.WebHost.ConfigureKestrel(kestrel => kestrel.Listen(IPAddress.Loopback, port));
+var app = builder.Build();
+
+// ---- Routes: every service of the stand-in is routed here. ----
+// Google Drive API v3 (www.googleapis.com)
+app.MapGet("/drive/v3/files", (string q) => Drive.List(q));
+app.MapGet("/drive/v3/files/{id}", (string id, string alt) => Drive.Get(id, alt));
+
+app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine($"Servers stand-in listening on http://127.0.0.1:{port}/ (Google Drive API v3)"));
+app.Run();
+
+// Folders are the directories under drive/, named by their folder id; a file's id is derived from its folder and name.
+static class Drive
+{
+    static readonly string root = Path.Combine(AppContext.BaseDirectory, "drive");
+
+    record DriveFile(string id, string name, string mimeType, string path);
+
+    static DriveFile[] Files(string folder) => Directory.GetFiles(Path.Combine(root, folder)).OrderBy(p => p, StringComparer.Ordinal)
+        .Select(p => new DriveFile(Id(folder, Path.GetFileName(p)), Path.GetFileName(p), MimeType(p), p)).ToArray();
+
+    static string Id(string folder, string name) => Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(folder + "/" + name)))[..24];
+
+    static string MimeType(string path) => Path.GetExtension(path).ToLowerInvariant() switch
+    {
+        ".png" => "image/png",
+        ".jpg" or ".jpeg" => "image/jpeg",
+        ".gif" => "image/gif",
+        ".txt" => "text/plain",
+        _ => "application/octet-stream",
+    };
+
+    static bool IsFolder(string id) => Directory.Exists(root) && Directory.GetDirectories(root).Any(d => Path.GetFileName(d) == id);
+
+    static IResult NotFound(string id) => Results.Json(new { error = new { code = 404, message = $"File not found: {id}." } }, statusCode: 404);
+
+    // q is "'<folderId>' in parents"; the fields asked for are always id, name and mimeType here.
+    public static IResult List(string q)
+    {
+        var match = Regex.Match(q ?? "", @"^\s*'([^']+)'\s+in\s+parents\s*$");
+        if (!match.Success) return Results.Json(new { error = new { code = 400, message = $"Invalid Value: q={q}" } }, statusCode: 400);
+        string folder = match.Groups[1].Value;
+        if (!IsFolder(folder)) return NotFound(folder);
+        return Results.Json(new { files = Files(folder).Select(f => new { f.id, f.name, f.mimeType }) });
+    }
+
+    // alt=media: the file's bytes; otherwise its metadata.
+    public static IResult Get(string id, string alt)
+    {
+        var file = (Directory.Exists(root) ? Directory.GetDirectories(root) : []).SelectMany(d => Files(Path.GetFileName(d))).FirstOrDefault(f => f.id == id);
+        if (file == null) return NotFound(id);
+        return alt == "media" ? Results.File(File.ReadAllBytes(file.path), file.mimeType) : Results.Json(new { file.id, file.name, file.mimeType });
+    }
+}
