@@ -49,11 +49,9 @@ namespace UnityEngine
         readonly List<(string path, Type type, string property, AnimationCurve curve)> curves = new List<(string, Type, string, AnimationCurve)>();
 
         public bool legacy { get; set; }
-        public float frameRate { get; set; } = 60f;
         public float length => curves.Count == 0 ? 0f : curves.Max(c => c.curve.length == 0 ? 0f : c.curve.keys[c.curve.length - 1].time);
 
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) => curves.Add((relativePath, type, propertyName, curve));
-        public void ClearCurves() => curves.Clear();
 
         // A property is named as the serialized field ("m_LocalScale.x") or the member ("localScale.x", "alpha").
         public void SampleAnimation(GameObject go, float time)

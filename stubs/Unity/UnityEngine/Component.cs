@@ -48,10 +48,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, enabledCalled;
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");

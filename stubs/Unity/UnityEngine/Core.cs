@@ -14,14 +14,12 @@ namespace UnityEngine
 
         public static float time => (float)(inFixedStep ? fixedTimeD : timeD);
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-        public static float unscaledTime => (float)unscaledTimeD;
         public static float unscaledDeltaTime => inFixedStep ? fixedDeltaTime : unscaledFrameDelta;
         public static float fixedTime => (float)fixedTimeD;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)unscaledTimeD;
-        public static bool inFixedTimeStep => inFixedStep;
 
         internal static void BeginFrame(float delta)
         {
@@ -52,13 +50,10 @@ namespace UnityEngine
     {
         public static void Log(object message) => Write(LogType.Log, message);
         public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => LogException(exception, null);
 
         public static void LogException(Exception exception, Object context) =>
@@ -89,7 +84,6 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
-        public static string dataPath => AppContext.BaseDirectory;
 
         public static string persistentDataPath
         {

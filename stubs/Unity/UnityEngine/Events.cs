@@ -16,7 +16,6 @@ namespace UnityEngine.Events
 
         internal void CopyListeners(UnityEventBase other) => listeners.AddRange(other.listeners);
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => listeners.Count;
     }
 
     [Serializable]

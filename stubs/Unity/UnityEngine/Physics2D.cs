@@ -25,7 +25,6 @@ namespace UnityEngine
         public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-4f); }
         public float drag { get => m_LinearDrag; set => m_LinearDrag = Mathf.Max(value, 0f); }
         public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = Mathf.Max(value, 0f); }
-        public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 

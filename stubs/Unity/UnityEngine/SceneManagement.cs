@@ -20,7 +20,6 @@ namespace UnityEngine.SceneManagement
         public int handle => data?.handle ?? 0;
         public bool isLoaded => data != null && data.isLoaded;
         public bool IsValid() => data != null;
-        public int rootCount => GetRootGameObjects().Length;
 
         public GameObject[] GetRootGameObjects()
         {
@@ -72,10 +71,7 @@ namespace UnityEngine.SceneManagement
             loading = null;
         }
 
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => buildSettings.Count;
         public static Scene GetActiveScene() => new Scene(active);
-        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
 
@@ -87,8 +83,6 @@ namespace UnityEngine.SceneManagement
             activeSceneChanged?.Invoke(previous, scene);
             return true;
         }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.sceneData = scene.data;
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode);

@@ -14,17 +14,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new byte[width * height * 4]; }
 
         // Out-of-range coordinates repeat, as with Unity's default wrap mode (Repeat).
-        public Color GetPixel(int x, int y)
-        {
-            int i = Index(x, y);
-            return new Color(pixels[i] / 255f, pixels[i + 1] / 255f, pixels[i + 2] / 255f, pixels[i + 3] / 255f);
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            int i = Index(x, y);
-            for (int c = 0; c < 4; c++) pixels[i + c] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color[c]) * 255f);
-        }
 
         // Uploads to the GPU in Unity; the stand-in's pixels are already where they are read.
         public void Apply() { }

@@ -88,10 +88,8 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         public bool IsChildOf(Transform parent) => this == parent || parentField != null && parentField.IsChildOf(parent);
-        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
         public void SetAsLastSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Add(this); }
 
         public Transform Find(string path)

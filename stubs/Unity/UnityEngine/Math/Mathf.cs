@@ -6,8 +6,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
         public const float Epsilon = float.Epsilon;
@@ -15,7 +13,6 @@ namespace UnityEngine
         public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f);
         public static float Tan(float f) => MathF.Tan(f);
-        public static float Asin(float f) => MathF.Asin(f);
         public static float Acos(float f) => MathF.Acos(f);
         public static float Atan(float f) => MathF.Atan(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
@@ -58,15 +55,10 @@ namespace UnityEngine
         }
 
         public static float Pow(float f, float p) => MathF.Pow(f, p);
-        public static float Exp(float power) => MathF.Exp(power);
         public static float Log(float f) => MathF.Log(f);
         public static float Log(float f, float p) => MathF.Log(f, p);
-        public static float Log10(float f) => MathF.Log10(f);
-        public static float Ceil(float f) => MathF.Ceiling(f);
         public static float Floor(float f) => MathF.Floor(f);
         public static float Round(float f) => MathF.Round(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
@@ -118,102 +110,5 @@ namespace UnityEngine
 
         public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
 
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = t * t * (3f - 2f * t);
-            return from + (to - from) * t;
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            // Critically damped spring (Game Programming Gems 4, ch. 1.10).
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float originalTarget = target;
-            float maxChange = maxSpeed * smoothTime;
-            float change = Clamp(current - target, -maxChange, maxChange);
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (originalTarget - current > 0f == output > originalTarget)
-            {
-                output = originalTarget;
-                currentVelocity = 0f;
-            }
-            return output;
-        }
-
-        public static bool Approximately(float a, float b)
-            => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-
-        public static float PerlinNoise(float x, float y)
-        {
-            // 2D gradient noise: hashed unit gradients on the integer lattice, quintic fade.
-            double fx = Math.Floor(x), fy = Math.Floor(y);
-            int ix = unchecked((int)(long)fx), iy = unchecked((int)(long)fy);
-            float dx = x - (float)fx, dy = y - (float)fy;
-            float Grad(int gx, int gy, float px, float py)
-            {
-                uint h = unchecked((uint)gx * 0x8DA6B343u ^ (uint)gy * 0xD8163841u);
-                h = unchecked((h ^ (h >> 15)) * 0x2C1B3C6Du);
-                h = unchecked((h ^ (h >> 12)) * 0x297A2D39u);
-                h ^= h >> 15;
-                const float d = 0.70710678f;
-                switch (h & 7u)
-                {
-                    case 0: return px;
-                    case 1: return -px;
-                    case 2: return py;
-                    case 3: return -py;
-                    case 4: return (px + py) * d;
-                    case 5: return (px - py) * d;
-                    case 6: return (-px + py) * d;
-                    default: return (-px - py) * d;
-                }
-            }
-            float u = dx * dx * dx * (dx * (dx * 6f - 15f) + 10f);
-            float v = dy * dy * dy * (dy * (dy * 6f - 15f) + 10f);
-            float n00 = Grad(ix, iy, dx, dy);
-            float n10 = Grad(ix + 1, iy, dx - 1f, dy);
-            float n01 = Grad(ix, iy + 1, dx, dy - 1f);
-            float n11 = Grad(ix + 1, iy + 1, dx - 1f, dy - 1f);
-            float nx0 = n00 + (n10 - n00) * u;
-            float nx1 = n01 + (n11 - n01) * u;
-            float n = nx0 + (nx1 - nx0) * v; // in [-sqrt(0.5), sqrt(0.5)]
-            return Clamp01(0.5f + n * 0.70710678f);
-        }
-
-        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-
-        public static int NextPowerOfTwo(int value)
-        {
-            value--;
-            value |= value >> 1;
-            value |= value >> 2;
-            value |= value >> 4;
-            value |= value >> 8;
-            value |= value >> 16;
-            return value + 1;
-        }
-
-        public static int ClosestPowerOfTwo(int value)
-        {
-            int next = NextPowerOfTwo(value);
-            int prev = next >> 1;
-            return next - value <= value - prev ? next : prev;
-        }
     }
 }

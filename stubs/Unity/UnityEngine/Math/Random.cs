@@ -15,38 +15,5 @@ namespace UnityEngine
 
         public static int Range(int minInclusive, int maxExclusive)
             => minInclusive >= maxExclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double r = Math.Sqrt(value), a = 2.0 * Math.PI * value;
-                return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                double z = 2.0 * value - 1.0, a = 2.0 * Math.PI * value, r = Math.Sqrt(Math.Max(0.0, 1.0 - z * z));
-                return new Vector3((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)), (float)z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Cbrt(value);
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                // uniform random rotation (Shoemake)
-                double u1 = value, a = 2.0 * Math.PI * value, b = 2.0 * Math.PI * value;
-                double s1 = Math.Sqrt(1.0 - u1), s2 = Math.Sqrt(u1);
-                return new Quaternion((float)(s1 * Math.Sin(a)), (float)(s1 * Math.Cos(a)), (float)(s2 * Math.Sin(b)), (float)(s2 * Math.Cos(b)));
-            }
-        }
-
-        public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
     }
 }
