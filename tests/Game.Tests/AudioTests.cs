@@ -256,8 +256,7 @@ namespace Game.Tests
             Assert.Equal(0, PitchChangesWithin(1f));
         }
 
-        [Fact]
-        public void The_playlist_plays_one_random_track_at_a_time_with_a_pause_between_tracks()
+        RandomMusic LoadPlaylist()
         {
             RandomMusic music = null;
             LoadScene("Music", () =>
@@ -265,6 +264,13 @@ namespace Game.Tests
                 music = Add<RandomMusic>("Music");
                 for (int i = 1; i <= 3; i++) Add<AudioSource>("Track " + i, music.transform).clip = new AudioClip("track" + i, 0.5f);
             });
+            return music;
+        }
+
+        [Fact]
+        public void The_playlist_plays_one_random_track_at_a_time_with_a_pause_between_tracks()
+        {
+            var music = LoadPlaylist();
             var tracks = music.GetComponentsInChildren<AudioSource>();
 
             music.StartPlaying();
@@ -293,12 +299,7 @@ namespace Game.Tests
         [Fact]
         public void Starting_the_playlist_again_restarts_it_and_StopPlaying_silences_it_for_good()
         {
-            RandomMusic music = null;
-            LoadScene("Music", () =>
-            {
-                music = Add<RandomMusic>("Music");
-                for (int i = 1; i <= 3; i++) Add<AudioSource>("Track " + i, music.transform).clip = new AudioClip("track" + i, 0.5f);
-            });
+            var music = LoadPlaylist();
             var tracks = music.GetComponentsInChildren<AudioSource>();
 
             music.StartPlaying();

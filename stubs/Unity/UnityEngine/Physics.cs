@@ -208,18 +208,8 @@ namespace UnityEngine
             foreach (var body in objects.SelectMany(g => g.GetComponents<Rigidbody>()).ToList()) body.Step(Time.fixedDeltaTime);
 
             var colliders = objects.SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled)
-                .Select(c => (c, b: c.WorldBounds(), body: c.attachedRigidbody)).OrderBy(e => e.b.min.x).ToList();
-            var now = new List<Contact<Collider, Rigidbody>>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count && colliders[j].b.min.x <= colliders[i].b.max.x; j++)
-                {
-                    var (a, ba, ra) = colliders[i];
-                    var (b, bb, rb) = colliders[j];
-                    if (ra == rb) continue; // no body, or the same body
-                    bool trigger = a.isTrigger || b.isTrigger;
-                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
-                    if (Overlap(a, ba, b, bb)) now.Add(new Contact<Collider, Rigidbody>(a, ra, b, rb, trigger));
-                }
+                .Select(c => (c, c.WorldBounds(), c.attachedRigidbody)).ToList();
+            var now = Contact<Collider, Rigidbody>.Find(colliders, c => c.isTrigger, r => r != null && !r.isKinematic, Overlap);
             Contact<Collider, Rigidbody>.Raise(touching, now, "", (self, selfBody, other, otherBody) =>
                 new Collision(other, otherBody, (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero)));
         }
@@ -257,6 +247,25 @@ namespace UnityEngine
         }
 
         (int, int, bool) Key => (a.GetInstanceID(), b.GetInstanceID(), trigger);
+
+        // The pairs that touch now, swept along x: one side needs a body (not the same on both sides), a collision a non-kinematic one.
+        internal static List<Contact<TC, TB>> Find(List<(TC, Bounds, TB)> colliders, Func<TC, bool> isTrigger, Func<TB, bool> dynamic,
+            Func<TC, Bounds, TC, Bounds, bool> overlap)
+        {
+            colliders.Sort((x, y) => x.Item2.min.x.CompareTo(y.Item2.min.x));
+            var now = new List<Contact<TC, TB>>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count && colliders[j].Item2.min.x <= colliders[i].Item2.max.x; j++)
+                {
+                    var (a, ba, ra) = colliders[i];
+                    var (b, bb, rb) = colliders[j];
+                    if (ra == rb) continue;
+                    bool trigger = isTrigger(a) || isTrigger(b);
+                    if (!trigger && !dynamic(ra) && !dynamic(rb)) continue;
+                    if (overlap(a, ba, b, bb)) now.Add(new Contact<TC, TB>(a, ra, b, rb, trigger));
+                }
+            return now;
+        }
 
         internal static void Raise(Dictionary<(int, int, bool), Contact<TC, TB>> touching, List<Contact<TC, TB>> now, string suffix, Func<TC, TB, TC, TB, object> collision)
         {

@@ -184,18 +184,8 @@ namespace UnityEngine
             foreach (var body in objects.SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList()) body.Step(Time.fixedDeltaTime);
 
             var colliders = objects.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled)
-                .Select(c => (c, b: c.WorldBounds(), body: c.attachedRigidbody)).OrderBy(e => e.b.min.x).ToList();
-            var now = new List<Contact<Collider2D, Rigidbody2D>>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count && colliders[j].b.min.x <= colliders[i].b.max.x; j++)
-                {
-                    var (a, ba, ra) = colliders[i];
-                    var (b, bb, rb) = colliders[j];
-                    if (ra == rb) continue; // no body, or the same body
-                    bool trigger = a.isTrigger || b.isTrigger;
-                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
-                    if (Overlap(a, ba, b, bb)) now.Add(new Contact<Collider2D, Rigidbody2D>(a, ra, b, rb, trigger));
-                }
+                .Select(c => (c, c.WorldBounds(), c.attachedRigidbody)).ToList();
+            var now = Contact<Collider2D, Rigidbody2D>.Find(colliders, c => c.isTrigger, r => r != null && !r.isKinematic, Overlap);
             Contact<Collider2D, Rigidbody2D>.Raise(touching, now, "2D", (self, selfBody, other, otherBody) => new Collision2D(self, selfBody, other, otherBody));
         }
 
