@@ -31,6 +31,11 @@ public class Menus : MonoBehaviour
         disablemenues();
     }
 
+    private void OnDestroy()
+    {
+        MasterScene_Manager._onFinishedLoadingLevel -= SceneManagement__onFinishedLoadingLevel;
+    }
+
     void Initialize()
     {
         inventory = GetComponentsInChildren<Inventory>(true)[0];

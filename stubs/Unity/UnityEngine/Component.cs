@@ -11,8 +11,8 @@ namespace UnityEngine
     {
         internal GameObject gameObjectField;
 
-        public GameObject gameObject => gameObjectField;
-        public Transform transform => gameObjectField.transform;
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException(GetType().Name) : gameObjectField;
+        public Transform transform => gameObject.transform;
         public override string name { get => gameObjectField.name; set => gameObjectField.name = value; }
         public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
         public bool CompareTag(string tag) => gameObjectField.CompareTag(tag);
@@ -29,6 +29,12 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>();
         public T GetComponentInParent<T>(bool includeInactive) => gameObjectField.GetComponentInParent<T>(includeInactive);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectField.GetComponentsInParent<T>(includeInactive);
+    }
+
+    // What Unity throws when a script reaches through a reference to an object that has been destroyed.
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string type) : base($"The object of type '{type}' has been destroyed but you are still trying to access it.") { }
     }
 
     public class Behaviour : Component

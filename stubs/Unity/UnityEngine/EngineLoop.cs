@@ -224,7 +224,7 @@ namespace UnityEngine
                         if (behaviour.awoken) Send(behaviour, "OnDestroy");
                     }
                     Forget(component);
-                    component.gameObject.components.Remove(component);
+                    component.gameObjectField.components.Remove(component);
                     break;
                 default:
                     target.destroyed = true;
