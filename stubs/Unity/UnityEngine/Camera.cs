@@ -20,7 +20,7 @@ namespace UnityEngine
 
         // The first enabled camera, active in the hierarchy, whose object is tagged "MainCamera".
         public static Camera main =>
-            EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
+            EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
                 .SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled);
 
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }

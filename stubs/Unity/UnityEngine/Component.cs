@@ -14,8 +14,6 @@ namespace UnityEngine
         public GameObject gameObject => destroyed ? throw new MissingReferenceException(GetType().Name) : gameObjectField;
         public Transform transform => gameObject.transform;
         public override string name { get => gameObjectField.name; set => gameObjectField.name = value; }
-        public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
-        public bool CompareTag(string tag) => gameObjectField.CompareTag(tag);
 
         public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
@@ -68,26 +66,14 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
-            return StartCoroutine((IEnumerator)method.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineLoop.Coroutines.Where(c => c.owner == this && c.Routine == routine).ToList()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in EngineLoop.Coroutines.Where(c => c.owner == this).ToList()) c.Stop(); }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        public void Invoke(string methodName, float time)
         {
-            EngineLoop.Invokes.Add(new EngineLoop.InvokeTimer { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+            EngineLoop.Invokes.Add(new EngineLoop.InvokeTimer { owner = this, method = methodName, due = Time.time + time });
         }
 
-        public void CancelInvoke() => EngineLoop.Invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => EngineLoop.Invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => EngineLoop.Invokes.Any(i => i.owner == this);
-        public bool IsInvoking(string methodName) => EngineLoop.Invokes.Any(i => i.owner == this && i.method == methodName);
     }
 }

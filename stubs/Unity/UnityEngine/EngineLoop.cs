@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float due, repeat;
+            public float due;
         }
 
         internal static readonly List<GameObject> LiveObjects = new List<GameObject>();
@@ -125,7 +125,7 @@ namespace UnityEngine
             foreach (var timer in Invokes.ToList())
             {
                 if (timer.due > Time.time || !Invokes.Contains(timer)) continue;
-                if (timer.repeat > 0) timer.due += timer.repeat; else Invokes.Remove(timer);
+                Invokes.Remove(timer);
                 var method = FindMethod(timer.owner.GetType(), timer.method, typeof(object));
                 if (method == null) Debug.LogError($"Trying to Invoke method: {timer.owner.GetType().Name}.{timer.method} couldn't be called.");
                 else Call(timer.owner, method);

@@ -38,7 +38,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !destroyed && activeSelfField && (transformField.parent == null || transformField.parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene(transformField.root.gameObject.sceneData);
 
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -110,17 +109,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (var go in EngineLoop.LiveObjects)
-                if (go.activeInHierarchy && (name.Contains('/') ? PathOf(go).EndsWith(name.TrimStart('/')) && (!name.StartsWith("/") || PathOf(go) == name.TrimStart('/')) : go.name == name))
-                    return go;
-            return null;
-        }
+        public static GameObject Find(string name) => EngineLoop.LiveObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 
-        static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

@@ -89,7 +89,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public bool IsChildOf(Transform parent) => this == parent || parentField != null && parentField.IsChildOf(parent);
         public void SetAsLastSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Add(this); }
 
         public Transform Find(string path)
