@@ -14,6 +14,7 @@ namespace UnityEngine
         public GameObject gameObject => destroyed ? throw new MissingReferenceException(GetType().Name) : gameObjectField;
         public Transform transform => gameObject.transform;
         public override string name { get => gameObjectField.name; set => gameObjectField.name = value; }
+        public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
 
         public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
