@@ -123,6 +123,7 @@ namespace Host
             var leaveScreen = Child(panels.gameObject, "LeaveScreen", typeof(RectTransform)).AddComponent<MasterUIElement>();
             leaveScreen.Key = "LeaveScreen";
             leaveScreen.fader = leaveScreen.gameObject.AddComponent<AlphaFade>();
+            leaveScreen.fader.StartDisabled = true;
 
             var hud = Child(canvas, "HUD", typeof(RectTransform)).AddComponent<HUD>();
             hud.InfoText = Child(hud.gameObject, "Info", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
@@ -181,7 +182,9 @@ namespace Host
             audio.AudioVoiceOption = Child(audioTab, "Voice", typeof(RectTransform)).AddComponent<Slider>();
             audio.ResetAudioButton = Child(audioTab, "Reset", typeof(RectTransform)).AddComponent<Button>();
             audio.MuteMusicToggle = Child(audioTab, "MuteMusic", typeof(RectTransform)).AddComponent<Toggle>();
+            audio.MuteMusicToggle.onValueChanged.AddListener(audio.ToggleMusic);
             audio.MuteSoundToggle = Child(audioTab, "MuteSound", typeof(RectTransform)).AddComponent<Toggle>();
+            audio.MuteSoundToggle.onValueChanged.AddListener(audio.ToggleSoundPermanent);
 
             var graphicsTab = Child(menu.gameObject, "Graphics", typeof(RectTransform));
             var graphics = graphicsTab.AddComponent<SystemGraphics>();
@@ -245,8 +248,8 @@ namespace Host
         static void BuildMenus()
         {
             var canvas = new GameObject("GameMenus", typeof(RectTransform));
-            var menus = canvas.AddComponent<Menus>();
             var root = canvas.AddComponent<InventoryRoot>();
+            var menus = canvas.AddComponent<Menus>();
             root.ItemDragSlot = Child(canvas, "DragSlot", typeof(RectTransform)).transform;
             var inventory = Child(canvas, "Inventory", typeof(RectTransform)).AddComponent<Inventory>();
             inventory.SlotCollection = Child(inventory.gameObject, "Slots", typeof(RectTransform)).transform;

@@ -199,26 +199,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void With_a_cooldown_a_sound_played_every_fixed_step_plays_once_per_cooldown()
+        public void With_a_cooldown_a_sound_plays_once_per_cooldown_of_game_time()
         {
             RandomPitch hum = null;
             LoadScene("Pitch", () =>
             {
                 hum = AddRandomPitch("Hum", 0.05f);
                 hum.UseCooldown = true;
-                hum.Cooldown = 0.1f;
+                hum.Cooldown = 0.12f;
             });
 
             int plays = 0;
-            for (int step = 0; step < 50; step++)
+            for (int step = 0; step < 40; step++)
             {
-                EngineLoop.Step(Time.fixedDeltaTime);
+                EngineLoop.Run(0.05f);
                 float pitch = hum._Pitch;
                 hum._PlayPitched();
                 if (hum._Pitch != pitch) plays++;
             }
 
-            Assert.InRange(plays, 8, 10);
+            Assert.Equal(14, plays);
         }
 
         [Fact]
@@ -384,32 +384,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DisableSoundScape_silences_lerped_entries_at_once_and_EnableSoundScape_brings_them_back()
+        public void The_soundscape_volume_scales_lerped_entries_once_and_Disable_and_EnableSoundScape_fade_them_out_and_back()
         {
             SoundScape scape = null;
             AudioSource wind = null;
             LoadScene("Ambience", () =>
             {
                 scape = Add<SoundScape>("SoundScape");
+                scape.SoundScapeVolume = 0.5f;
                 wind = Add<AudioSource>("Wind", scape.transform);
                 wind.clip = new AudioClip("wind", 60f);
-                scape.soundScapeEntries.Add(new SoundScapeEntry
-                {
-                    Identifier = "Wind", AudioSource = wind, VolumeMin = 0.5f, VolumeMax = 0.5f, VolumeRandomizeChance = 1, LerpVolume = true
-                });
+                scape.soundScapeEntries.Add(new SoundScapeEntry { Identifier = "Wind", AudioSource = wind, VolumeMin = 0.8f, VolumeMax = 0.8f, LerpVolume = true });
             });
             EngineLoop.Run(5f);
-            Assert.InRange(wind.volume, 0.49f, 0.51f);
+            Assert.InRange(wind.volume, 0.39f, 0.41f);
 
             scape.DisableSoundScape();
-            EngineLoop.Run(0.1f);
-            Assert.Equal(0f, wind.volume);
-            EngineLoop.Run(1f);
-            Assert.Equal(0f, wind.volume);
+            EngineLoop.Run(5f);
+            Assert.InRange(wind.volume, 0f, 0.01f);
 
             scape.EnableSoundScape();
             EngineLoop.Run(5f);
-            Assert.InRange(wind.volume, 0.49f, 0.51f);
+            Assert.InRange(wind.volume, 0.79f, 0.81f);
         }
 
         [Fact]

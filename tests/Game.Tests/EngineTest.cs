@@ -50,6 +50,14 @@ namespace Game.Tests
             EngineLoop.Step(Frame);
         }
 
+        /// <summary>The host's start: master scene, splash, main menu, Play, first level.</summary>
+        protected static void StartInFirstLevel()
+        {
+            Host.Scenes.Register();
+            SceneManager.LoadScene(Host.Scenes.Master);
+            RunUntil(() => Sollevik.MasterScene.MasterScene_Manager._Instance && Sollevik.MasterScene.MasterScene_Manager._CurrentScene == Host.Scenes.FirstLevel);
+        }
+
         protected static void RunUntil(Func<bool> condition, float maxSeconds = 10f)
         {
             for (float t = 0; t < maxSeconds && !condition(); t += Frame) EngineLoop.Step(Frame);

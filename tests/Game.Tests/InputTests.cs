@@ -163,6 +163,7 @@ namespace Game.Tests
             Press((KeyControl)keyboard["e"]);
 
             Assert.Equal(("KEYBOARD", "E"), Shown(Bindings()[0]));
+            Assert.Equal(" [e]", input.GetInputText("Attack"));
         }
 
         [Fact]
@@ -192,6 +193,13 @@ namespace Game.Tests
             Assert.Equal("<Gamepad>/buttonSouth", EffectivePath(1));
             Assert.False(PlayerPrefs.HasKey("BINDING_Attack_1"));
             Assert.Equal(("GAMEPAD", "A"), Shown(Bindings()[1]));
+
+            // Resetting all bindings at once forgets only the stored bindings.
+            PlayerPrefs.SetFloat("Music", 30f);
+            PlayerPrefs.SetString("BINDING_Menu_1", "/Gamepad/select");
+            input.ResetBindings();
+            Assert.False(PlayerPrefs.HasKey("BINDING_Menu_1"));
+            Assert.Equal(30f, PlayerPrefs.GetFloat("Music"));
         }
 
         [Fact]

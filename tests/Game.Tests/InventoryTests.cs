@@ -83,6 +83,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void In_the_running_level_the_opened_inventory_takes_items_moves_them_and_shows_their_tooltip()
+        {
+            StartInFirstLevel();
+            EngineLoop.Run(1f);
+            Input.SetButton("Inventory", true);
+            EngineLoop.Step(Frame);
+            Input.SetButton("Inventory", false);
+            inventory = Menus.inventory;
+            Assert.True(inventory.gameObject.activeInHierarchy);
+            Gemstone ruby = Item("Ruby", "+5 power");
+
+            Assert.True(inventory.AddItem(ruby, 0));
+            Drag(inventory.GetSlot(0), inventory.GetSlot(3));
+            Assert.Same(ruby, inventory.Items[3]);
+            inventory.GetSlot(3).OnPointerEnter(pointer);
+            Assert.True(inventory.Tooltip.gameObject.activeSelf);
+            Assert.Equal("Ruby", inventory.Tooltip.transform.Find("ItemName").GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
         public void Hovering_a_filled_slot_shows_the_items_tooltip_and_leaving_hides_it()
         {
             LoadInventory();

@@ -131,7 +131,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Deleting_one_save_rewrites_the_file_and_deleting_all_leaves_none()
+        public void Deleting_one_save_rewrites_the_file_and_renumbers_the_rest_and_deleting_all_leaves_none()
         {
             SaveSystem save = null;
             LoadScene("Menu", () => save = Add<SaveSystem>("SaveSystem"));
@@ -142,7 +142,9 @@ namespace Game.Tests
             save._DeleteSaveGame(0);
             Assert.Null(SaveGame.CurrentSaveGame);
             save.Load();
-            Assert.Equal(new[] { 1 }, save.savedGames.ConvertAll(s => s.ID));
+            Assert.Equal(new[] { 0 }, save.savedGames.ConvertAll(s => s.ID));
+            save._CreateNewSave();
+            Assert.Equal(new[] { 0, 1 }, save.savedGames.ConvertAll(s => s.ID));
 
             save._DeleteAllSave();
             save.Load();

@@ -29,6 +29,7 @@ namespace Game.Tests
             var pausePanel = Object.FindObjectOfType<PauseMenu>().GetComponentInChildren<AlphaFade>(true);
             Assert.False(pausePanel.gameObject.activeSelf);
             Assert.Equal(0f, pausePanel.GetComponent<CanvasGroup>().alpha);
+            Assert.Null(GameObject.Find("LeaveScreen"));
 
             RunUntil(() => menu.gameObject.activeSelf && menu.GetComponent<CanvasGroup>().alpha >= 1f, 6f);
 
@@ -36,6 +37,15 @@ namespace Game.Tests
             Assert.InRange(hiddenAt - shownAt, splash.Duration + 0.1f + 0.45f, splash.Duration + 0.1f + 0.55f);
             Assert.False(splash.gameObject.activeSelf);
             Assert.Equal(UIScreenType.MainMenu, root.Screen);
+
+            EngineLoop.Step(Frame);
+            GameObject.Find("SettingsButton").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Step(Frame);
+            var audio = SystemMenu.Instance.audiosettings;
+            audio.MuteMusicToggle.isOn = audio.MuteSoundToggle.isOn = true;
+            audio.Mixer.GetFloat("ToggleMusic", out float music);
+            audio.Mixer.GetFloat("ToggleSound", out float sound);
+            Assert.Equal((-80f, -80f, 1), (music, sound, PlayerPrefs.GetInt("ToggleSound")));
         }
 
         [Fact]

@@ -12,9 +12,7 @@ namespace Game.Tests
         [Fact]
         public void The_players_core_fires_pooled_bullets_that_damage_the_target()
         {
-            Scenes.Register();
-            SceneManager.LoadScene(Scenes.Master);
-            RunUntil(() => MasterScene_Manager._Instance && MasterScene_Manager._CurrentScene == Scenes.FirstLevel);
+            StartInFirstLevel();
             var player = GameObject.Find("Player").GetComponent<GameobjectData>();
             var target = GameObject.Find("Target").GetComponent<GameobjectData>();
             var launcher = player.GetComponentInChildren<BulletLauncher>();
@@ -40,6 +38,9 @@ namespace Game.Tests
             RunUntil(() => !target.gameObject.activeSelf);
             Assert.Single(Object.FindObjectsOfType<StandardBullet3D>(true), b => b.name.EndsWith("(Clone)"));
             Assert.Equal(100, player.Health);
+
+            player._ForceKill();
+            Assert.False(player.gameObject.activeSelf);
         }
 
         [Fact]

@@ -75,6 +75,13 @@ namespace Game.Tests
 
             ints._RemoveWorldInformation("Score");
             Assert.Empty(WorldManager._Instance.GetWorldInformations(vault));
+
+            // The readers of the earlier load have left the world event: only the live caller sees and removes the key.
+            ChangeTo(Scenes.MainMenu);
+            keys._WriteKey("Open");
+            seen.Clear();
+            ChangeTo("Vault");
+            Assert.Equal(new[] { "existing", "state True" }, seen);
         }
 
         [Fact]

@@ -118,6 +118,7 @@ public class SaveSystem:MonoBehaviour
             return;
         }
         savedGames.RemoveAt(ID);
+        for (int i = ID; i < savedGames.Count; i++) savedGames[i].ID = i;
         SaveGame.CurrentSaveGame = null;
         BinaryFormatter bf = new BinaryFormatter();
         FileStream F_STREAM = File.Create(Application.persistentDataPath + "/" + "savedGames.swag");

@@ -127,12 +127,10 @@ public class RandomPitch : MonoBehaviour
     {
         if (UseCooldown)
         {
-            currentCooldown -= Time.fixedDeltaTime;
-
-            if (currentCooldown > 0)
+            if (currentCooldown > Time.time)
                 return false;
 
-            currentCooldown = Cooldown;
+            currentCooldown = Time.time + Cooldown;
         }
 
         if (WaitUntilFinished)

@@ -52,7 +52,7 @@ public class SoundScape : MonoBehaviour
 
                 if (Random.value <= soundScapeEntry.VolumeRandomizeChance)
                 {
-                    soundScapeEntry.TargetVolume = Random.Range(soundScapeEntry.VolumeMin, soundScapeEntry.VolumeMax) * SoundScapeVolume;
+                    soundScapeEntry.TargetVolume = Random.Range(soundScapeEntry.VolumeMin, soundScapeEntry.VolumeMax);
                 }
 
                 if (Random.value <= soundScapeEntry.PlayChance)
@@ -84,7 +84,7 @@ public class SoundScape : MonoBehaviour
 
             if (soundScapeEntry.LerpVolume)
             {
-                soundScapeEntry.AudioSource.volume = Mathf.Lerp(soundScapeEntry.AudioSource.volume, soundScapeEntry.TargetVolume, soundScapeEntry.VolumeLerpSpeed * Time.fixedDeltaTime) * SoundScapeVolume;
+                soundScapeEntry.AudioSource.volume = Mathf.Lerp(soundScapeEntry.AudioSource.volume, soundScapeEntry.TargetVolume * SoundScapeVolume, soundScapeEntry.VolumeLerpSpeed * Time.fixedDeltaTime);
             }
         }
     }

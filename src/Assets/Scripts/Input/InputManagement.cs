@@ -130,8 +130,9 @@ public class InputManagement : MonoBehaviour
         foreach (InputAction action in playerInput.actions)
         {
             action.RemoveAllBindingOverrides();
+            for (int i = 0; i < action.bindings.Count; i++)
+                PlayerPrefs.DeleteKey($"BINDING_{action.name}_{i}");
         }
-        PlayerPrefs.DeleteAll();
     }
 
     public void IsGamePadConnected()
@@ -160,7 +161,7 @@ public class InputManagement : MonoBehaviour
                     {
                     if (effectivePath.Contains("Keyboard"))
                     {
-                        int controlIndex = effectivePath.IndexOf("/");
+                        int controlIndex = effectivePath.IndexOf("/", 1);
                         returnString = controlIndex >= 0 ? effectivePath.Substring(controlIndex + 1) : effectivePath;
                     }
                 }
@@ -168,7 +169,7 @@ public class InputManagement : MonoBehaviour
                 {
                     if (effectivePath.Contains("Gamepad"))
                     {
-                        int controlIndex = effectivePath.IndexOf("/");
+                        int controlIndex = effectivePath.IndexOf("/", 1);
                         returnString = controlIndex >= 0 ? effectivePath.Substring(controlIndex + 1) : effectivePath;
                     }
                 }
@@ -176,7 +177,7 @@ public class InputManagement : MonoBehaviour
                 {
                     if (!effectivePath.Contains("Gamepad") && !effectivePath.Contains("Keyboard"))
                     {
-                        int controlIndex = effectivePath.IndexOf("/");
+                        int controlIndex = effectivePath.IndexOf("/", 1);
                         returnString = controlIndex >= 0 ? effectivePath.Substring(controlIndex + 1) : effectivePath;
                     }
                 }

@@ -14,6 +14,11 @@ namespace Sollevik.MasterScene.WorldManager
             WorldManager._onApplyWorldInformation += WorldManager__onApplyWorldInformation;
         }
 
+        private void OnDestroy()
+        {
+            WorldManager._onApplyWorldInformation -= WorldManager__onApplyWorldInformation;
+        }
+
         private void WorldManager__onApplyWorldInformation(Dictionary<string, object> Information)
         {
             bool Switch = Information.ContainsKey(RequiredKey);

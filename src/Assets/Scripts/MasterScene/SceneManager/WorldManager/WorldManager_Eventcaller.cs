@@ -22,6 +22,11 @@ namespace Sollevik.MasterScene.WorldManager
             WorldManager._onApplyWorldInformation += WorldManager__onApplyWorldInformation;
         }
 
+        private void OnDestroy()
+        {
+            WorldManager._onApplyWorldInformation -= WorldManager__onApplyWorldInformation;
+        }
+
         private void WorldManager__onApplyWorldInformation(Dictionary<string, object> Information)
         {
             bool Switch = Information.ContainsKey(RequiredKey);
