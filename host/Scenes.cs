@@ -137,6 +137,7 @@ namespace Host
             bulletManager.root = Child(bulletManager.gameObject, "Bullets");
             bulletManager.expirationroot = Child(bulletManager.gameObject, "Expirations");
             EngineLoop.RegisterResource("BulletManager", bulletManager.gameObject);
+            EngineLoop.RegisterResource("HODLGemstoneTemplates", Gemstones.BuildTemplates());
 
             var flow = new GameObject("HostFlow").AddComponent<HostFlow>();
             flow.Root = root;
@@ -320,10 +321,14 @@ namespace Host
             ship.AddComponent<ShipController>().speed = 10f;
             ship.AddComponent<Player>().MovementType = Player.MovementMode.FreeMovement;
 
-            var slots = new[] { "MainCore", "DefaultAttack", "DefenseCore", "DefaultDefense", "Spell_1", "Spell_2" }
+            var slots = new[] { "MainCore", "DefaultAttack", "DefenseCore", "DefaultDefense", "Spell_1", "Spell_2", "Gemstone" }
                 .ToDictionary(group => group, group => Child(ship, group).AddComponent<ItemSlot>());
             foreach (var slot in slots) slot.Value.Identifier = slot.Key;
             slots["MainCore"].InitialItem = core;
+            // The starter gemstone: a random gem of the templates drops into its slot.
+            var templates = HODLGemstoneTemplates.Instance;
+            slots["Gemstone"].gameObject.AddComponent<HODLGemstoneItemDrop>().Gemstones =
+                templates.Gemstones_Round.Concat(templates.Gemstones_Princess).Concat(templates.Gemstones_Trillon).ToList();
             return ship;
         }
 
@@ -336,6 +341,10 @@ namespace Host
     {
         IEnumerator Start()
         {
+            yield return null;
+            var gem = (HODLGemstone)GetComponentsInChildren<ItemSlot>().First(slot => slot.Identifier == "Gemstone").Item;
+            Debug.Log($"[host] starter gemstone: {gem.itemName} ({gem.Clarity}, {gem.Cut}, {gem.Carat}), model with "
+                + $"{GetComponentInChildren<HODLGemstoneObject>().GemManipulator.AdditionalInclusion[3].NumInclusions} inclusions");
             yield return new WaitForSeconds(1.5f);
             Debug.Log("[host] holding Attack");
             GetComponent<PlayerInput>().actions["Attack"].Press();

@@ -4,3 +4,6 @@ namespace Sollevik { }
 namespace Sollevik.Math { }
 namespace Sollevik.Utility { }
 namespace Sollevik.Core.UniqueID { }
+namespace Essentials.Crossplatform.WebRequests.HODL { }
+namespace Adobe.Substance.Input { }
+namespace UnityEngine.SocialPlatforms { }

@@ -56,6 +56,10 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => LogException(exception, null);
 
+        // Lines drawn in the scene view: nothing is drawn.
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+
         public static void LogException(Exception exception, Object context) =>
             Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace);
 
@@ -112,6 +116,11 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
+        // Every instance made in this run of the player: EngineLoop.Reset destroys them with the rest of the world.
+        internal static readonly System.Collections.Generic.List<ScriptableObject> Instances = new System.Collections.Generic.List<ScriptableObject>();
+
+        public ScriptableObject() { Instances.Add(this); }
+
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
         public static ScriptableObject CreateInstance(Type type)
@@ -156,7 +165,15 @@ namespace UnityEngine
     public class SpaceAttribute : PropertyAttribute
     {
         public readonly float height;
+        public SpaceAttribute() { height = 8f; }
         public SpaceAttribute(float height) { this.height = height; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : PropertyAttribute
+    {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

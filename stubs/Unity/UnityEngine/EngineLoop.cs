@@ -81,6 +81,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in LiveObjects.ToList()) if (go && go.transform.parent == null) DestroyNow(go);
+            foreach (var asset in ScriptableObject.Instances) asset.destroyed = true;
+            ScriptableObject.Instances.Clear();
             LiveObjects.Clear(); Behaviours.Clear(); Coroutines.Clear(); Invokes.Clear(); destroyQueue.Clear();
             deferred = 0;
             Time.Reset();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { Escape = 27 }
+    public enum KeyCode { Escape = 27, Space = 32, G = 103, P = 112 }
 
     public struct Touch
     {
@@ -59,6 +59,7 @@ namespace UnityEngine
             return current[index];
         }
 
+        public static bool GetKey(KeyCode key) => (Get(key)?.Value ?? 0f) != 0f;
         public static bool GetKeyDown(KeyCode key) => Get(key)?.Down ?? false;
         public static bool GetMouseButton(int button) => (Get(button)?.Value ?? 0f) != 0f;
         public static float GetAxis(string axisName) => Get(axisName)?.Value ?? 0f;

@@ -17,6 +17,9 @@ namespace UnityEngine
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => instanceID;
+
+        // A copy of an asset (a mesh, a material) for Instantiate.
+        internal virtual Object Duplicate() => throw new ArgumentException("The Object you want to instantiate can't be copied.");
         public override int GetHashCode() => instanceID;
         public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
         public override string ToString() => $"{name} ({GetType().FullName})";
@@ -77,6 +80,12 @@ namespace UnityEngine
                 Serialization.CopyFields(so, clone, map);
                 clone.name = so.name + "(Clone)";
                 return (T)(Object)clone;
+            }
+            if (!(original is GameObject) && !(original is Component))
+            {
+                var asset = original.Duplicate();
+                asset.name = original.name + "(Clone)";
+                return (T)asset;
             }
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var mapping = new Dictionary<object, object>();

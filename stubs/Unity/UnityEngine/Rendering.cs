@@ -18,6 +18,8 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine
 {
+    using System;
+    using System.Linq;
     using UnityEngine.Rendering;
 
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
@@ -34,7 +36,43 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
     }
 
-    public class Material : Object { }
+    // A material holds the values set on it by name; it has the properties that have been set (no shader declares any).
+    public class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, object> properties = new System.Collections.Generic.Dictionary<string, object>();
+
+        public bool HasProperty(string name) => properties.ContainsKey(name);
+        public Texture GetTexture(string name) => properties.TryGetValue(name, out var value) ? value as Texture : null;
+        public void SetTexture(string name, Texture value) => properties[name] = value;
+        public float GetFloat(string name) => properties.TryGetValue(name, out var value) && value is float f ? f : 0f;
+        public void SetFloat(string name, float value) => properties[name] = value;
+        public Color GetColor(string name) => properties.TryGetValue(name, out var value) && value is Color c ? c : default;
+        public void SetColor(string name, Color value) => properties[name] = value;
+    }
+
+    public struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+    }
+
+    // A colour gradient with its colour keys (blend mode: linear); a new gradient is white to white, as in Unity.
+    [Serializable]
+    public class Gradient
+    {
+        public GradientColorKey[] colorKeys { get; set; } = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+
+        public Color Evaluate(float time)
+        {
+            var keys = colorKeys.OrderBy(k => k.time).ToArray();
+            if (time <= keys[0].time) return keys[0].color;
+            for (int i = 1; i < keys.Length; i++)
+                if (time <= keys[i].time)
+                    return Color.Lerp(keys[i - 1].color, keys[i].color, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, time));
+            return keys[keys.Length - 1].color;
+        }
+    }
     public class Light : Behaviour
     {
         [SerializeField] internal float m_Range = 10f;
@@ -54,6 +92,16 @@ namespace UnityEngine
         [SerializeField] internal bool m_Enabled = true;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+
+        [SerializeField] internal Material[] m_Materials = new Material[0];
+
+        public Material sharedMaterial
+        {
+            get => m_Materials.Length > 0 ? m_Materials[0] : null;
+            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
+        }
+
+        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])(value ?? new Material[0]).Clone(); }
     }
 
     public class MeshRenderer : Renderer { }
@@ -68,8 +116,10 @@ namespace UnityEngine
     // Gizmos are drawn by the editor only: no-ops.
     public static class Gizmos
     {
+        public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public static class RenderSettings

@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine (not Unity's code): Plane, written from Unity's documented behaviour.
+namespace UnityEngine
+{
+    public struct Plane
+    {
+        Vector3 m_Normal;
+        float m_Distance;
+
+        /// <summary>The plane through a, b and c; its normal is the cross product of (b - a) and (c - a), normalised.</summary>
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
+            m_Distance = -Vector3.Dot(m_Normal, a);
+        }
+
+        public Vector3 normal => m_Normal;
+        public float distance => m_Distance;
+
+        /// <summary>True when the point is on the side the normal points to.</summary>
+        public bool GetSide(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance > 0f;
+    }
+}
