@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string Master = "MasterScene";
         public const string FirstLevel = "Level_01";
@@ -231,6 +231,7 @@ namespace Host
             activator.RequiredKey = "Visited";
             activator.TargetObjects = new[] { welcomeBack };
 
+            BuildLevelGenerator();
             var player = BuildPlayerShip(BuildCore());
             player.AddComponent<HostPlayerInput>();
             BuildMenus();
@@ -286,6 +287,10 @@ namespace Host
             bulletScript.Damage = 10f;
             bulletScript.Lifetime = 100f;
             bullet.GetComponent<GameobjectData>().Manaregeneration_Second = 0;
+            // Where a bullet hits the voxel terrain it carves a hole.
+            var carver = bullet.AddComponent<BulletTerrainKiller>();
+            carver.Bullet = bulletScript;
+            (carver.Power, carver.Radius) = (1f, 2f);
             var container = ScriptableObject.CreateInstance<BulletContainer>();
             container.name = "BulletContainer";
             container.OriginalBulletPrefab = bulletScript;
@@ -349,7 +354,11 @@ namespace Host
             Debug.Log("[host] holding Attack");
             GetComponent<PlayerInput>().actions["Attack"].Press();
             yield return new WaitUntil(() => !GameObject.Find("Target"));
+            var terrain = FindObjectOfType<Sollevik.VoxelGen.VoxelGenerator>();
+            int filled = Scenes.FilledVoxels(terrain);
+            yield return new WaitForSeconds(1f); // firing on at the terrain behind the target
             GetComponent<PlayerInput>().actions["Attack"].Release();
+            Debug.Log($"[host] the bullets carved the terrain behind the target: {filled} filled voxels before, {Scenes.FilledVoxels(terrain)} after");
             Debug.Log("[host] pressing Escape");
             Input.SetKey(KeyCode.Escape, true);
             yield return null;

@@ -31,6 +31,9 @@ namespace Game.Tests
             foreach (var type in typeof(Sollevik.MasterScene.MasterScene_Manager).Assembly.GetTypes())
                 foreach (var e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+            // ... and its static queues of objects to load or balance are empty.
+            ProceduralDatabase.UnloadedContent.Clear();
+            ProceduralGameBalancerTarget.RequiresBalancingQueue.Clear();
         }
 
         void Record(string text, string stackTrace, LogType type) => Log.Add((text, type));

@@ -59,6 +59,7 @@ namespace UnityEngine
         // Lines drawn in the scene view: nothing is drawn.
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
         public static void LogException(Exception exception, Object context) =>
             Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace);

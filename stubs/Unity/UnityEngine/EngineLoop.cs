@@ -37,6 +37,18 @@ namespace UnityEngine
         /// <summary>Makes <paramref name="asset"/> (a prefab, say) what Resources.Load(<paramref name="path"/>) returns.</summary>
         public static void RegisterResource(string path, Object asset) => Resources.Registered[path] = asset;
 
+        /// <summary>
+        /// A root for prefab assets (the editor's asset database is the host's part): inactive, so that its objects do not run,
+        /// and in no scene, as a prefab asset is (their scene is not valid, and scene loads leave them); Reset destroys it.
+        /// </summary>
+        public static GameObject CreatePrefabRoot(string name)
+        {
+            var root = new GameObject(name);
+            root.SetActive(false);
+            root.sceneData = null;
+            return root;
+        }
+
         /// <summary>Runs one frame of <paramref name="deltaTime"/> seconds.</summary>
         public static void Step(float deltaTime)
         {

@@ -18,6 +18,7 @@ namespace UnityEngine
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public Vector2[] uv { get => (Vector2[])m_UV.Clone(); set => m_UV = (Vector2[])(value ?? new Vector2[0]).Clone(); }
         public int vertexCount => m_Vertices.Length;
+        public Rendering.IndexFormat indexFormat { get; set; }
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
 
         /// <summary>The triangles of every submesh, one after another; setting them makes the mesh one submesh.</summary>
@@ -69,6 +70,11 @@ namespace UnityEngine
             m_SubMeshes = new List<int[]> { new int[0] };
             m_Bounds = default;
         }
+
+        // Reordering for the GPU's caches: nothing is drawn here, so the data stays as it is.
+        public void Optimize() { }
+        public void OptimizeIndexBuffers() { }
+        public void OptimizeReorderVertexBuffer() { }
 
         public void RecalculateBounds()
         {

@@ -26,6 +26,7 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system) { this.system = system; }
 
             public bool loop { get => system.m_Looping; set => system.m_Looping = value; }
+            public float duration { get => system.m_Duration; set => system.m_Duration = value; }
         }
 
         public struct EmissionModule
@@ -35,6 +36,8 @@ namespace UnityEngine
 
             public MinMaxCurve rateOverTime { get => system.m_RateOverTime; set => system.m_RateOverTime = value; }
             public int burstCount { get => system.m_BurstCount; set => system.m_BurstCount = Math.Max(0, value); }
+            // The rate is a constant here, so its multiplier is that constant.
+            public float rateOverTimeMultiplier { get => system.m_RateOverTime.constantMax; set => system.m_RateOverTime.constantMax = value; }
         }
 
         const float ParticleLifetime = 5f;

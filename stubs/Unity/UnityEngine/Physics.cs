@@ -27,6 +27,7 @@ namespace UnityEngine
         public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = Mathf.Max(value, 0f); }
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
         // Both moves take effect in the next fixed step (a dynamic body is placed there, as by setting position).
@@ -47,6 +48,8 @@ namespace UnityEngine
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
 
+        static Vector3 Frozen(Vector3 v, int axes) => new Vector3((axes & 1) != 0 ? 0f : v.x, (axes & 2) != 0 ? 0f : v.y, (axes & 4) != 0 ? 0f : v.z);
+
         internal void Step(float dt)
         {
             if (moving) transform.position = movePosition;
@@ -57,6 +60,9 @@ namespace UnityEngine
             if (m_IsKinematic) return;
             velocity = (velocity + dv + (a + (m_UseGravity ? Physics.gravity : Vector3.zero)) * dt) * Mathf.Clamp01(1f - m_Drag * dt);
             angularVelocity = Vector3.ClampMagnitude(angularVelocity * Mathf.Clamp01(1f - m_AngularDrag * dt), MaxAngularVelocity);
+            // Frozen axes keep no motion.
+            velocity = Frozen(velocity, (int)constraints >> 1);
+            angularVelocity = Frozen(angularVelocity, (int)constraints >> 4);
             if (velocity != Vector3.zero) transform.position += velocity * dt;
             float turn = angularVelocity.magnitude;
             if (turn > 0f) transform.rotation = Quaternion.AngleAxis(turn * dt * Mathf.Rad2Deg, angularVelocity / turn) * transform.rotation;
@@ -191,6 +197,41 @@ namespace UnityEngine
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
     }
 
+    [Flags]
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
+        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+
+    // A set of layers by bit, as the inspector's layer mask field holds it.
+    [Serializable]
+    public struct LayerMask
+    {
+        [SerializeField] int m_Mask;
+
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+    }
+
+    public struct Ray
+    {
+        Vector3 m_Origin, m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+
+        public Vector3 origin => m_Origin;
+        public Vector3 direction => m_Direction;
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
     public static class Physics
     {
         static readonly Dictionary<(int, int, bool), Contact<Collider, Rigidbody>> touching = new Dictionary<(int, int, bool), Contact<Collider, Rigidbody>>();
@@ -200,6 +241,65 @@ namespace UnityEngine
         static Physics() => EngineLoop.FixedStep += Simulate;
 
         internal static void Hook() { }
+
+        // The enabled colliders of active objects on the mask's layers; triggers count, as with Unity's default settings.
+        static IEnumerable<Collider> Queried(int layerMask) => EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+            .SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+
+        /// <summary>The nearest collider the ray enters within maxDistance: spheres by their radius, other shapes by their world box.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            float nearest = maxDistance;
+            foreach (var collider in Queried(layerMask))
+            {
+                if (!Intersect(ray, collider, out float distance, out Vector3 normal) || distance > nearest) continue;
+                nearest = distance;
+                hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = collider };
+            }
+            return hitInfo.collider != null;
+        }
+
+        static bool Intersect(Ray ray, Collider collider, out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            if (collider is SphereCollider sphere)
+            {
+                Vector3 toCenter = sphere.WorldCenter - ray.origin;
+                float along = Vector3.Dot(toCenter, ray.direction), r = sphere.WorldRadius;
+                float d2 = toCenter.sqrMagnitude - along * along;
+                if (d2 > r * r) return false;
+                distance = along - Mathf.Sqrt(r * r - d2);
+                if (distance < 0f) return false;
+                normal = (ray.GetPoint(distance) - sphere.WorldCenter).normalized;
+                return true;
+            }
+            // Slabs of the world box: the ray enters at the largest entry distance, through that axis' face.
+            Bounds b = collider.WorldBounds();
+            float enter = 0f, exit = float.MaxValue;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = ray.origin[axis], d = ray.direction[axis], lo = b.min[axis], hi = b.max[axis];
+                if (Mathf.Abs(d) < 1e-8f) { if (o < lo || o > hi) return false; continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > enter) { enter = t1; normal = Vector3.zero; normal[axis] = d > 0 ? -1f : 1f; }
+                exit = Mathf.Min(exit, t2);
+                if (enter > exit) return false;
+            }
+            if (normal == Vector3.zero) return false; // the ray starts inside
+            distance = enter;
+            return true;
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
+            Queried(layerMask).Where(c => c is SphereCollider s
+                ? (s.WorldCenter - position).sqrMagnitude <= (s.WorldRadius + radius) * (s.WorldRadius + radius)
+                : c.WorldBounds().SqrDistance(position) <= radius * radius).ToArray();
 
         static void Simulate()
         {

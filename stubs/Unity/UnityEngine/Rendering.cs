@@ -3,6 +3,7 @@ namespace UnityEngine.Rendering
 {
     public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
     public enum DefaultReflectionMode { Skybox = 0, Custom = 1 }
+    public enum IndexFormat { UInt16 = 0, UInt32 = 1 }
 
     public struct SphericalHarmonicsL2
     {
@@ -78,6 +79,13 @@ namespace UnityEngine
         [SerializeField] internal float m_Range = 10f;
 
         public float range { get => m_Range; set => m_Range = value; }
+        public float intensity { get; set; } = 1f;
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class ReflectionProbe : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
     }
 
     public sealed class Sprite : Object
@@ -111,6 +119,7 @@ namespace UnityEngine
         [SerializeField] internal Sprite m_Sprite;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Color color { get; set; } = Color.white;
     }
 
     // Gizmos are drawn by the editor only: no-ops.

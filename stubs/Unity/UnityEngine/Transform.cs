@@ -75,6 +75,17 @@ namespace UnityEngine
 
         public Matrix4x4 localToWorldMatrix => parentField == null ? Matrix4x4.TRS(localPosition, localRotation, localScale) : parentField.localToWorldMatrix * Matrix4x4.TRS(localPosition, localRotation, localScale);
 
+        // The inverse of localToWorldMatrix, read off the inverse transform of the origin and the three axes.
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Vector3 o = InverseTransformPoint(Vector3.zero), x = InverseTransformPoint(Vector3.right) - o,
+                    y = InverseTransformPoint(Vector3.up) - o, z = InverseTransformPoint(Vector3.forward) - o;
+                return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = o.x, m13 = o.y, m23 = o.z, m33 = 1f };
+            }
+        }
+
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);

@@ -26,7 +26,7 @@ namespace PritaRel.Basics
 
         IEnumerator Generate()
         {
-            currentseed = Seed.GetHashCode();
+            currentseed = Seed.GetStableHashCode();
             Random.InitState(currentseed);
 
             IsGenerating = true;
@@ -100,7 +100,7 @@ namespace PritaRel.Basics
 
         public void InstantGenerateLevel()
         {
-            currentseed = Seed.GetHashCode();
+            currentseed = Seed.GetStableHashCode();
             Random.InitState(currentseed);
 
             var childs = transform.childCount;
@@ -119,7 +119,7 @@ namespace PritaRel.Basics
 
         public void CleanUp()
         {
-            currentseed = Seed.GetHashCode();
+            currentseed = Seed.GetStableHashCode();
             Random.InitState(currentseed);
 
             var childs = transform.childCount;

@@ -13,7 +13,7 @@ public class ProceduralObject : MonoBehaviour
     {
         //Lock state
         Random.State state = Random.state;
-        Random.InitState(Seed.GetHashCode());
+        Random.InitState(Seed.GetStableHashCode());
 
         for (int n = 0; n < GenerateSequences.Count; n++)
         {

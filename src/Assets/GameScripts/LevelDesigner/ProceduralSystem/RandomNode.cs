@@ -1,11 +1,5 @@
 using UnityEngine;
 using Sollevik.Core.SollevikAttributes;
-interface IObjectRandomizer
-{
-    public void Apply();
-
-    public void CleanUp();
-}
 public class RandomNode : MonoBehaviour, IObjectRandomizer
 {
     public bool IncludeInactive;

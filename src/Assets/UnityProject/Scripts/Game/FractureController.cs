@@ -34,7 +34,6 @@ public class FractureController : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        frakturer.fragmentRoot.SetActive(false);
         MeshPieceAttachment[] attach = GetComponents<MeshPieceAttachment>();
         MeshFilter[] meshfilters = frakturer.fragmentRoot.GetComponentsInChildren<MeshFilter>();
         for (int i = 0; i < meshfilters.Length; i++)
@@ -45,6 +44,7 @@ public class FractureController : MonoBehaviour
                 attach[j].Effect(meshfilters[i].gameObject);
             }
         }
+        frakturer.fragmentRoot.SetActive(false);
     }
 
     public void Activate()

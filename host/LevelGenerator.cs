@@ -1,0 +1,157 @@
+// The host's part of the first level's generated content: the level generator and its elements as the level's scene holds
+// them (Unity would read them from the scene file and the prefabs). The templates (prefabs) sit under an inactive root.
+using System.Collections.Generic;
+using System.Linq;
+using PritaRel.Basics;
+using Sollevik.Metaball;
+using Sollevik.Utility;
+using Sollevik.VoxelGen;
+using Sollevik.VoxelGen.Modify;
+using Sollevik.VoxelGen.Visualisation;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        /// <summary>The terrain block: metaballs converted into voxels, in front of which the target floats.</summary>
+        public static readonly Vector3 TerrainOrigin = new Vector3(16, -4, -8);
+
+        static T Template<T>(GameObject templates, string name, params System.Type[] components) where T : Component =>
+            Child(templates, name, components).AddComponent<T>();
+
+        static void BuildLevelGenerator()
+        {
+            new GameObject("ModifierEngine").AddComponent<ModifierEngine>();
+            var manifest = ScriptableObject.CreateInstance<ProceduralGameBalancerManifest>();
+            manifest.BalanceEntries = new List<ProceduralGameBalancerManifest.ProceduralGameBalancerEntry>
+            {
+                new ProceduralGameBalancerManifest.ProceduralGameBalancerEntry { Classifier = GameobjectData.ObjectClassifier.SmallPlattform, NewHealth = 40 }
+            };
+            SetField(new GameObject("GameBalancer").AddComponent<ProceduralGameBalancer>(), "BalancingManifest", manifest);
+            new GameObject("ProceduralDatabase").AddComponent<ProceduralDatabaseLoader>();
+            if (!levelPrefabs.Ball) levelPrefabs = BuildLevelPrefabs();
+            var (ball, asteroid, drone, spawner) = levelPrefabs;
+
+            // The terrain: a metaball field and a voxel block at one origin, the field converted into the block.
+            var terrain = new GameObject("Terrain");
+            terrain.transform.position = TerrainOrigin;
+            var metaballs = Child(terrain, "Metaballs").AddComponent<MetaballGenerator>();
+            metaballs.MetaObjectsRoot = Child(metaballs.gameObject, "MetaObjects").transform;
+            var voxels = Child(terrain, "Voxels").AddComponent<VoxelGenerator>();
+            var rock = new Material { name = "TerrainRock" };
+            Child(voxels.gameObject, "Hull", typeof(BoxCollider)).AddComponent<BasicNativeVisualHull>().GetComponent<MeshRenderer>().sharedMaterial = rock;
+            var converter = terrain.AddComponent<MetaToVoxelica>();
+            converter.Conversions.Add(new MetaToVoxelica.ConversionManifest { Voxelica = voxels, MetaGenerator = metaballs, Width = 4, Cell_Subdivision = 4, Depth = 4 });
+            var killer = new GameObject("TerrainKiller").AddComponent<TerrainKiller>();
+            killer.TerrainRoot = terrain.transform;
+            killer.VoxelDestroyer = new GameObject("VoxelDestroyer").AddComponent<VoxelModifier_V2>();
+            killer.VoxelDestroyer.ShapeModule.VoxelShape = ScriptableObject.CreateInstance<VoxelShape_Sphere>();
+
+            var generator = new GameObject("LevelGenerator").AddComponent<ProceduralLevelGenerator>();
+            generator.Seed = FirstLevel;
+            generator.gameObject.AddComponent<HostLevelReport>().Voxels = voxels;
+
+            var sun = new GameObject("Sun").AddComponent<Light>();
+            var environment = Child(generator.gameObject, "Environment").AddComponent<ProceduralLevelElement_Environment>();
+            environment.LightEntries = new[] { new ProceduralLevelElement_Environment.LightEntry { AffectedLight = sun, ColorGradient = new Gradient(), IntensityMinMax = new Vector2(0.6f, 1.4f) } };
+            environment.FogGradient = new Gradient { colorKeys = new[] { new GradientColorKey(new Color(0.1f, 0.1f, 0.2f), 0), new GradientColorKey(new Color(0.3f, 0.1f, 0.3f), 1) } };
+            environment.FogBackgroundMaterial = new Material { name = "FogBackground" };
+            environment.EnvironmentProbe = new GameObject("ReflectionProbe").AddComponent<ReflectionProbe>();
+            environment.ReflectionIntensityMinMax = new Vector2(0.5f, 1f);
+
+            var materials = Child(generator.gameObject, "Materials").AddComponent<HODLMaterialEngine>();
+            var rockTag = ScriptableObject.CreateInstance<MaterialTag>();
+            rockTag.Tag = "Rock";
+            var library = ScriptableObject.CreateInstance<MaterialLibrary>();
+            Material Surface(string name) { var m = new Material { name = name }; m.SetTexture("_MainTex", new Texture2D(1, 1) { name = name }); return m; }
+            library.MaterialContainers = new List<MaterialContainer> { new MaterialContainer { Tags = new[] { rockTag }, Materials = new[] { Surface("Basalt"), Surface("Granite") } } };
+            materials.Libraries = new[] { library };
+            materials.MaterialEntries = new[] { new MaterialEntry { ReferenceMaterial = rock, MaterialTag_0 = rockTag, MaterialTag_1 = rockTag, MaterialTag_2 = rockTag, MaterialTag_3 = rockTag } };
+            materials.WhiteDefaultTexture = new Texture2D(1, 1);
+
+            var metaObjects = Child(generator.gameObject, "MetaObjects").AddComponent<HODLLevelElement_MetaObjects>();
+            metaObjects.transform.position = TerrainOrigin + new Vector3(0, 0, 8);
+            metaObjects.Generator = metaballs;
+            metaObjects.MetaObjects_Root = metaballs.MetaObjectsRoot;
+            metaObjects.Prefabs = new List<MetaBall_GameObject> { ball };
+            (metaObjects.RangeMin, metaObjects.RangeMax, metaObjects.VerticalMin, metaObjects.VerticalMax, metaObjects.DensityMin, metaObjects.DensityMax) = (1, 15, 2, 10, 10, 14);
+            var conversion = Child(generator.gameObject, "VoxelTerrain").AddComponent<ProceduralLevelElement_MetaConverter>();
+            conversion.Engines.Add(voxels);
+            conversion.MetaConverter = converter;
+
+            var scatter = Child(generator.gameObject, "Asteroids").AddComponent<ProceduralLevelElement_Objects>();
+            scatter.transform.position = new Vector3(20, 9, 0);
+            scatter.Prefabs = new List<GameObject> { asteroid.gameObject };
+            (scatter.RangeMin, scatter.RangeMax, scatter.VerticalMin, scatter.VerticalMax, scatter.DensityMin, scatter.DensityMax) = (0, 40, 0, 6, 4, 8);
+
+            var swarm = Child(generator.gameObject, "Swarms").AddComponent<ProceduralLevelElement_Swarm>();
+            swarm.gameObject.layer = 2; // its zones too: the spawn points' clear-space test looks at the default layer only
+            swarm.transform.position = new Vector3(40, 0, 0);
+            swarm.SwarmSpawnerPrefabs = new List<SwarmSpawner> { spawner };
+            swarm.SwarmObjects.Add(drone);
+            (swarm.RangeMin, swarm.RangeMax, swarm.DensityMin, swarm.DensityMax) = (0, 30, 2, 4);
+
+            // The scene's start event: the level generates once it has loaded.
+            var start = new GameObject("LevelStart").AddComponent<EventSequence>();
+            start.PlayOnEnable = true;
+            start.TimedEvents = new[] { new TimedEvent { Event = new UnityEngine.Events.UnityEvent() } };
+            start.TimedEvents[0].Event.AddListener(generator.GenerateLevel);
+        }
+
+        static (MetaBall_GameObject Ball, GameobjectData Asteroid, GameobjectData Drone, SwarmSpawner Zone) levelPrefabs;
+
+        // The level's prefabs: a metaball, an asteroid that the balancer sets up, a drone, and a swarm zone with two spawn points.
+        static (MetaBall_GameObject, GameobjectData, GameobjectData, SwarmSpawner) BuildLevelPrefabs()
+        {
+            var templates = EngineLoop.CreatePrefabRoot("LevelPrefabs");
+            var ball = Template<MetaBall_GameObject>(templates, "Metaball");
+            ball.Radius = 4f;
+            var asteroid = Template<GameobjectData>(templates, "Asteroid", typeof(SphereCollider), typeof(ProceduralGameBalancerTarget));
+            asteroid.Classifier = GameobjectData.ObjectClassifier.SmallPlattform;
+            var drone = Template<GameobjectData>(templates, "Drone", typeof(SphereCollider));
+            var zone = Template<SwarmSpawner>(templates, "SwarmZone", typeof(BoxCollider));
+            zone.GetComponent<BoxCollider>().isTrigger = true;
+            zone.GetComponent<BoxCollider>().size = new Vector3(6, 12, 6);
+            zone.PlayerOnly = true;
+            var module = Child(zone.gameObject, "Drones").AddComponent<SpawnModule>();
+            foreach (float y in new[] { -3f, 3f })
+            {
+                var point = Child(module.gameObject, "SpawnPoint").AddComponent<SpawnPoint>();
+                point.transform.localPosition = new Vector3(4, y, 0);
+                point.ClearSpaceCheckMask = 1;
+            }
+            return (ball, asteroid, drone, zone);
+        }
+
+        /// <summary>How many voxels of the block are at least half full.</summary>
+        public static int FilledVoxels(VoxelGenerator voxels)
+        {
+            int cells = 1 << voxels.MaxDepth, filled = 0;
+            float size = voxels.BlockSize / cells;
+            for (int i = 0; i < cells * cells * cells; i++)
+                if (voxels._GetVoxel(new Vector3(i % cells + 0.5f, i / cells % cells + 0.5f, i / (cells * cells) + 0.5f) * size, 0) >= 128) filled++;
+            return filled;
+        }
+    }
+
+    /// <summary>Prints the level generator's messages as they change, and what it made once it is done.</summary>
+    public class HostLevelReport : MonoBehaviour
+    {
+        public VoxelGenerator Voxels;
+        string message;
+        bool reported;
+
+        void Update()
+        {
+            var generator = GetComponent<ProceduralLevelGenerator>();
+            if (generator.GenerationMessage != null && generator.GenerationMessage != message)
+                Debug.Log("[host] " + (message = generator.GenerationMessage));
+            if (!generator.GenerationFinished || reported) return;
+            reported = true;
+            Debug.Log($"[host] level generated: {GetComponentInChildren<ProceduralLevelElement_Objects>().CreatedObjects.Count} asteroids, "
+                + $"{GetComponentInChildren<ProceduralLevelElement_Swarm>().CreatedObjects.Count} swarm zones, "
+                + $"{GetComponentInChildren<HODLLevelElement_MetaObjects>().CreatedObjects.Count} metaballs, {Scenes.FilledVoxels(Voxels)} filled voxels of terrain");
+        }
+    }
+}
