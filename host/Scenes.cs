@@ -137,7 +137,13 @@ namespace Host
             bulletManager.root = Child(bulletManager.gameObject, "Bullets");
             bulletManager.expirationroot = Child(bulletManager.gameObject, "Expirations");
             EngineLoop.RegisterResource("BulletManager", bulletManager.gameObject);
-            EngineLoop.RegisterResource("HODLGemstoneTemplates", Gemstones.BuildTemplates());
+            var gemstones = Gemstones.BuildTemplates();
+            EngineLoop.RegisterResource("HODLGemstoneTemplates", gemstones);
+            // The item database: its items by item type (here the gemstones).
+            var accessor = ScriptableObject.CreateInstance<DatabaseAccessor>();
+            accessor.database = ScriptableObject.CreateInstance<Database>();
+            accessor.database.ItemDatabase[nameof(ItemType.Gemstone)] = gemstones.Gemstones_Round.Concat(gemstones.Gemstones_Princess).Concat(gemstones.Gemstones_Trillon).ToList<BasicItem>();
+            EngineLoop.RegisterResource("DatabaseAccessor", accessor);
 
             var flow = new GameObject("HostFlow").AddComponent<HostFlow>();
             flow.Root = root;
@@ -161,7 +167,8 @@ namespace Host
             map.AddAction("MouseMovement", "<Mouse>/position");
             foreach (var (action, key, button) in new[] { ("Attack", "space", "buttonSouth"), ("Defense", "leftShift", "buttonEast"),
                 ("Spell1", "q", "leftShoulder"), ("Spell2", "e", "rightShoulder"), ("Focus", "leftCtrl", "leftTrigger"),
-                ("Stop Rotation", "r", "rightTrigger"), ("Menu", "escape", "start"), ("Accelerate", "d", "dpad/right"), ("Brake", "a", "dpad/left") })
+                ("Stop Rotation", "r", "rightTrigger"), ("Menu", "escape", "start"), ("Accelerate", "d", "dpad/right"), ("Brake", "a", "dpad/left"),
+                ("Aktion", "f", "buttonNorth") })
                 map.AddAction(action, "<Keyboard>/" + key, "<Gamepad>/" + button);
             return asset;
         }
@@ -244,6 +251,16 @@ namespace Host
             targetData.Manaregeneration_Second = 0;
             targetData.OnDamaged += damage => Debug.Log($"[host] target hit for {damage.Damage}, health {targetData.Health}");
             targetData.OnKilled.AddListener(() => Debug.Log("[host] target destroyed"));
+
+            // Behind the ship: a damage zone and an interaction zone, which the ship flies through on its way out.
+            var hazard = new GameObject("DamageZone", typeof(BoxCollider)).AddComponent<DamageZone>();
+            (hazard.transform.position, hazard.Damage, hazard.Type) = (new Vector3(-8, 0, 0), 20f, ElementType.Fire);
+            (hazard.DisableAfterTrigger, hazard.SingleHit) = (false, true); // it hurts in its stay messages, once a visitor
+            hazard.GetComponent<BoxCollider>().isTrigger = true;
+            var hatch = new GameObject("InteractionZone", typeof(BoxCollider)).AddComponent<InteractionZone>();
+            (hatch.transform.position, hatch.InteractionText, hatch.DisableAfterTrigger) = (new Vector3(-16, 0, 0), "Open the hatch", false);
+            hatch.GetComponent<BoxCollider>().isTrigger = true;
+            hatch.OnStartInteraction.AddListener(() => Debug.Log("[host] the hatch opens"));
         }
 
         // The in-game menus: the inventory (with its tooltip), the leave menu and the settings.
@@ -325,11 +342,18 @@ namespace Host
             ship.AddComponent<GameobjectData>().Classifier = GameobjectData.ObjectClassifier.PlayerShip;
             ship.AddComponent<ShipController>().speed = 10f;
             ship.AddComponent<Player>().MovementType = Player.MovementMode.FreeMovement;
+            // The ship's hull, procedural content that its shield copies; a box in place of the ship's art.
+            ship.AddComponent<ProceduralContent>().Key = "PlayerShip";
+            var hull = Child(ship, "Hull", typeof(MeshFilter)).AddComponent<MeshRenderer>();
+            Mesh box = null;
+            MeshGenerators.GenerateCube(ref box, 2, 1, 1, Vector3.zero);
+            (hull.GetComponent<MeshFilter>().sharedMesh, hull.sharedMaterial) = (box, new Material { name = "ShipHull" });
 
             var slots = new[] { "MainCore", "DefaultAttack", "DefenseCore", "DefaultDefense", "Spell_1", "Spell_2", "Gemstone" }
                 .ToDictionary(group => group, group => Child(ship, group).AddComponent<ItemSlot>());
             foreach (var slot in slots) slot.Value.Identifier = slot.Key;
             slots["MainCore"].InitialItem = core;
+            slots["DefenseCore"].InitialItem = BuildShieldCore(core.itemModel.transform.parent);
             // The starter gemstone: a random gem of the templates drops into its slot.
             var templates = HODLGemstoneTemplates.Instance;
             slots["Gemstone"].gameObject.AddComponent<HODLGemstoneItemDrop>().Gemstones =
@@ -337,11 +361,25 @@ namespace Host
             return ship;
         }
 
+        // A defense core whose model is a shield: raised while Defense is held, it pays damage from the ship's mana.
+        static Core BuildShieldCore(Transform templates)
+        {
+            var model = new GameObject("ShieldGenerator");
+            model.transform.SetParent(templates, false);
+            model.AddComponent<BasicShield>().ShieldMaterial = new Material { name = "Shield" };
+            model.AddComponent<BasicAbility_ShieldLike>();
+            var item = ScriptableObject.CreateInstance<Core>();
+            item.name = item.itemName = "Shield Core";
+            (item.itemType, item.itemModel) = (ItemType.Defense, model);
+            return item;
+        }
+
         static void SetField(object target, string field, object value) =>
             target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    /// <summary>What the player does in the level: holds Attack once the ship's weapons are up, and leaves when the target is down.</summary>
+    /// <summary>What the player does in the level: holds Attack once the ship's weapons are up; when the target is down it flies
+    /// out through the zones behind it, its shield raised, and leaves.</summary>
     public class HostPlayerInput : MonoBehaviour
     {
         IEnumerator Start()
@@ -359,6 +397,23 @@ namespace Host
             yield return new WaitForSeconds(1f); // firing on at the terrain behind the target
             GetComponent<PlayerInput>().actions["Attack"].Release();
             Debug.Log($"[host] the bullets carved the terrain behind the target: {filled} filled voxels before, {Scenes.FilledVoxels(terrain)} after");
+
+            // On the way out: the shield up through the damage zone, then the hatch of the interaction zone.
+            var actions = GetComponent<PlayerInput>().actions;
+            var data = GetComponent<GameobjectData>();
+            actions["Defense"].Press();
+            yield return new WaitForSeconds(0.2f);
+            Debug.Log($"[host] holding Defense: shield raised, mana {data.Mana:0}");
+            transform.position = GameObject.Find("DamageZone").transform.position;
+            yield return new WaitForSeconds(0.2f);
+            Debug.Log($"[host] through the damage zone: health {data.Health:0}, the shield paid with mana ({data.Mana:0} left)");
+            actions["Defense"].Release();
+            transform.position = GameObject.Find("InteractionZone").transform.position;
+            yield return new WaitForSeconds(0.2f);
+            Debug.Log($"[host] the interaction zone shows: \"{HUD.GetSingleton.InfoText.text}\"; pressing Aktion");
+            actions["Aktion"].Press();
+            yield return null;
+            actions["Aktion"].Release();
             Debug.Log("[host] pressing Escape");
             Input.SetKey(KeyCode.Escape, true);
             yield return null;

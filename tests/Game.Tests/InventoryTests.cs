@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,7 +13,7 @@ namespace Game.Tests
         TextMeshProUGUI nameLine, effectLine;
         readonly PointerEventData pointer = new PointerEventData(null) { button = PointerEventData.InputButton.Left };
 
-        void LoadInventory()
+        void LoadInventory(System.Action<InventoryRoot> extend = null)
         {
             LoadScene("InventoryScreen", () =>
             {
@@ -32,6 +33,7 @@ namespace Game.Tests
                 effect.DefaultText = "-";
                 effectLine = effect.TextElement = effect.gameObject.AddComponent<TextMeshProUGUI>();
                 tooltip.gameObject.SetActive(false);
+                extend?.Invoke(root);
             });
         }
 
@@ -80,6 +82,97 @@ namespace Game.Tests
             Assert.False(full);
             Assert.False(inventory.AddItem(Item("Onyx"), 0));
             Assert.True(full);
+        }
+
+        [Fact]
+        public void Items_that_overflow_the_inventory_go_to_new_pages_that_the_page_buttons_turn()
+        {
+            InventoryMultiPage pages = null;
+            LoadInventory(root =>
+            {
+                pages = root.gameObject.AddComponent<InventoryMultiPage>();
+                (pages.BaseInventory, pages.AdditionalInventoryTemplate) = (inventory, Object.Instantiate(inventory, EngineLoop.CreatePrefabRoot("Prefabs").transform));
+                pages.PageNumberText = Add<TextMeshProUGUI>("Page", root.transform);
+                (pages.TurnLeftButton, pages.TurnRightButton) = (Add<UnityEngine.UI.Button>("Left", root.transform), Add<UnityEngine.UI.Button>("Right", root.transform));
+            });
+            Inventory created = null;
+            pages.OnInventoryCreated += page => created = page;
+
+            for (int i = 0; i < 4; i++) inventory.AddItem(Item("Gem" + i), 0);
+
+            Assert.Equal("Gem3", created.Items[0].itemName);
+            Assert.Equal(("1/2", false, true), (pages.PageNumberText.text, pages.TurnLeftButton.interactable, pages.TurnRightButton.interactable));
+            pages.NextPage();
+            Assert.True(created.gameObject.activeSelf && !inventory.gameObject.activeSelf);
+            Assert.Equal(("2/2", true, false), (pages.PageNumberText.text, pages.TurnLeftButton.interactable, pages.TurnRightButton.interactable));
+        }
+
+        [Fact]
+        public void A_slots_text_entries_and_hover_scale_follow_its_item_and_a_right_click_selects_it_for_the_gem_grid()
+        {
+            ItemTextBehaviour texts = null;
+            ItemHover_Scale hover = null;
+            LoadInventory(root =>
+            {
+                root.gameObject.AddComponent<ItemSelector>().marker = Add<RectTransform>("Marker", root.transform);
+                var slot = root.GetComponentInChildren<InventorySlot>();
+                hover = slot.gameObject.AddComponent<ItemHover_Scale>();
+                hover.Scale = Vector3.one * 2;
+                texts = Add<ItemTextBehaviour>("Texts", slot.transform);
+                texts.TargetSlot = slot;
+                texts.Entries = new List<ItemTextBehaviour.ItemTextEntry> { new ItemTextBehaviour.ItemTextEntry { Key = "ItemEffect_0", TextElement = effectLine = Add<TextMeshProUGUI>("Effect", slot.transform), DefaultText = "-" } };
+            });
+            Assert.Equal("-", effectLine.text);
+            var ruby = Item("Ruby", "+5 power");
+            ruby.itemType = ItemType.Gemstone;
+            inventory.AddItem(ruby, 0);
+            Assert.Equal("+5 power", effectLine.text);
+
+            hover.OnPointerEnter(pointer);
+            EngineLoop.Step(Time.fixedDeltaTime);
+            var attachment = inventory.GetSlot(0).GetComponentInChildren<ItemGuiAttachment>();
+            Assert.Equal(Vector3.one * 2, attachment.transform.localScale);
+            hover.OnPointerExit(pointer);
+            Assert.Equal(Vector3.one, attachment.transform.localScale);
+
+            inventory.GetSlot(0).OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Right });
+            Assert.Same(ruby, ItemSelector._ITEM);
+            Input.SetKey(KeyCode.E, true);
+            EngineLoop.Step(Frame);
+            Assert.Equal(30f, ItemSelector.DirectionGemstone);
+
+            // The selected gem goes onto a carrier of the hex grid where the mouse points, with a left click.
+            var ship = Add<ShipController>("Ship", null, typeof(GameobjectData), typeof(UniversalHexagonGrid));
+            var carrier = Add<GemstoneCarrier>("Socket", ship.transform);
+            carrier.selection = new GameObject("Preview");
+            var camera = Add<Camera>("Camera");
+            (camera.tag, camera.transform.position, camera.transform.rotation) = ("MainCamera", new Vector3(0, 10, 0), Quaternion.Euler(90, 0, 0));
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+            Input.SetMouseButton(0, true);
+            EngineLoop.Run(0.1f);
+            Assert.Same(ruby, carrier.Item);
+            Assert.Single(ship.ShipInformation["Ruby"]);
+            ItemSelector.DirectionGemstone = 0;
+        }
+
+        [Fact]
+        public void The_item_database_finds_items_by_type_and_index_and_the_registry_hands_out_registered_inventories()
+        {
+            var accessor = ScriptableObject.CreateInstance<DatabaseAccessor>();
+            accessor.database = ScriptableObject.CreateInstance<Database>();
+            Gemstone ruby = Item("Ruby"), opal = Item("Opal");
+            accessor.database.ItemDatabase["Gemstone"] = new List<BasicItem> { ruby, opal };
+            EngineLoop.RegisterResource("DatabaseAccessor", accessor);
+
+            Assert.Same(opal, DatabaseAccessor.Database._getItem(1, ItemType.Gemstone));
+            Assert.Equal(1, opal.ID);
+            Assert.False(DatabaseAccessor.Database._getItem(2, ItemType.Gemstone).Validate);
+            Assert.False(DatabaseAccessor.Database._getItem(0, ItemType.Cores).Validate);
+
+            LoadInventory();
+            InventoryService.RegisterInventory(inventory, InventoryService.InventoryIdentifiers.Storage);
+            Assert.Same(inventory, InventoryService.GetInventory(InventoryService.InventoryIdentifiers.Storage));
+            Assert.Throws<System.InvalidOperationException>(() => InventoryService.GetInventory(InventoryService.InventoryIdentifiers.Equipment));
         }
 
         [Fact]

@@ -47,6 +47,9 @@ namespace UnityEngine
             float y = ((position.y - y0) / h * 2f - 1f) * tanHalf * position.z;
             return transform.position + transform.rotation * new Vector3(x, y, position.z);
         }
+
+        // The ray from the camera through the screen point.
+        public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position, ScreenToWorldPoint(new Vector3(pos.x, pos.y, 1f)) - transform.position);
     }
 
     public sealed class Shader : Object

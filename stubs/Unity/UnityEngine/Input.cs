@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { Escape = 27, Space = 32, G = 103, P = 112 }
+    public enum KeyCode { Escape = 27, Space = 32, E = 101, G = 103, P = 112, Q = 113 }
 
     public struct Touch
     {
@@ -62,12 +62,15 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => (Get(key)?.Value ?? 0f) != 0f;
         public static bool GetKeyDown(KeyCode key) => Get(key)?.Down ?? false;
         public static bool GetMouseButton(int button) => (Get(button)?.Value ?? 0f) != 0f;
+        public static Vector3 mousePosition { get; private set; }
         public static float GetAxis(string axisName) => Get(axisName)?.Value ?? 0f;
         public static bool GetButtonDown(string buttonName) => Get(buttonName)?.Down ?? false;
+        public static bool GetButton(string buttonName) => (Get(buttonName)?.Value ?? 0f) != 0f;
 
         // --- The stand-in's own API (not Unity's): the host or a test does the devices' part. ---
         public static void SetKey(KeyCode key, bool down) => Set(key, down ? 1f : 0f);
         public static void SetMouseButton(int button, bool down) => Set(button, down ? 1f : 0f);
+        public static void SetMousePosition(Vector3 position) => mousePosition = position;
         public static void SetButton(string buttonName, bool down) => Set(buttonName, down ? 1f : 0f);
         public static void SetAxis(string axisName, float value) => Set(axisName, value);
 
@@ -82,6 +85,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             slots.Clear();
+            mousePosition = Vector3.zero;
             touchValue = touchShown = Array.Empty<Touch>();
             touchFrame = int.MinValue;
         }

@@ -38,6 +38,7 @@ namespace UnityEngine
             public int burstCount { get => system.m_BurstCount; set => system.m_BurstCount = Math.Max(0, value); }
             // The rate is a constant here, so its multiplier is that constant.
             public float rateOverTimeMultiplier { get => system.m_RateOverTime.constantMax; set => system.m_RateOverTime.constantMax = value; }
+            public float rateOverDistanceMultiplier { get => system.m_RateOverDistance; set => system.m_RateOverDistance = value; }
         }
 
         const float ParticleLifetime = 5f;
@@ -47,6 +48,7 @@ namespace UnityEngine
         [SerializeField] internal float m_Duration = 5f;
         [SerializeField] internal MinMaxCurve m_RateOverTime = new MinMaxCurve(10f);
         [SerializeField] internal int m_BurstCount;
+        [SerializeField] internal float m_RateOverDistance;
 
         bool playing, stopEmitting;
         float playStart;

@@ -114,6 +114,8 @@ namespace UnityEngine
 
         internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
 
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
         internal static Bounds Enclose(IEnumerable<Vector3> points)
         {
             var list = points.ToList();
@@ -183,12 +185,23 @@ namespace UnityEngine
         }
     }
 
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+    }
+
     public class Collision
     {
-        internal Collision(Collider other, Rigidbody otherBody, Vector3 relativeVelocity)
+        internal Collision(Collider self, Collider other, Rigidbody otherBody, Vector3 relativeVelocity)
         {
             collider = other; rigidbody = otherBody; this.relativeVelocity = relativeVelocity;
+            // One contact: the point of the other's box nearest to this collider's centre.
+            contacts = new[] { new ContactPoint { thisCollider = self, otherCollider = other, point = other.WorldBounds().ClosestPoint(self.WorldBounds().center) } };
         }
+
+        public ContactPoint[] contacts { get; }
 
         public Collider collider { get; }
         public Rigidbody rigidbody { get; }
@@ -278,12 +291,19 @@ namespace UnityEngine
                 normal = (ray.GetPoint(distance) - sphere.WorldCenter).normalized;
                 return true;
             }
-            // Slabs of the world box: the ray enters at the largest entry distance, through that axis' face.
-            Bounds b = collider.WorldBounds();
-            float enter = 0f, exit = float.MaxValue;
-            for (int axis = 0; axis < 3; axis++)
+            return EnterBox(ray.origin, ray.direction, collider.WorldBounds(), 3, out distance, out normal) && normal != Vector3.zero; // not from inside
+        }
+
+        // Slabs of a box on its first axes: the ray enters at the largest entry distance, through that axis' face (the normal
+        // is zero when the ray starts inside).
+        internal static bool EnterBox(Vector3 origin, Vector3 direction, Bounds b, int axes, out float enter, out Vector3 normal)
+        {
+            enter = 0f;
+            normal = Vector3.zero;
+            float exit = float.MaxValue;
+            for (int axis = 0; axis < axes; axis++)
             {
-                float o = ray.origin[axis], d = ray.direction[axis], lo = b.min[axis], hi = b.max[axis];
+                float o = origin[axis], d = direction[axis], lo = b.min[axis], hi = b.max[axis];
                 if (Mathf.Abs(d) < 1e-8f) { if (o < lo || o > hi) return false; continue; }
                 float t1 = (lo - o) / d, t2 = (hi - o) / d;
                 if (t1 > t2) (t1, t2) = (t2, t1);
@@ -291,8 +311,6 @@ namespace UnityEngine
                 exit = Mathf.Min(exit, t2);
                 if (enter > exit) return false;
             }
-            if (normal == Vector3.zero) return false; // the ray starts inside
-            distance = enter;
             return true;
         }
 
@@ -311,7 +329,7 @@ namespace UnityEngine
                 .Select(c => (c, c.WorldBounds(), c.attachedRigidbody)).ToList();
             var now = Contact<Collider, Rigidbody>.Find(colliders, c => c.isTrigger, r => r != null && !r.isKinematic, Overlap);
             Contact<Collider, Rigidbody>.Raise(touching, now, "", (self, selfBody, other, otherBody) =>
-                new Collision(other, otherBody, (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero)));
+                new Collision(self, other, otherBody, (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero)));
         }
 
         static bool Overlap(Collider a, Bounds ba, Collider b, Bounds bb)

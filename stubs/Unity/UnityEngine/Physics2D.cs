@@ -167,6 +167,17 @@ namespace UnityEngine
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
     }
 
+    public struct RaycastHit2D
+    {
+        public Vector2 point { get; set; }
+        public Vector2 normal { get; set; }
+        public float distance { get; set; }
+        public Collider2D collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
     public static class Physics2D
     {
         static readonly Dictionary<(int, int, bool), Contact<Collider2D, Rigidbody2D>> touching = new Dictionary<(int, int, bool), Contact<Collider2D, Rigidbody2D>>();
@@ -176,6 +187,49 @@ namespace UnityEngine
         static Physics2D() => EngineLoop.FixedStep += Simulate;
 
         internal static void Hook() { }
+
+        static IEnumerable<Collider2D> Queried(int layerMask) => EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+            .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled);
+
+        /// <summary>The nearest collider the ray meets within distance; one that holds the origin is met at distance 0 (Unity's default).</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            Vector2 dir = direction.normalized;
+            var best = new RaycastHit2D();
+            float nearest = distance;
+            foreach (var collider in Queried(layerMask))
+            {
+                if (!Intersect(origin, dir, collider, out float t, out Vector2 normal) || t > nearest) continue;
+                nearest = t;
+                best = new RaycastHit2D { point = origin + dir * t, normal = normal, distance = t, collider = collider };
+            }
+            return best;
+        }
+
+        static bool Intersect(Vector2 origin, Vector2 dir, Collider2D collider, out float distance, out Vector2 normal)
+        {
+            distance = 0f;
+            normal = -dir;
+            if (collider is CircleCollider2D circle)
+            {
+                Vector2 toCenter = circle.WorldCenter - origin;
+                float r = circle.WorldRadius;
+                if (toCenter.sqrMagnitude <= r * r) return true;
+                float along = Vector2.Dot(toCenter, dir), d2 = toCenter.sqrMagnitude - along * along;
+                if (along < 0f || d2 > r * r) return false;
+                distance = along - Mathf.Sqrt(r * r - d2);
+                normal = (origin + dir * distance - circle.WorldCenter).normalized;
+                return true;
+            }
+            bool hit = Physics.EnterBox(origin, dir, collider.WorldBounds(), 2, out distance, out Vector3 face);
+            normal = face == Vector3.zero ? -dir : (Vector2)face;
+            return hit;
+        }
+
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) =>
+            Queried(layerMask).FirstOrDefault(c => c is CircleCollider2D circle
+                ? (circle.WorldCenter - point).sqrMagnitude <= (circle.WorldRadius + radius) * (circle.WorldRadius + radius)
+                : c.WorldBounds().SqrDistance(point) <= radius * radius);
 
         static void Simulate()
         {

@@ -101,6 +101,15 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         public void SetAsLastSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Add(this); }
+        public void SetAsFirstSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Insert(0, this); }
+
+        // Turns by the Euler angles about the object's own axes (Space.Self) or the world's.
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion turn = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotation * turn;
+            else rotation = turn * rotation;
+        }
 
         public Transform Find(string path)
         {

@@ -10,6 +10,7 @@ public static class InventoryService
 
     public static void RegisterInventory(Inventory inventory, InventoryIdentifiers identifier)
     {
+        Inventories[identifier] = inventory;
     } 
 
     public static bool ContainsInventory(InventoryIdentifiers identifier)

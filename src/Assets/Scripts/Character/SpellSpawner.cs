@@ -79,9 +79,9 @@ public class SpellSpawner : MonoBehaviour
                             int toSpawnThatCycle = Random.Range(SpawnsPerCycleMinMax.x, SpawnsPerCycleMinMax.y);
                             for (int i = 0; i < toSpawnThatCycle; i++)
                             {
-                                SpawnPoint spawner = spawners[Random.Range(0, spawners.Length)];
-                                if (spawner.IsValid())
-                                    spawner.SpawnObject(ObjectsToSpawn[Random.Range(0, ObjectsToSpawn.Count)].gameObject);
+                                SpawnPoint spawnpoint = spawners[Random.Range(0, spawners.Length)];
+                                if (spawnpoint.IsValid())
+                                    spawnpoint.SpawnObject(ObjectsToSpawn[Random.Range(0, ObjectsToSpawn.Count)].gameObject);
                             }
                             yield return new WaitForSeconds(Random.Range(TimeBetweenSpawnsMin, TimeBetweenSpawnsMax));
                         }
