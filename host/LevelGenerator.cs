@@ -109,7 +109,20 @@ namespace Host
             ball.Radius = 4f;
             var asteroid = Template<GameobjectData>(templates, "Asteroid", typeof(SphereCollider), typeof(ProceduralGameBalancerTarget));
             asteroid.Classifier = GameobjectData.ObjectClassifier.SmallPlattform;
-            var drone = Template<GameobjectData>(templates, "Drone", typeof(SphereCollider));
+            // A drone: its AI pursues the player's ship, turns to it and fires its own cannon at it.
+            var drone = Template<GameobjectData>(templates, "Drone", typeof(SphereCollider), typeof(Rigidbody));
+            (drone.MaxHealth, drone.Health, drone.gameObject.layer) = (30, 30, 9);
+            drone.GetComponent<Rigidbody>().useGravity = false;
+            var ai = drone.gameObject.AddComponent<EnemyAI>();
+            (ai.UsePhysics3D, ai.UseWallAvoidance, ai.DetectionRange, ai.FireRange, ai.Speed, ai.TargetFilter) = (true, false, 30, 15, 5, 1 << 8);
+            drone.gameObject.AddComponent<AI_Pursue>().ToClose = 6;
+            drone.gameObject.AddComponent<AI_RotateToTarget>();
+            drone.gameObject.AddComponent<AI_Attack>().RequiredPriority = AI_Priority.Attacking;
+            foreach (var brain in drone.GetComponents<AI_Base>()) if (!(brain is AI_Attack)) brain.RequiredPriority = AI_Priority.Permanent;
+            drone.gameObject.AddComponent<ShipController>(); // after the AI: its physics step keeps the rotation the AI gave
+            var gun = Child(drone.gameObject, "MainCore").AddComponent<ItemSlot>();
+            gun.Identifier = "MainCore";
+            BuildCannon(gun.gameObject, templates, "DroneShot").cooldown = 1f;
             var zone = Template<SwarmSpawner>(templates, "SwarmZone", typeof(BoxCollider));
             zone.GetComponent<BoxCollider>().isTrigger = true;
             zone.GetComponent<BoxCollider>().size = new Vector3(6, 12, 6);

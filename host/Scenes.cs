@@ -239,6 +239,8 @@ namespace Host
             activator.TargetObjects = new[] { welcomeBack };
 
             BuildLevelGenerator();
+            var camera = new GameObject("MainCamera").AddComponent<Camera>();
+            (camera.tag, camera.gameObject.AddComponent<FollowPlayer>().Offset) = ("MainCamera", new Vector3(0, 0, -20));
             var player = BuildPlayerShip(BuildCore());
             player.AddComponent<HostPlayerInput>();
             BuildMenus();
@@ -292,7 +294,20 @@ namespace Host
         {
             var templates = new GameObject("Templates");
             templates.SetActive(false);
-            var bullet = Child(templates, "Bullet");
+            var model = Child(templates, "PulseCannon");
+            BuildCannon(model, templates, "Bullet");
+
+            var core = ScriptableObject.CreateInstance<Core>();
+            core.name = core.itemName = "Pulse Core";
+            core.itemType = ItemType.Cores;
+            core.itemModel = model;
+            return core;
+        }
+
+        // A rapid-fire cannon one unit ahead of its parent, with its bullet prefab (under templates) and their pool.
+        internal static BulletLauncherController BuildCannon(GameObject parent, GameObject templates, string bulletName)
+        {
+            var bullet = Child(templates, bulletName);
             var body = bullet.AddComponent<Rigidbody>();
             body.isKinematic = true;
             body.useGravity = false;
@@ -313,20 +328,14 @@ namespace Host
             container.OriginalBulletPrefab = bulletScript;
             bulletScript.Container = container;
 
-            var model = Child(templates, "PulseCannon");
-            var launcher = Child(model, "Launcher");
+            var launcher = Child(parent, "Launcher");
             launcher.transform.localPosition = new Vector3(1, 0, 0);
             var controller = launcher.AddComponent<BulletLauncherController>();
             controller.RapidFire = true;
             controller.Launcher = launcher.AddComponent<BulletLauncher>();
             controller.Launcher.Bullet = bulletScript;
             controller.Launcher.BulletContainer = container;
-
-            var core = ScriptableObject.CreateInstance<Core>();
-            core.name = core.itemName = "Pulse Core";
-            core.itemType = ItemType.Cores;
-            core.itemModel = model;
-            return core;
+            return controller;
         }
 
         // The player's ship: its item slots by group, its core in the main slot, and the player's input actions.
@@ -414,6 +423,24 @@ namespace Host
             actions["Aktion"].Press();
             yield return null;
             actions["Aktion"].Release();
+
+            // Into a swarm zone: its drones come at the ship and fire; the ship aims at each in turn and fires back.
+            var zone = FindObjectOfType<SwarmSpawner>();
+            Debug.Log("[host] flying into a swarm zone");
+            transform.position = zone.transform.position;
+            data.OnDamaged += hit => { if (hit.Origin && hit.Origin.GetComponent<EnemyAI>()) Debug.Log($"[host] an enemy shot hit the ship: health {data.Health:0}"); };
+            yield return new WaitUntil(() => !zone.IsSpawning);
+            var drones = zone.GetComponentsInChildren<EnemyAI>().Select(ai => ai.GetComponent<GameobjectData>()).ToList();
+            foreach (var drone in drones) drone.OnKilled.AddListener(() => Debug.Log("[host] the ship destroyed an enemy drone"));
+            actions["Attack"].Press();
+            foreach (var drone in drones)
+                for (float t = 0; t < 5f && drone.gameObject.activeSelf; t += Time.deltaTime)
+                {
+                    Vector3 to = drone.transform.position - transform.position;
+                    transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(to.y, to.x) * Mathf.Rad2Deg);
+                    yield return null;
+                }
+            actions["Attack"].Release();
             Debug.Log("[host] pressing Escape");
             Input.SetKey(KeyCode.Escape, true);
             yield return null;

@@ -11,3 +11,5 @@ namespace Unity.Mathematics { }
 namespace UnityEngine.Jobs { }
 namespace UnityEngine.UIElements { }
 namespace UnityEngine.Rendering.VirtualTexturing { }
+namespace PritaRel.UISystem { }
+namespace UnityEngine.Assertions { }

@@ -24,6 +24,8 @@ namespace UnityEngine
                 .SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled);
 
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
         public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
         public CameraClearFlags clearFlags { get => m_ClearFlags; set => m_ClearFlags = value; }

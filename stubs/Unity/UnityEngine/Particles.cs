@@ -3,6 +3,7 @@
 // counts the particles made by Emit while they live (5 seconds, Unity's default start lifetime).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,6 +15,7 @@ namespace UnityEngine
             [SerializeField] float m_ConstantMin, m_ConstantMax;
 
             internal MinMaxCurve(float constant) { m_ConstantMin = 0f; m_ConstantMax = constant; }
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
@@ -103,5 +105,39 @@ namespace UnityEngine
             int room = MaxParticles - particleCount;
             for (int i = 0; i < Math.Min(count, room); i++) particleDeaths.Add(Time.time + ParticleLifetime);
         }
+
+        // Collisions, plainly: each fixed step an emitting system's spray (its forward axis, as far as a particle of Unity's
+        // default speed and lifetime flies) meets the first collider on its way; both objects get OnParticleCollision.
+        const float SprayRange = 5f * ParticleLifetime;
+        readonly Dictionary<GameObject, List<ParticleCollisionEvent>> collisions = new Dictionary<GameObject, List<ParticleCollisionEvent>>();
+
+        static ParticleSystem() => EngineLoop.FixedStep += Collide;
+
+        static void Collide()
+        {
+            var systems = EngineLoop.LiveObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<ParticleSystem>()).Where(s => s.Emitting).ToList();
+            foreach (var system in systems)
+            {
+                system.collisions.Clear();
+                if (!Physics.Raycast(new Ray(system.transform.position, system.transform.forward), out RaycastHit hit, SprayRange, ~0)) continue;
+                GameObject other = hit.collider.gameObject;
+                system.collisions[other] = new List<ParticleCollisionEvent> { new ParticleCollisionEvent { intersection = hit.point, normal = hit.normal } };
+                foreach (var mb in system.GetComponents<MonoBehaviour>()) EngineLoop.Send(mb, "OnParticleCollision", other);
+                foreach (var mb in other.GetComponents<MonoBehaviour>()) EngineLoop.Send(mb, "OnParticleCollision", system.gameObject);
+            }
+        }
+
+        public int GetCollisionEvents(GameObject go, List<ParticleCollisionEvent> collisionEvents)
+        {
+            collisionEvents.Clear();
+            if (collisions.TryGetValue(go, out var events)) collisionEvents.AddRange(events);
+            return collisionEvents.Count;
+        }
+    }
+
+    public struct ParticleCollisionEvent
+    {
+        public Vector3 intersection { get; internal set; }
+        public Vector3 normal { get; internal set; }
     }
 }

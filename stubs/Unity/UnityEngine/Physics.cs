@@ -69,6 +69,20 @@ namespace UnityEngine
         }
     }
 
+    public struct JointMotor
+    {
+        public float targetVelocity { get; set; }
+        public float force { get; set; }
+    }
+
+    // Joints hold their values; no joint is solved.
+    [RequireComponent(typeof(Rigidbody))]
+    public class HingeJoint : Component
+    {
+        public JointMotor motor { get; set; }
+        public bool useMotor { get; set; }
+    }
+
     [RequireComponent(typeof(Rigidbody))]
     public class ConstantForce : Behaviour
     {
@@ -259,31 +273,40 @@ namespace UnityEngine
         static IEnumerable<Collider> Queried(int layerMask) => EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
             .SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled);
 
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) =>
+            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
+
+        /// <summary>A sphere swept along the ray: a ray against the colliders grown by the radius.</summary>
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
+            Raycast(ray, out hitInfo, maxDistance, layerMask, radius);
+
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
         /// <summary>The nearest collider the ray enters within maxDistance: spheres by their radius, other shapes by their world box.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray, out hitInfo, maxDistance, layerMask, 0f);
+
+        static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, float grow)
         {
             hitInfo = default;
             float nearest = maxDistance;
             foreach (var collider in Queried(layerMask))
             {
-                if (!Intersect(ray, collider, out float distance, out Vector3 normal) || distance > nearest) continue;
+                if (!Intersect(ray, collider, grow, out float distance, out Vector3 normal) || distance > nearest) continue;
                 nearest = distance;
                 hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = collider };
             }
             return hitInfo.collider != null;
         }
 
-        static bool Intersect(Ray ray, Collider collider, out float distance, out Vector3 normal)
+        static bool Intersect(Ray ray, Collider collider, float grow, out float distance, out Vector3 normal)
         {
             distance = 0f;
             normal = Vector3.zero;
             if (collider is SphereCollider sphere)
             {
                 Vector3 toCenter = sphere.WorldCenter - ray.origin;
-                float along = Vector3.Dot(toCenter, ray.direction), r = sphere.WorldRadius;
+                float along = Vector3.Dot(toCenter, ray.direction), r = sphere.WorldRadius + grow;
                 float d2 = toCenter.sqrMagnitude - along * along;
                 if (d2 > r * r) return false;
                 distance = along - Mathf.Sqrt(r * r - d2);
@@ -291,7 +314,9 @@ namespace UnityEngine
                 normal = (ray.GetPoint(distance) - sphere.WorldCenter).normalized;
                 return true;
             }
-            return EnterBox(ray.origin, ray.direction, collider.WorldBounds(), 3, out distance, out normal) && normal != Vector3.zero; // not from inside
+            Bounds box = collider.WorldBounds();
+            box.size += Vector3.one * (2f * grow);
+            return EnterBox(ray.origin, ray.direction, box, 3, out distance, out normal) && normal != Vector3.zero; // not from inside
         }
 
         // Slabs of a box on its first axes: the ray enters at the largest entry distance, through that axis' face (the normal

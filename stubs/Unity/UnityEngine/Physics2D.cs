@@ -150,16 +150,24 @@ namespace UnityEngine
         internal override Bounds WorldBounds() => new Bounds((Vector3)WorldCenter, new Vector3(2f * WorldRadius, 2f * WorldRadius, 0f));
     }
 
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+    }
+
     public class Collision2D
     {
         internal Collision2D(Collider2D self, Rigidbody2D selfBody, Collider2D other, Rigidbody2D otherBody)
         {
+            // One contact: the point of the other's box nearest to this collider's centre.
+            contacts = new[] { new ContactPoint2D { point = other.WorldBounds().ClosestPoint(self.WorldBounds().center) } };
             otherCollider = self; otherRigidbody = selfBody; collider = other; rigidbody = otherBody;
             relativeVelocity = (otherBody != null ? otherBody.velocity : Vector2.zero) - (selfBody != null ? selfBody.velocity : Vector2.zero);
         }
 
         public Collider2D collider { get; }
         public Collider2D otherCollider { get; }
+        public ContactPoint2D[] contacts { get; }
         public Rigidbody2D rigidbody { get; }
         public Rigidbody2D otherRigidbody { get; }
         public Vector2 relativeVelocity { get; }
@@ -226,10 +234,12 @@ namespace UnityEngine
             return hit;
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) =>
-            Queried(layerMask).FirstOrDefault(c => c is CircleCollider2D circle
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) => OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) =>
+            Queried(layerMask).Where(c => c is CircleCollider2D circle
                 ? (circle.WorldCenter - point).sqrMagnitude <= (circle.WorldRadius + radius) * (circle.WorldRadius + radius)
-                : c.WorldBounds().SqrDistance(point) <= radius * radius);
+                : c.WorldBounds().SqrDistance(point) <= radius * radius).ToArray();
 
         static void Simulate()
         {

@@ -101,6 +101,12 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         public void SetAsLastSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Add(this); }
+        // Turns the forward axis toward the point, the up axis toward the world's up.
+        public void LookAt(Vector3 worldPosition)
+        {
+            if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
+        }
+
         public void SetAsFirstSibling() { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Insert(0, this); }
 
         // Turns by the Euler angles about the object's own axes (Space.Self) or the world's.

@@ -114,6 +114,15 @@ namespace UnityEngine
             return (float)(2.0 * Math.Atan2(s, Math.Abs(rw)) * (180.0 / Math.PI));
         }
 
+        /// <summary>The rotation as an angle in degrees about an axis (the x axis for no rotation).</summary>
+        public void ToAngleAxis(out float angle, out Vector3 axis)
+        {
+            Quaternion q = w < 0 ? new Quaternion(-x, -y, -z, -w) : this;
+            angle = 2f * (float)Math.Acos(Math.Min(1.0, q.w)) * Mathf.Rad2Deg;
+            float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - q.w * q.w));
+            axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
+        }
+
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             double len = Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
