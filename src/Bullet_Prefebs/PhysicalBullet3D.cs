@@ -53,11 +53,11 @@ public class PhysicalBullet3D : BulletScript
                 float strength = 0.01f * Force;
                 movement += directiontoOrigin.normalized * strength;
             }
-
-            _RigidBody.angularVelocity = angularDirection * angularSpeed;
-
-            _RigidBody.MovePosition(transform.position + movement);
         }
+
+        _RigidBody.angularVelocity = angularDirection * angularSpeed;
+
+        _RigidBody.MovePosition(transform.position + movement);
 
         if (StartPhysical)
         {

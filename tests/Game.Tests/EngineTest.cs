@@ -67,6 +67,23 @@ namespace Game.Tests
             Assert.True(condition(), "condition not reached within " + maxSeconds + " s of game time");
         }
 
+        /// <summary>The scene's bullet pool, as a level holds it.</summary>
+        protected static void BulletPool()
+        {
+            var pool = new GameObject("BulletManager").AddComponent<BulletPoolmanager>();
+            (pool.root, pool.expirationroot) = (new GameObject("Bullets"), new GameObject("Expired"));
+        }
+
+        /// <summary>A bullet prefab (under an inactive root) with its pool container, flying 0.5 along x per fixed step.</summary>
+        protected static T BulletPrefab<T>(params Type[] components) where T : BulletScript
+        {
+            var bullet = Add<T>(typeof(T).Name, EngineLoop.CreatePrefabRoot("Prefabs").transform, components);
+            bullet.moveSpeed = 50;
+            bullet.Container = ScriptableObject.CreateInstance<BulletContainer>();
+            bullet.Container.OriginalBulletPrefab = bullet;
+            return bullet;
+        }
+
         protected static T Add<T>(string name, Transform parent = null, params Type[] components) where T : Component
         {
             var go = new GameObject(name, components);

@@ -44,6 +44,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_swarm_drones_close_in_and_fire_at_the_ship_and_its_bullets_destroy_them()
+        {
+            StartInFirstLevel();
+            var player = GameObject.Find("Player").GetComponent<GameobjectData>();
+            GameobjectData shooter = null;
+            player.OnDamaged += hit => shooter = hit.Origin;
+
+            RunUntil(() => Object.FindObjectsOfType<EnemyAI>().Length > 1, 20f); // the host flies into a swarm zone
+            var drone = Object.FindObjectsOfType<EnemyAI>().First();
+            RunUntil(() => shooter, 5f);
+            Assert.Same(player, drone._Target);
+            Assert.Equal(AI_Priority.Attacking, drone._Priority);
+            Assert.True(Vector3.Distance(drone.transform.position, player.transform.position) < 15);
+            Assert.NotNull(shooter.GetComponent<EnemyAI>());
+            Assert.True(player.Health < 100);
+
+            RunUntil(() => !drone.gameObject.activeSelf, 6f); // the host turns the ship to it and fires
+            Assert.True(drone.GetComponent<GameobjectData>().Health <= 0);
+            Assert.Equal(20, Vector3.Distance(Camera.main.transform.position, player.transform.position), 0);
+        }
+
+        [Fact]
         public void A_bullet_spares_its_owner_and_expires_back_into_the_pool()
         {
             BulletLauncherController controller = null;

@@ -34,7 +34,7 @@ public class AI_FollowPath : AI_Base
     {
         if(destroypath && Path)
         {
-            Destroy(Path);
+            Destroy(Path.gameObject);
         }
     }
     public override void AIUpdate()
@@ -57,7 +57,7 @@ public class AI_FollowPath : AI_Base
         if (((Vector2)this.transform.position).IsInRange(Path.GetNodePosition(currentPos), NextPosRange))
         {
             if(RandomPositions)
-                currentPos = UnityEngine.Random.Range(0, Path.Positions.Count-1);
+                currentPos = UnityEngine.Random.Range(0, Path.Positions.Count);
             else
                 currentPos++;
 

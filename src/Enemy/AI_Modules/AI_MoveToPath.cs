@@ -38,7 +38,7 @@ public class AI_MoveToPath : AI_Base
     {
         if (destroypath && Path)
         {
-            Destroy(Path);
+            Destroy(Path.gameObject);
         }
     }
     public override void AIUpdate()

@@ -80,7 +80,7 @@ public class RotateAroundTarget : MonoBehaviour
             {
                 Debug.DrawLine(hit.point, hit.point + hit.normal);
 
-                var pointtogo = hit.point + (orgPos - newpos).normalized * collisionoffset;
+                var pointtogo = hit.point - newpos.normalized * collisionoffset;
 
                 var lerped = Vector3.Lerp(transform.position, pointtogo, collisionlerp);
 

@@ -7,7 +7,7 @@ public class BulletLauncherModifier_Health : BulletLauncherModifier
 {
     public float Health=1;
 
-    public override void GenerateBullets(List<BulletScript> launchedBullets, BulletLauncherController bulletLauncherController)
+    public override void ModifyBullets(List<BulletScript> launchedBullets)
     {
         for (int i = 0; i < launchedBullets.Count; i++)
         {

@@ -81,9 +81,9 @@ public class AttackPatterns
             case SequenceMode.OSCILATING:
                 if (waittime <= 0)
                 {
-                    if (sequencenumber > Attacks.Count)
+                    if (sequencenumber >= Attacks.Count - 1)
                         oscilator = true;
-                    if (sequencenumber < 0)
+                    if (sequencenumber <= 0)
                         oscilator = false;
                     if (oscilator)
                         sequencenumber--;

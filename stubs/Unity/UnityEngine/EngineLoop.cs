@@ -102,8 +102,8 @@ namespace UnityEngine
             Application.quitRequested = false;
             Application.targetFrameRate = -1;
             MainThreadContext.Reset();
-            Physics.gravity = new Vector3(0f, -9.81f, 0f);
-            Physics2D.gravity = new Vector2(0f, -9.81f);
+            Physics.Reset();
+            Physics2D.Reset();
             InputSystem.InputSystem.Reset();
             Resources.Reset();
             Screen.Reset(); QualitySettings.Reset(); Cursor.Reset(); Shader.Reset();

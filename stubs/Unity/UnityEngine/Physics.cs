@@ -269,6 +269,13 @@ namespace UnityEngine
 
         internal static void Hook() { }
 
+        // A fresh world: default gravity, no pairs touching.
+        internal static void Reset()
+        {
+            gravity = new Vector3(0f, -9.81f, 0f);
+            touching.Clear();
+        }
+
         // The enabled colliders of active objects on the mask's layers; triggers count, as with Unity's default settings.
         static IEnumerable<Collider> Queried(int layerMask) => EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
             .SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled);

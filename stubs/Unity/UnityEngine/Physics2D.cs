@@ -196,6 +196,13 @@ namespace UnityEngine
 
         internal static void Hook() { }
 
+        // A fresh world: default gravity, no pairs touching.
+        internal static void Reset()
+        {
+            gravity = new Vector2(0f, -9.81f);
+            touching.Clear();
+        }
+
         static IEnumerable<Collider2D> Queried(int layerMask) => EngineLoop.LiveObjects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
             .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled);
 
