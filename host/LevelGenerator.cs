@@ -22,7 +22,13 @@ namespace Host
 
         static void BuildLevelGenerator()
         {
-            new GameObject("ModifierEngine").AddComponent<ModifierEngine>();
+            // The difficulty's modifiers, each certain at the default difficulty: the drones come tougher and heal over time.
+            var modifiers = new GameObject("ModifierEngine").AddComponent<ModifierEngine>();
+            var tougher = Child(modifiers.gameObject, "TougherDrones").AddComponent<DifficultyModifier_Health>();
+            (tougher.Classifiers, tougher.HealthIncrease_Min, tougher.HealthIncrease_Max) = (new List<GameobjectData.ObjectClassifier> { GameobjectData.ObjectClassifier.SmallShip }, 20, 40);
+            Child(modifiers.gameObject, "RegeneratingDrones").AddComponent<DifficultyModifier_HealthRegen>();
+            foreach (var modifier in modifiers.GetComponentsInChildren<DefaultObjectModifier>()) modifier.BaseMapProbability = 1;
+            new GameObject("DynamicObjects").AddComponent<DynamicGameObjectsRoot>();
             var manifest = ScriptableObject.CreateInstance<ProceduralGameBalancerManifest>();
             manifest.BalanceEntries = new List<ProceduralGameBalancerManifest.ProceduralGameBalancerEntry>
             {
@@ -75,7 +81,7 @@ namespace Host
             metaObjects.Generator = metaballs;
             metaObjects.MetaObjects_Root = metaballs.MetaObjectsRoot;
             metaObjects.Prefabs = new List<MetaBall_GameObject> { ball };
-            (metaObjects.RangeMin, metaObjects.RangeMax, metaObjects.VerticalMin, metaObjects.VerticalMax, metaObjects.DensityMin, metaObjects.DensityMax) = (1, 15, 2, 10, 10, 14);
+            (metaObjects.RangeMin, metaObjects.RangeMax, metaObjects.VerticalMin, metaObjects.VerticalMax, metaObjects.DensityMin, metaObjects.DensityMax) = (1, 15, 2, 10, 14, 18);
             var conversion = Child(generator.gameObject, "VoxelTerrain").AddComponent<ProceduralLevelElement_MetaConverter>();
             conversion.Engines.Add(voxels);
             conversion.MetaConverter = converter;
@@ -111,7 +117,8 @@ namespace Host
             asteroid.Classifier = GameobjectData.ObjectClassifier.SmallPlattform;
             // A drone: its AI pursues the player's ship, turns to it and fires its own cannon at it.
             var drone = Template<GameobjectData>(templates, "Drone", typeof(SphereCollider), typeof(Rigidbody));
-            (drone.MaxHealth, drone.Health, drone.gameObject.layer) = (30, 30, 9);
+            (drone.MaxHealth, drone.Health, drone.gameObject.layer, drone.Classifier) = (30, 30, 9, GameobjectData.ObjectClassifier.SmallShip);
+            drone.gameObject.AddComponent<ProceduralGameBalancerTarget>(); // the difficulty's modifiers reach it
             drone.GetComponent<Rigidbody>().useGravity = false;
             var ai = drone.gameObject.AddComponent<EnemyAI>();
             (ai.UsePhysics3D, ai.UseWallAvoidance, ai.DetectionRange, ai.FireRange, ai.Speed, ai.TargetFilter) = (true, false, 30, 15, 5, 1 << 8);
@@ -122,7 +129,26 @@ namespace Host
             drone.gameObject.AddComponent<ShipController>(); // after the AI: its physics step keeps the rotation the AI gave
             var gun = Child(drone.gameObject, "MainCore").AddComponent<ItemSlot>();
             gun.Identifier = "MainCore";
-            BuildCannon(gun.gameObject, templates, "DroneShot").cooldown = 1f;
+            var cannon = BuildCannon(gun.gameObject, templates, "DroneShot");
+            (cannon.cooldown, cannon.Launcher.Bullet.Damage) = (1f, 5f);
+            // Its loot: a collectible item and a heal power-up, picked up by flying into them; their pickup effect flies to the player.
+            var effect = Template<PickupEffect>(templates, "PickupEffect");
+            (effect.Speed, effect.LifeTime, effect.FollowTarget) = (0.5f, 60, true);
+            Child(effect.gameObject, "Sparks", typeof(ParticleSystem)).AddComponent<ParticleDetacher>();
+            var scrap = ScriptableObject.CreateInstance<BasicItem>();
+            (scrap.name, scrap.itemName, scrap.itemIcon) = ("Scrap Plating", "Scrap Plating", new Sprite());
+            var item = Child(drone.gameObject, "ScrapDrop", typeof(SphereCollider)).AddComponent<ItemSlot>();
+            item.InitialItem = scrap;
+            item.gameObject.AddComponent<ItemCollectible>().PickupEffect = effect.gameObject;
+            var heal = Child(drone.gameObject, "HealDrop", typeof(SphereCollider)).AddComponent<FullHeal>();
+            heal.PickupEffect = effect.gameObject;
+            var drop = drone.gameObject.AddComponent<ItemDrop>();
+            (drop.MinItems, drop.MaxItems) = (2, 2);
+            foreach (var loot in new Component[] { item, heal })
+            {
+                loot.GetComponent<SphereCollider>().isTrigger = true;
+                drop.DropTable.Add(new ItemDrop.ItemDropEntry { Object = loot.gameObject, Probability = 100 });
+            }
             var zone = Template<SwarmSpawner>(templates, "SwarmZone", typeof(BoxCollider));
             zone.GetComponent<BoxCollider>().isTrigger = true;
             zone.GetComponent<BoxCollider>().size = new Vector3(6, 12, 6);

@@ -10,12 +10,12 @@ namespace Host
     public static class Program
     {
         const string Usage = "usage: dotnet run --project host [-- [--seconds N] [--fps N]]\n"
-            + "  --seconds N   seconds of game time to run (default 30); Application.Quit ends it sooner\n"
+            + "  --seconds N   seconds of game time to run (default 40); Application.Quit ends it sooner\n"
             + "  --fps N       frames per second of game time (default 60)";
 
         public static int Main(string[] args)
         {
-            float seconds = 30f, fps = 60f;
+            float seconds = 40f, fps = 60f;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--seconds" && i + 1 < args.Length) seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);

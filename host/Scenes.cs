@@ -284,6 +284,7 @@ namespace Host
             }
             menus.leaveMenue = Child(canvas, "LeaveMenu", typeof(RectTransform));
             Child(menus.leaveMenue, "LeaveButton", typeof(RectTransform)).AddComponent<Button>().onClick.AddListener(menus.LeaveGane);
+            Child(menus.leaveMenue, "ActiveModifiers", typeof(RectTransform), typeof(TextMeshProUGUI)).AddComponent<ActiveModifierDisplay>();
             menus.SystemMenue = Child(canvas, "SystemMenu", typeof(RectTransform));
             menus.Helptext = Child(canvas, "Helptext", typeof(RectTransform)).AddComponent<Text>();
             menus.Hover = Child(canvas, "Hover", typeof(RectTransform)).GetComponent<RectTransform>();
@@ -441,11 +442,23 @@ namespace Host
                     yield return null;
                 }
             actions["Attack"].Release();
+
+            // The destroyed drones' loot: the ship flies into each drop and picks it up.
+            var loot = DynamicGameObjectsRoot.ROOT.Cast<Transform>().ToList();
+            Debug.Log($"[host] the drones dropped: {string.Join(", ", loot.Select(drop => drop.name))}");
+            ItemCollectible.OnCollectEvent += (item, player) => Debug.Log($"[host] the ship collected the item {item.itemName}");
+            foreach (var drop in loot)
+            {
+                transform.position = drop.position;
+                yield return new WaitForSeconds(0.2f);
+                if (drop.GetComponent<PowerUp>()) Debug.Log($"[host] the ship picked up the power-up {drop.name}: health {data.Health:0}");
+            }
             Debug.Log("[host] pressing Escape");
             Input.SetKey(KeyCode.Escape, true);
             yield return null;
             Input.SetKey(KeyCode.Escape, false);
             yield return new WaitUntil(() => GameObject.Find("LeaveButton"));
+            Debug.Log($"[host] the leave menu shows: {GameObject.Find("ActiveModifiers").GetComponent<TextMeshProUGUI>().text.Replace("\n\n", "").Replace("\n", "; ")}");
             Debug.Log("[host] pressing Leave");
             GameObject.Find("LeaveButton").GetComponent<Button>().onClick.Invoke();
         }

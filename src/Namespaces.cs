@@ -13,3 +13,10 @@ namespace UnityEngine.UIElements { }
 namespace UnityEngine.Rendering.VirtualTexturing { }
 namespace PritaRel.UISystem { }
 namespace UnityEngine.Assertions { }
+namespace Sollevik.Utility.Debugging { }
+namespace Sollevik.Core.Physics { }
+namespace Sollevik.Core.Extension { }
+namespace Sollevik.Tools { }
+namespace Sollevik.Core.Variables { }
+namespace DesignPattern { }
+namespace SollevikStatistics.JsonScript.StatisticsData { }

@@ -177,13 +177,14 @@ namespace Game.Tests
 
             // What the seed "Level_01" gives, in this run as in every other.
             var asteroids = generator.GetComponentInChildren<ProceduralLevelElement_Objects>().CreatedObjects;
-            Assert.Equal((5, 468), (asteroids.Count, filled));
+            Assert.Equal((6, 544), (asteroids.Count, filled));
             Assert.All(asteroids, a => Assert.Equal((40f, 40f), (a.GetComponent<GameobjectData>().MaxHealth, a.GetComponent<GameobjectData>().Health)));
             var hull = Object.FindObjectOfType<BasicNativeVisualHull>();
             Assert.Equal("TerrainRock", hull.GetComponent<MeshRenderer>().sharedMaterial.name);
             Assert.Contains(hull.GetComponent<MeshRenderer>().sharedMaterial.GetTexture("_DiffuseMap0").name, new[] { "Basalt", "Granite" });
             Assert.InRange(Object.FindObjectOfType<Light>().intensity, 0.6f, 1.4f);
-            Assert.Equal("No active modifiers.", Add<ActiveModifierDisplay>("Modifiers", null, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Modifiers: \n\nIncreased health of SmallShip by 20.00% to 40.00%\nEnemy health regeneration is increased by 0.03 to 0.09 units per second.",
+                Add<ActiveModifierDisplay>("Modifiers", null, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text);
 
             var target = GameObject.Find("Target");
             RunUntil(() => !target.activeSelf);

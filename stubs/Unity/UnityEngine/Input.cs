@@ -6,14 +6,17 @@ namespace UnityEngine
 {
     public enum KeyCode { Escape = 27, Space = 32, E = 101, G = 103, P = 112, Q = 113 }
 
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
     public struct Touch
     {
+        public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
     }
 
     // Keys, mouse buttons and the Input Manager's axes and buttons by name. A state set between frames shows from the
-    // next frame that EngineLoop.Step runs (as Unity reads the devices at the start of a frame); the Down calls are true
+    // next frame that EngineLoop.Step runs (as Unity reads the devices at the start of a frame); the Down and Up calls are true
     // only in that frame. An axis or button that was never set reads 0 / false (Unity throws for axes missing from its
     // Input Manager settings, which the stand-in does not have). Axes hold the value set until it is set again.
     public static class Input
@@ -21,15 +24,17 @@ namespace UnityEngine
         sealed class Slot
         {
             float value, shown;
-            int changeFrame = int.MinValue, pressFrame = int.MinValue;
+            int changeFrame = int.MinValue, pressFrame = int.MinValue, releaseFrame = int.MinValue;
 
             public float Value => Time.frameCount >= changeFrame ? value : shown;
             public bool Down => pressFrame == Time.frameCount;
+            public bool Up => releaseFrame == Time.frameCount;
 
             public void Set(float newValue)
             {
                 shown = Value;
                 if (value == 0f && newValue != 0f) pressFrame = Time.frameCount + 1;
+                if (value != 0f && newValue == 0f) releaseFrame = Time.frameCount + 1;
                 value = newValue;
                 changeFrame = Time.frameCount + 1;
             }
@@ -62,6 +67,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => (Get(key)?.Value ?? 0f) != 0f;
         public static bool GetKeyDown(KeyCode key) => Get(key)?.Down ?? false;
         public static bool GetMouseButton(int button) => (Get(button)?.Value ?? 0f) != 0f;
+        public static bool GetMouseButtonDown(int button) => Get(button)?.Down ?? false;
+        public static bool GetMouseButtonUp(int button) => Get(button)?.Up ?? false;
         public static Vector3 mousePosition { get; private set; }
         public static float GetAxis(string axisName) => Get(axisName)?.Value ?? 0f;
         public static bool GetButtonDown(string buttonName) => Get(buttonName)?.Down ?? false;

@@ -24,6 +24,21 @@ namespace UnityEngine
             Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
         }
 
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position;
+            else Debug.LogError($"LineRenderer.SetPosition: index {index} is out of bounds (positionCount is {m_Positions.Length}).");
+        }
+
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+
+        [Obsolete("Use startWidth and endWidth")]
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+
+        [Obsolete("Use positionCount")]
+        public void SetVertexCount(int count) => positionCount = count;
+
         public Vector3 GetPosition(int index)
         {
             if (index >= 0 && index < m_Positions.Length) return m_Positions[index];

@@ -28,6 +28,11 @@ namespace UnityEngine
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public RigidbodyConstraints constraints { get; set; }
+        // Solver settings: held, the stand-in's step does not use them.
+        public RigidbodyInterpolation interpolation { get; set; }
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
+        public int solverIterations { get; set; } = 6;
+        public int solverVelocityIterations { get; set; } = 1;
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
         // Both moves take effect in the next fixed step (a dynamic body is placed there, as by setting position).
@@ -81,6 +86,36 @@ namespace UnityEngine
     {
         public JointMotor motor { get; set; }
         public bool useMotor { get; set; }
+    }
+
+    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
+    public enum ConfigurableJointMotion { Locked = 0, Limited = 1, Free = 2 }
+    public enum JointProjectionMode { None = 0, PositionAndRotation = 1 }
+
+    public struct SoftJointLimit
+    {
+        public float limit { get; set; }
+    }
+
+    [RequireComponent(typeof(Rigidbody))]
+    public class ConfigurableJoint : Component
+    {
+        public Rigidbody connectedBody { get; set; }
+        public ConfigurableJointMotion xMotion { get; set; }
+        public ConfigurableJointMotion yMotion { get; set; }
+        public ConfigurableJointMotion zMotion { get; set; }
+        public ConfigurableJointMotion angularXMotion { get; set; }
+        public ConfigurableJointMotion angularYMotion { get; set; }
+        public ConfigurableJointMotion angularZMotion { get; set; }
+        public bool autoConfigureConnectedAnchor { get; set; } = true;
+        public Vector3 anchor { get; set; }
+        public Vector3 connectedAnchor { get; set; }
+        public SoftJointLimit linearLimit { get; set; }
+        public JointProjectionMode projectionMode { get; set; }
+        public float projectionDistance { get; set; } = 0.1f;
+        public float projectionAngle { get; set; } = 180f;
+        public bool enableCollision { get; set; }
     }
 
     [RequireComponent(typeof(Rigidbody))]
@@ -292,6 +327,7 @@ namespace UnityEngine
 
         /// <summary>The nearest collider the ray enters within maxDistance: spheres by their radius, other shapes by their world box.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray, out hitInfo, maxDistance, layerMask, 0f);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, ~0, 0f);
 
         static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, float grow)
         {

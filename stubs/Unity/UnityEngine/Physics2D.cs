@@ -150,6 +150,20 @@ namespace UnityEngine
         internal override Bounds WorldBounds() => new Bounds((Vector3)WorldCenter, new Vector3(2f * WorldRadius, 2f * WorldRadius, 0f));
     }
 
+    public class EdgeCollider2D : Collider2D
+    {
+        [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
+
+        public Vector2[] points { get => (Vector2[])m_Points.Clone(); set => m_Points = (Vector2[])value.Clone(); }
+
+        internal override Bounds WorldBounds()
+        {
+            var b = new Bounds(WorldPoint(offset + m_Points[0]), Vector3.zero);
+            foreach (var p in m_Points) b.Encapsulate((Vector3)WorldPoint(offset + p));
+            return b;
+        }
+    }
+
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }

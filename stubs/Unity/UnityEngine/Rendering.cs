@@ -131,6 +131,12 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
+    // No global illumination is baked or drawn: updating the environment lighting does nothing here.
+    public static class DynamicGI
+    {
+        public static void UpdateEnvironment() { }
+    }
+
     public static class RenderSettings
     {
         public static Color ambientEquatorColor { get; set; }

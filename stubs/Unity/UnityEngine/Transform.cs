@@ -92,6 +92,11 @@ namespace UnityEngine
             return parentField == null ? p : parentField.TransformPoint(p);
         }
 
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+
+        // Moves by the translation along the object's own axes (Space.Self) or the world's.
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = Quaternion.Inverse(localRotation) * ((parentField == null ? point : parentField.InverseTransformPoint(point)) - localPosition);
