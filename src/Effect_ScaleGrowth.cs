@@ -36,12 +36,12 @@ public class ScaleGrow : MonoBehaviour
         {
             if (Value == 1)
             {
-                OnMin.Invoke();
+                OnMax.Invoke();
                 GrowSpeed *= -1;
             }
             if (Value == 0)
             {
-                OnMax.Invoke();
+                OnMin.Invoke();
                 GrowSpeed *= -1;
             }
         }

@@ -33,7 +33,7 @@ public class ProceduralAbility_DataMultiplier : MonoBehaviour, IProceduralAbilit
         for (int i = 0; i < Modifiers.Count; i++)
         {
             float modifierVal = 0;
-            modifiers.TryGetValue(Modifiers[i].Key, out modifierVal);
+            if (modifiers.TryGetValue(Modifiers[i].Key, out modifierVal))
 
             CurrentValueMultiplier *= Modifiers[i].Multiplier * modifierVal;
 

@@ -58,13 +58,13 @@ public class GameobjectData : MonoBehaviour {
     [NonSerialized]
     public RigidBodyManifest PhysicsManifest;
 
-    static DamageCalculationEventArgs DamageCalculationArguments = new DamageCalculationEventArgs();
     static RegenerationCalculationEventArgs RegenerationCalculationArguments = new RegenerationCalculationEventArgs();
     static HealCalculationEventArgs HealCalculationArguments = new HealCalculationEventArgs();
 
 
     public void DoDamage(float Damage, GameobjectData Origin, ElementType Type = ElementType.None, GameObject Caller = null)
     {
+        var DamageCalculationArguments = new DamageCalculationEventArgs(); // one per hit: a handler's own DoDamage (DamageLink) must not overwrite it
         DamageCalculationArguments.Damage = Damage;
         DamageCalculationArguments.Origin = Origin;
         DamageCalculationArguments.Type = Type;

@@ -31,7 +31,6 @@ public class ItemCollectible : MonoBehaviour
         isCollected = true;
 
         OnCollectEvent?.Invoke(itemslot.Item,player);
-        CollectibleTracker.UpdateCollectibleTrack();
         Instantiate(PickupEffect, transform.position, Quaternion.identity).transform.localScale = transform.localScale;
         if (PickupAnimation)
         {
@@ -93,6 +92,7 @@ public class ItemCollectible : MonoBehaviour
             PickupAnimation.clip.SampleAnimation(gameObject, 0);
         }
         gameObject.SetActive(false);
+        CollectibleTracker.UpdateCollectibleTrack();
         
     }
     
