@@ -9,17 +9,20 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project host [-- [--seconds N] [--fps N]]\n"
+        const string Usage = "usage: dotnet run --project host [-- [--seconds N] [--fps N] [--scene NAME]]\n"
             + "  --seconds N   seconds of game time to run (default 40); Application.Quit ends it sooner\n"
-            + "  --fps N       frames per second of game time (default 60)";
+            + "  --fps N       frames per second of game time (default 60)\n"
+            + "  --scene NAME  start in this scene (e.g. HODL_MainMenu) instead of the master scene and the main menu's Play";
 
         public static int Main(string[] args)
         {
             float seconds = 40f, fps = 60f;
+            string scene = Scenes.Master;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--seconds" && i + 1 < args.Length) seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
                 else if (args[i] == "--fps" && i + 1 < args.Length) fps = float.Parse(args[++i], CultureInfo.InvariantCulture);
+                else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
                 else { Console.WriteLine(Usage); return args[i] == "--help" ? 0 : 2; }
             }
 
@@ -29,7 +32,8 @@ namespace Host
             MasterScene_Manager._onStartTransistioning += () => Debug.Log("[host] transition started");
             MasterScene_Manager._onFinishTransistioning += () => Debug.Log($"[host] transition finished, current scene: {MasterScene_Manager._CurrentScene}");
 
-            SceneManager.LoadScene(Scenes.Master);
+            if (Application.CanStreamedLevelBeLoaded(scene)) SceneManager.LoadScene(scene);
+            else { Console.WriteLine($"no scene named {scene}\n{Usage}"); return 2; }
             EngineLoop.Run(seconds, 1f / fps);
             Debug.Log($"[host] stopped after {Time.time:0.##} s of game time, {Time.frameCount} frames; current scene: {MasterScene_Manager._CurrentScene}");
             return 0;

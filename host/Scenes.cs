@@ -30,6 +30,7 @@ namespace Host
             EngineLoop.RegisterScene(Master, BuildMasterScene);
             EngineLoop.RegisterScene(FirstLevel, BuildFirstLevel);
             EngineLoop.RegisterScene(MainMenu, () => new GameObject("MainMenuBackdrop"));
+            EngineLoop.RegisterScene(HODLMenu, BuildHODLMenu);
         }
 
         public static MasterScene_Selector Selector(string sceneName)

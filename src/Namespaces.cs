@@ -20,3 +20,5 @@ namespace Sollevik.Tools { }
 namespace Sollevik.Core.Variables { }
 namespace DesignPattern { }
 namespace SollevikStatistics.JsonScript.StatisticsData { }
+namespace Sollevik.Core.Samples { }
+namespace Sollevik.Core.Synty.Defense { }

@@ -1,9 +1,13 @@
 // Loopback stand-in for the web services the game calls (not their code), for the host and the tests; nothing here
-// leaves this machine. So far: the Google Drive API v3 as GoogleImageDownloadService calls it, serving the image files
-// under drive/<folderId>/ (small blank placeholders: the real folder's art is not had here). The API key is not
-// checked (a stand-in). Run: dotnet run --project stubs/Servers [-- --port N] (default 5080); it prints one line when
-// ready and stops on Ctrl+C. Point the game at it with UNITY_HOST_MAP="www.googleapis.com=127.0.0.1:5080"
-// (see stubs/Unity/UnityEngine/Networking.cs).
+// leaves this machine. Two services: the Google Drive API v3 as GoogleImageDownloadService calls it, serving the image
+// files under drive/<folderId>/ (small blank placeholders: the real folder's art is not had here; the API key is not
+// checked); and the HODL play-to-earn game server as HODLRestService calls it (P2E.cs: accounts, assets, NFTs, scores
+// and one season in memory, payloads read with the client's own HODLCryptoLibrary). Run:
+//   dotnet run --project stubs/Servers [-- --port N] [--maintenance] [--allowed-version X]
+// (default port 5080; the game server's maintenance flag off and allowed version "1.0.1", HODLRestService.Version; both can
+// be changed while running with POST /stand-in/settings). It prints one line when ready and stops on Ctrl+C. Point the game
+// at Drive with UNITY_HOST_MAP="www.googleapis.com=127.0.0.1:5080" (see stubs/Unity/UnityEngine/Networking.cs), and at
+// the game server with GlobalVars.P2EServerEndpoint = "http://127.0.0.1:5080" and the endpoint paths below.
 using System;
 using System.IO;
 using System.Linq;
@@ -18,7 +22,13 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 int port = 5080;
-for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--port") port = int.Parse(args[i + 1]);
+string allowedVersion = "1.0.1";
+for (int i = 0; i + 1 < args.Length; i++)
+{
+    if (args[i] == "--port") port = int.Parse(args[i + 1]);
+    if (args[i] == "--allowed-version") allowedVersion = args[i + 1];
+}
+P2E.Configure(args.Contains("--maintenance"), allowedVersion);
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.Logging.ClearProviders();
@@ -29,8 +39,25 @@ var app = builder.Build();
 // Google Drive API v3 (www.googleapis.com)
 app.MapGet("/drive/v3/files", (string q) => Drive.List(q));
 app.MapGet("/drive/v3/files/{id}", (string id, string alt) => Drive.Get(id, alt));
+// HODL play-to-earn game server (GlobalVars.P2EServerEndpoint = http://127.0.0.1:<port>; the paths are the P2E*Endpoint settings)
+app.MapGet("/p2e/key", P2E.Key);
+app.MapPost("/p2e/login", P2E.Login);
+app.MapPost("/p2e/create-account", P2E.CreateAccount);
+app.MapPost("/p2e/change-username", P2E.ChangeUsername);
+app.MapPost("/p2e/link-wallet", P2E.LinkWallet);
+app.MapPost("/p2e/recover-password", P2E.RecoverPassword);
+app.MapGet("/p2e/wallet-data", P2E.WalletData);
+app.MapGet("/p2e/asset", P2E.RetrieveAsset);
+app.MapPost("/p2e/asset/add", P2E.AddAsset);
+app.MapPost("/p2e/asset/use", P2E.UseAsset);
+app.MapPost("/p2e/score", P2E.SubmitScore);
+app.MapGet("/p2e/highscores", P2E.Highscores);
+// The stand-in's own calls, for the host and the tests: the game server's settings, a user's assets, a wallet's NFTs
+app.MapPost("/stand-in/settings", P2E.Settings);
+app.MapPost("/stand-in/assets", P2E.GiveAsset);
+app.MapPost("/stand-in/nfts", P2E.GiveNft);
 
-app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine($"Servers stand-in listening on http://127.0.0.1:{port}/ (Google Drive API v3)"));
+app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine($"Servers stand-in listening on http://127.0.0.1:{port}/ (Google Drive API v3, HODL game server)"));
 app.Run();
 
 // Folders are the directories under drive/, named by their folder id; a file's id is derived from its folder and name.

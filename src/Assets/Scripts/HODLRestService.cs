@@ -77,6 +77,7 @@ public partial class HODLRestService : MonoBehaviour
     private void Awake()
     {
         Instance = this;
+        _ = HODLAssetDatabase.AssetDatabase; // its static constructor subscribes to the asset answers from the first call on
     }
 
     public IEnumerator _LoginRestAPIPOST(string wallet, Action<Runtime> callback = null)

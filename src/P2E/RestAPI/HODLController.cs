@@ -364,7 +364,7 @@ public class HODLController : MonoBehaviour
     {
         ClearScore();
         StartFreeGameSequence._Startsequence();
-        CurrentDifficulty = HODLDifficulty.Easy;
+        CurrentDifficulty = HODLDifficulty.Free;
     }
 
 

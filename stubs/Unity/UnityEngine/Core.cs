@@ -90,6 +90,12 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
+        // The page the player runs in (a WebGL build's URL; empty elsewhere, as in Unity).
+        public static string absoluteURL { get; set; } = "";
+        /// <summary>The stand-in's record of the URLs the player asked the browser or the system to open (the latest last).</summary>
+        public static readonly System.Collections.Generic.List<string> OpenedURLs = new System.Collections.Generic.List<string>();
+
+        public static void OpenURL(string url) => OpenedURLs.Add(url);
 
         public static string persistentDataPath
         {
@@ -176,6 +182,14 @@ namespace UnityEngine
     {
         public readonly float min, max;
         public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TextAreaAttribute : PropertyAttribute
+    {
+        public readonly int minLines, maxLines;
+        public TextAreaAttribute() { minLines = 3; maxLines = 3; }
+        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -101,6 +101,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Application.quitRequested = false;
             Application.targetFrameRate = -1;
+            Application.absoluteURL = ""; Application.OpenedURLs.Clear();
             MainThreadContext.Reset();
             Physics.Reset();
             Physics2D.Reset();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { Escape = 27, Space = 32, E = 101, G = 103, P = 112, Q = 113 }
+    public enum KeyCode { Escape = 27, Space = 32, C = 99, E = 101, G = 103, P = 112, Q = 113 }
 
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 

@@ -5,6 +5,7 @@
 // (scheme http, same path and query). Hosts not named, or no setting, go where the URL says.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -22,26 +23,55 @@ namespace UnityEngine.Networking
         // Sent requests; the player loop completes them once their response is in (CompleteFinished).
         static readonly List<UnityWebRequest> inFlight = new List<UnityWebRequest>();
 
-        readonly string url, method;
+        readonly string url;
+        string verb;
+        readonly List<(string name, string value)> headers = new List<(string, string)>();
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         UnityWebRequestAsyncOperation operation;
         Task<(long code, byte[] body, string error)> task;
 
         public DownloadHandler downloadHandler { get; set; }
+        public UploadHandler uploadHandler { get; set; }
         public Result result { get; private set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
 
-        UnityWebRequest(string url, string method, DownloadHandler handler) { this.url = url; this.method = method; downloadHandler = handler; }
+        UnityWebRequest(string url, string method, DownloadHandler handler) { this.url = url; verb = method; downloadHandler = handler; }
+
+        // As in Unity, a request made with this constructor has no download or upload handler until one is set.
+        public UnityWebRequest(string url, string method) : this(url, method, null) { }
+
+        public string method
+        {
+            get => verb;
+            set { if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its method cannot be changed"); verb = value; }
+        }
+
+        public void SetRequestHeader(string name, string value)
+        {
+            if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its headers cannot be changed");
+            headers.RemoveAll(h => string.Equals(h.name, name, StringComparison.OrdinalIgnoreCase));
+            headers.Add((name, value));
+        }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandler());
+
+        // A POST of the form text as application/x-www-form-urlencoded.
+        public static UnityWebRequest PostWwwForm(string uri, string form)
+        {
+            var request = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer());
+            if (!string.IsNullOrEmpty(form)) request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(form));
+            request.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
+            return request;
+        }
         internal static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerTexture());
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin request");
             operation = new UnityWebRequestAsyncOperation();
-            task = Fetch(Map(new Uri(url)), cancel.Token);
+            var target = Map(new Uri(url));
+            task = Task.Run(() => Fetch(target, cancel.Token)); // off the main thread's context: the loop may wait for it
             inFlight.Add(this);
             return operation;
         }
@@ -62,7 +92,12 @@ namespace UnityEngine.Networking
         {
             try
             {
-                using var message = new HttpRequestMessage(new HttpMethod(method), target);
+                using var message = new HttpRequestMessage(new HttpMethod(verb), target);
+                if (uploadHandler?.data != null) message.Content = new ByteArrayContent(uploadHandler.data);
+                // Content-Type describes the body: without one there is nothing for it to describe.
+                foreach (var (name, value) in headers)
+                    if (string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase)) message.Content?.Headers.TryAddWithoutValidation(name, value);
+                    else message.Headers.TryAddWithoutValidation(name, value);
                 using var response = await client.SendAsync(message, token);
                 byte[] body = await response.Content.ReadAsByteArrayAsync(token);
                 int code = (int)response.StatusCode;
@@ -73,9 +108,12 @@ namespace UnityEngine.Networking
             catch (Exception) { return (0, null, "Cannot connect to destination host"); }
         }
 
-        // Called by the player loop once a frame: finishes the requests whose response is in, on the main thread.
+        // Called by the player loop once a frame: finishes the requests whose response is in, on the main thread. The loop runs
+        // game time faster than real time, so it first waits (up to 10 s of real time) for the answers in flight: a request
+        // sent in one frame is answered in the next, and a run takes the same game time however fast this machine answers.
         internal static void CompleteFinished()
         {
+            if (inFlight.Count > 0) Task.WaitAll(inFlight.Select(request => (Task)request.task).ToArray(), TimeSpan.FromSeconds(10));
             foreach (var request in inFlight.ToArray())
             {
                 if (!request.task.IsCompleted) continue;
@@ -110,6 +148,21 @@ namespace UnityEngine.Networking
 
         // Takes the response body; returns an error text if the handler could not process it.
         internal virtual string Receive(byte[] body, bool success) { data = body; return null; }
+    }
+
+    public class DownloadHandlerBuffer : DownloadHandler
+    {
+        public DownloadHandlerBuffer() { }
+    }
+
+    public abstract class UploadHandler
+    {
+        public byte[] data { get; protected set; }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 
     public sealed class DownloadHandlerTexture : DownloadHandler

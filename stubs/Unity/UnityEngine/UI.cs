@@ -144,6 +144,9 @@ namespace UnityEngine.UI
         }
     }
 
+    // Whether the canvas takes pointer input: held, no events are raycast here.
+    public class GraphicRaycaster : UIBehaviour { }
+
     public class Text : MaskableGraphic
     {
         [SerializeField] internal string m_Text = "";
@@ -167,6 +170,24 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
+
+    // Keeps its text; setting it raises onValueChanged as typing would (the caret and the drawn text are not kept).
+    public class TMP_InputField : Selectable
+    {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] internal string m_Text = "";
+        [SerializeField] internal OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
+        public string text
+        {
+            get => m_Text;
+            set { value ??= ""; if (m_Text == value) return; m_Text = value; m_OnValueChanged.Invoke(value); }
+        }
+    }
 
     // Keeps its options and the chosen index; the list and the caption are not drawn.
     public class TMP_Dropdown : Selectable

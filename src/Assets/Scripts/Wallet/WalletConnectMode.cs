@@ -2,5 +2,6 @@ public enum WalletConnectMode
 {
     Cookie,
     WalletConenct,
-    PreferCookie
+    PreferCookie,
+    None
 }

@@ -46,7 +46,7 @@ public class HODLAccountPipeline : MonoBehaviour
         HODLRestService.OnDisconnected -= HODLRestService_OnDisconnected;
     }
 
-    private void HODLRestService_OnDisconnected(HODLRestAPI.Runtime obj)
+    private void HODLRestService_OnDisconnected(Runtime obj)
     {
         DontShowAgain_AlphaFade.ClearDontShowOptions();
         var inputfields = GetComponentsInChildren<TMP_InputField>(true);
