@@ -67,6 +67,19 @@ namespace Game.Tests
             Assert.True(condition(), "condition not reached within " + maxSeconds + " s of game time");
         }
 
+        /// <summary>The servers' stand-in (stubs/Servers) as a process on a free loopback port.</summary>
+        protected static System.Diagnostics.Process StartServers(out int port)
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string output = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "Servers"));
+            var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", $"\"{Path.Combine(output, "Servers.dll")}\" --port {port}") { RedirectStandardOutput = true });
+            Assert.Contains("listening", server.StandardOutput.ReadLine());
+            return server;
+        }
+
         /// <summary>The scene's bullet pool, as a level holds it.</summary>
         protected static void BulletPool()
         {

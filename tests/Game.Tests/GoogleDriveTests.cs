@@ -1,8 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -11,20 +8,6 @@ namespace Game.Tests
 {
     public class GoogleDriveTests : EngineTest
     {
-        // The servers' stand-in (stubs/Servers) as a process on a free loopback port; the game's fixed Google host is sent there.
-        static Process StartServers()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string output = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "Servers"));
-            var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(output, "Servers.dll")}\" --port {port}") { RedirectStandardOutput = true });
-            Assert.Contains("listening", server.StandardOutput.ReadLine());
-            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", $"www.googleapis.com=127.0.0.1:{port}");
-            return server;
-        }
-
         static void RunUntilAnswered(Func<bool> condition)
         {
             for (var watch = Stopwatch.StartNew(); !condition() && watch.Elapsed < TimeSpan.FromSeconds(20); Thread.Sleep(5))
@@ -35,7 +18,8 @@ namespace Game.Tests
         [Fact]
         public void The_folders_images_are_listed_and_downloaded_and_a_missing_folder_logs_its_error()
         {
-            using var server = StartServers();
+            using var server = StartServers(out int port);
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", $"www.googleapis.com=127.0.0.1:{port}"); // the game's fixed Google host is sent there
             try
             {
                 GoogleImageDownloadService service = null, missing = null;
