@@ -25,12 +25,20 @@ namespace Game.Tests
             Application.logMessageReceived += Record;
         }
 
-        // As in a fresh start of the program: the game's static events hold no handlers of an earlier test's objects.
+        // As in a fresh start of the program: the game's static events hold no handlers of an earlier test's objects (static
+        // classes keep theirs: their static constructors, which subscribed them, do not run again).
         static void ForgetStaticEvents()
         {
+            bool assetCacheListens = false;
             foreach (var type in typeof(Sollevik.MasterScene.MasterScene_Manager).Assembly.GetTypes())
                 foreach (var e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+                    if (type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic) is FieldInfo field && field.GetValue(null) is Delegate handlers)
+                    {
+                        var kept = Array.FindAll(handlers.GetInvocationList(), h => h.Target == null);
+                        assetCacheListens |= Array.Exists(kept, h => h.Method.DeclaringType == typeof(HODLAssetDatabase));
+                        field.SetValue(null, Delegate.Combine(kept));
+                    }
+            if (assetCacheListens) HODLAssetDatabase.AssetDatabase["Energy"] = 0; // the asset cache starts empty, as in a fresh start
             // ... and its static queues of objects to load or balance are empty.
             ProceduralDatabase.UnloadedContent.Clear();
             ProceduralGameBalancerTarget.RequiresBalancingQueue.Clear();
@@ -77,6 +85,19 @@ namespace Game.Tests
             string output = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "Servers"));
             var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", $"\"{Path.Combine(output, "Servers.dll")}\" --port {port}") { RedirectStandardOutput = true });
             Assert.Contains("listening", server.StandardOutput.ReadLine());
+            return server;
+        }
+
+        /// <summary>The host's HODL menu against a fresh servers' stand-in (returned, to be killed); the test plays the player's
+        /// part unless the host's flow is kept.</summary>
+        protected static System.Diagnostics.Process LoadHODLMenu(out int port, bool keepFlow = false)
+        {
+            var server = StartServers(out port);
+            Host.Scenes.GameServer = $"http://127.0.0.1:{port}";
+            Host.Scenes.Register();
+            SceneManager.LoadScene(Host.Scenes.HODLMenu);
+            EngineLoop.Step(Frame);
+            if (!keepFlow) UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectOfType<Host.HostHODLFlow>());
             return server;
         }
 

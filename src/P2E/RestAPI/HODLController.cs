@@ -425,7 +425,7 @@ public class HODLController : MonoBehaviour
 
     public void StartLegendaryGame()
     {
-
+        ClearScore();
         StartLegendaryGameSequence._Startsequence();
         CurrentDifficulty = HODLDifficulty.Legendary;
     }

@@ -104,7 +104,7 @@ public class Inventory : MonoBehaviour, IInventory
 
     public InventorySlot GetSlot(int Index)
     {
-        var x = SlotCollection.GetComponentsInChildren<InventorySlot>()[Index].GetComponent<InventorySlot>();
+        var x = SlotCollection.GetComponentsInChildren<InventorySlot>(true)[Index].GetComponent<InventorySlot>();
         return x;
     }
 

@@ -236,6 +236,7 @@ public class HODLLeaderboard : MonoBehaviour
     for (int i = 0; i < HighScoreEntries.Count; i++)
     {
       var entryOnPage = i + CurrentPage * HighScoreEntries.Count;
+      HighScoreEntries[i].Username.text = HighScoreEntries[i].HighScore.text = HighScoreEntries[i].Rank.text = HighScoreEntries[i].Reward_HODL.text = HighScoreEntries[i].Reward_GEM.text = HighScoreEntries[i].Reward_HANDS.text = "";
       if (entryOnPage < data.highscores.Count)
       {
         var highScoreEntry = data.highscores[entryOnPage];

@@ -138,7 +138,7 @@ public class HODLAccountPipeline : MonoBehaviour
         {
             if (success)
             {
-                Controller.SetUsername(InputUsername);
+                Controller.SetUsername(username);
                 Controller.SetPassword(InputPassword);
 
                 hideallscreens();

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class HODLRunTests : EngineTest
+    {
+        // The host's HODL menu against the servers' stand-in; the test plays the player's part unless the host's flow is kept.
+        static void Menu(Action<HODLController, int> play, bool keepFlow = false)
+        {
+            var server = LoadHODLMenu(out int port, keepFlow);
+            try
+            {
+                play(Object.FindObjectOfType<HODLController>(), port);
+            }
+            finally { server.Kill(); }
+        }
+
+        // A new account through the game's own request; the service then holds its name and password.
+        static void CreateAccount(string user)
+        {
+            bool created = false;
+            var service = HODLRestService.Instance;
+            service.StartCoroutine(service._CreateAccountRestAPIPOST(user, "hodl2moon", "hodl2moon", user + "@example.com", (ok, _, _) => created = ok));
+            RunUntil(() => created, 30);
+        }
+
+        // A leaderboard row as the player reads it: rank, name, score, HODL and GEM rewards.
+        static string Row(HODLLeaderboardEntry row) => string.Join(" ", row.Rank.text, row.Username.text, row.HighScore.text, row.Reward_HODL.text, row.Reward_GEM.text);
+
+        [Fact]
+        public void An_easy_run_spends_five_energy_through_the_server_or_opens_the_top_up_page_and_its_checked_score_reaches_the_highscores() => Menu((controller, port) =>
+        {
+            var (run, board) = (controller.transform.Find("Run").gameObject, Object.FindObjectOfType<HODLLeaderboard>());
+            var statuses = new List<string>();
+            HODLRestService.OnStatusTextChanged += statuses.Add;
+            CreateAccount("ace");
+            controller.SetUsername("ace");
+            controller.SetPassword("hodl2moon");
+            controller.LoginUserPW(); // as the wizard's fields and its login button
+            RunUntil(() => PlayerPrefs.GetString("username") == "ace", 30);
+
+            // The login's read of the user's Energy (7, given by the stand-in) is kept by the asset cache.
+            var give = UnityWebRequest.PostWwwForm($"http://127.0.0.1:{port}/stand-in/assets?username=ace&asset=Energy&qty=7", "").SendWebRequest();
+            RunUntil(() => give.isDone);
+            bool read = false;
+            controller.StartCoroutine(HODLRestService.Instance._RetrieveAssetRestAPI("Energy", (_, _) => read = true));
+            RunUntil(() => read);
+            controller.StartEasyGame();
+            RunUntil(() => run.activeSelf, 30);
+            Assert.Equal(new[] { "3", "2", "1" }, statuses.TakeLast(3));
+            Assert.Equal((HODLDifficulty.Easy, 2f, 1), (HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"], board.CurrentDifficulty));
+
+            EngineLoop.Step(Frame);
+            foreach (var drone in run.GetComponentsInChildren<GameobjectData>()) drone.DoDamage(1000, null);
+            EngineLoop.Step(Frame); // the drones die in their next update
+            controller.GameOverSequence._Startsequence();
+            RunUntil(() => Row(board.HighScoreEntries[0]) == "1 ace 15001 50k 2", 30); // Score + 1, accepted with its checksum
+
+            // 2 Energy left: the next easy run opens the top-up page instead.
+            Application.absoluteURL = "https://hodl.example";
+            controller.StartEasyGame();
+            EngineLoop.Run(10);
+            Assert.Equal(new[] { "https://hodl.example/play-to-earn?p2e-usermenu" }, Application.OpenedURLs);
+            Assert.False(run.activeSelf);
+
+            controller.StartLegendaryGame();
+            Assert.Equal((HODLDifficulty.Legendary, 0, 3), (HODLController.CurrentDifficulty, HODLController.Score, board.CurrentDifficulty));
+
+            var wallet = new List<string>();
+            controller.RetrieveWalletDataSuccessfulSequence.TimedEvents[0].Event.AddListener(() => wallet.Add("ok"));
+            controller.RetrieveWalletDataFailedSequence.TimedEvents[0].Event.AddListener(() => wallet.Add("failed"));
+            controller.RetrieveWalletData("Gem Fighter");
+            controller.RetrieveWalletData(""); // refused by the server: no asset type
+            RunUntil(() => wallet.Count == 2, 30);
+            Assert.Equal(new[] { "failed", "ok" }, wallet.Order());
+        });
+
+        [Fact]
+        public void Kills_and_score_pickups_add_to_the_score_and_the_HUD_shows_the_score_the_energy_earned_and_the_runs_time()
+        {
+            HODLController.ClearScore();
+            HODLDestructionScore drone = null;
+            Player ship = null;
+            LoadScene("Run", () =>
+            {
+                new GameObject("Clock").AddComponent<HODLGameTimer>();
+                Add<HODLScore>("Score");
+                Add<HODLEnergyReward>("Energy");
+                Add<HODLTime>("Time");
+                drone = Add<HODLDestructionScore>("Drone", null, typeof(GameobjectData));
+                drone.ScoreToAdd = 5000;
+                var coin = Add<PowerUp_Score>("Coin", null, typeof(SphereCollider));
+                (coin.transform.position, coin.GetComponent<SphereCollider>().isTrigger) = (new Vector3(5, 0, 0), true);
+                ship = Add<Player>("Ship", null, typeof(GameobjectData), typeof(SphereCollider), typeof(Rigidbody));
+                (ship.enabled, ship.GetComponent<Rigidbody>().isKinematic) = (false, true); // only marks the ship as the player's
+            });
+            string Label(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
+
+            drone.GetComponent<GameobjectData>().DoDamage(1000, null);
+            ship.transform.position = new Vector3(4.5f, 0, 0);
+            EngineLoop.Step(Time.fixedDeltaTime);
+            Assert.Equal((5030, "5030", "0.17"), (HODLController.Score, Label("Score"), Label("Energy")));
+            Assert.Equal("1.2=5030;2.2=35210;3.2=55330;9.7=30;9.9=5000", HODLAntiCheat.ProduceDivine());
+
+            RunUntil(() => Label("Time") == "1:01", 65);
+            Assert.InRange(Time.time, 61f, 61.1f);
+        }
+
+        [Fact]
+        public void The_season_leaderboard_pages_through_more_scores_than_rows_switches_difficulty_and_shows_the_season_and_its_rewards() => Menu((controller, _) =>
+        {
+            var board = Object.FindObjectOfType<HODLLeaderboard>();
+            int submitted = 0;
+            HODLRestService.OnStatusTextChanged += s => submitted += s == "Submitting result successful" ? 1 : 0;
+            // Eleven pilots score on the easy board (the free one stays shown).
+            for (int i = 1; i <= 11; i++)
+            {
+                CreateAccount("pilot" + i);
+                controller.StartGame(HODLDifficulty.Easy);
+                HODLController.AddScore(1000 * i);
+                controller.SubmitScore();
+                RunUntil(() => submitted == i, 10);
+            }
+
+            (board.EntryCount, board.ShowEasyToggle.isOn) = (20, true); // more highscores than its ten rows
+            var (rows, previous, next) = (board.HighScoreEntries, board.PreviousPageButton, board.NextPageButton);
+            RunUntil(() => Row(rows[0]) == "1 pilot11 11001 50k 2");
+            Assert.Equal((board.Icon_First, board.Icon_HODL), (rows[0].RankIcon.sprite, rows[0].HighScoreIcon.sprite));
+            Assert.Equal(("Season 1", "100000", "01", false, true), (board.SeasonName.text, board.RewardAmounts[1].text, board.PageLabel.text, previous.interactable, next.interactable));
+            Assert.StartsWith("20d 23h ", board.RemainingDays.text);
+
+            board.NextPage();
+            Assert.Equal(("02", "11 pilot1 1001 0 ", true, false), (board.PageLabel.text, Row(rows[0]), previous.interactable, next.interactable));
+            Assert.All(rows.Skip(1), row => Assert.Equal("    ", Row(row)));
+            board.PreviousPage();
+            Assert.Equal(("01", "2 pilot10 10001 30k 1"), (board.PageLabel.text, Row(rows[1])));
+
+            var refresh = board.RefreshButton.GetComponentInChildren<TextMeshProUGUI>();
+            board.RefreshButton.onClick.Invoke();
+            Assert.Equal(("Is refreshing...", false), (refresh.text, board.RefreshButton.interactable));
+            RunUntil(() => refresh.text == "Refresh");
+        });
+
+        [Fact]
+        public void In_the_HODL_menu_the_host_creates_an_account_logs_in_plays_a_free_run_submits_it_and_finds_its_score_on_the_leaderboard() => Menu((_, _) =>
+        {
+            EngineLoop.Run(60);
+            Assert.True(Time.time < 30, "the host's flow ends the run with Application.Quit");
+            var board = Object.FindObjectOfType<HODLLeaderboard>();
+            Assert.Matches(@"^1 pilot\d{6} 15001 0 $", Row(board.HighScoreEntries[0])); // the free board: 1 energy per 30000
+            Assert.Equal((HODLDifficulty.Free, "1 Energy per 30000 Score"), (HODLController.CurrentDifficulty, board.RewardAmounts[0].text));
+            var expected = new[] { "Password must be at least 8 characters long!", "Account created", "Login successful", "Submitting result successful" };
+            Assert.Equal(expected, Log.Where(l => l.text.StartsWith("[host] status: ")).Select(l => l.text.Substring(15)).Intersect(expected));
+            Assert.Contains(Log, l => l.text.StartsWith("[host] the run is over: score 15000, energy 0.5, time 0:0"));
+        }, keepFlow: true);
+    }
+}
