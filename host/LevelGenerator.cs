@@ -20,7 +20,7 @@ namespace Host
         static T Template<T>(GameObject templates, string name, params System.Type[] components) where T : Component =>
             Child(templates, name, components).AddComponent<T>();
 
-        static void BuildLevelGenerator()
+        static ProceduralLevelGenerator BuildLevelGenerator(string level)
         {
             // The difficulty's modifiers, each certain at the default difficulty: the drones come tougher and heal over time.
             var modifiers = new GameObject("ModifierEngine").AddComponent<ModifierEngine>();
@@ -55,7 +55,7 @@ namespace Host
             killer.VoxelDestroyer.ShapeModule.VoxelShape = ScriptableObject.CreateInstance<VoxelShape_Sphere>();
 
             var generator = new GameObject("LevelGenerator").AddComponent<ProceduralLevelGenerator>();
-            generator.Seed = FirstLevel;
+            generator.Seed = level;
             generator.gameObject.AddComponent<HostLevelReport>().Voxels = voxels;
 
             var sun = new GameObject("Sun").AddComponent<Light>();
@@ -98,11 +98,7 @@ namespace Host
             swarm.SwarmObjects.Add(drone);
             (swarm.RangeMin, swarm.RangeMax, swarm.DensityMin, swarm.DensityMax) = (0, 30, 2, 4);
 
-            // The scene's start event: the level generates once it has loaded.
-            var start = new GameObject("LevelStart").AddComponent<EventSequence>();
-            start.PlayOnEnable = true;
-            start.TimedEvents = new[] { new TimedEvent { Event = new UnityEngine.Events.UnityEvent() } };
-            start.TimedEvents[0].Event.AddListener(generator.GenerateLevel);
+            return generator;
         }
 
         static (MetaBall_GameObject Ball, GameobjectData Asteroid, GameobjectData Drone, SwarmSpawner Zone) levelPrefabs;
@@ -130,7 +126,7 @@ namespace Host
             var gun = Child(drone.gameObject, "MainCore").AddComponent<ItemSlot>();
             gun.Identifier = "MainCore";
             var cannon = BuildCannon(gun.gameObject, templates, "DroneShot");
-            (cannon.cooldown, cannon.Launcher.Bullet.Damage) = (1f, 5f);
+            (cannon.cooldown, cannon.Launcher.Bullet.Damage) = (2f, 5f);
             // Its loot: a collectible item and a heal power-up, picked up by flying into them; their pickup effect flies to the player.
             var effect = Template<PickupEffect>(templates, "PickupEffect");
             (effect.Speed, effect.LifeTime, effect.FollowTarget) = (0.5f, 60, true);

@@ -10,13 +10,13 @@ namespace Host
     public static class Program
     {
         const string Usage = "usage: dotnet run --project host [-- [--seconds N] [--fps N] [--scene NAME]]\n"
-            + "  --seconds N   seconds of game time to run (default 40); Application.Quit ends it sooner\n"
+            + "  --seconds N   seconds of game time to run (default 60); Application.Quit ends it sooner\n"
             + "  --fps N       frames per second of game time (default 60)\n"
             + "  --scene NAME  start in this scene (e.g. HODL_MainMenu) instead of the master scene and the main menu's Play";
 
         public static int Main(string[] args)
         {
-            float seconds = 40f, fps = 60f;
+            float seconds = 60f, fps = 60f;
             string scene = Scenes.Master;
             for (int i = 0; i < args.Length; i++)
             {

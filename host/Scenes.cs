@@ -28,7 +28,8 @@ namespace Host
         public static void Register()
         {
             EngineLoop.RegisterScene(Master, BuildMasterScene);
-            EngineLoop.RegisterScene(FirstLevel, BuildFirstLevel);
+            EngineLoop.RegisterScene(FirstLevel, () => BuildLevel(FirstLevel));
+            EngineLoop.RegisterScene(SecondLevel, () => BuildLevel(SecondLevel));
             EngineLoop.RegisterScene(MainMenu, () => new GameObject("MainMenuBackdrop"));
             EngineLoop.RegisterScene(HODLMenu, BuildHODLMenu);
         }
@@ -79,9 +80,9 @@ namespace Host
             var mainMenu = Child(canvas, "MainMenuScreen", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<MainMenuScreen>();
             mainMenu.ScreenType = UIScreenType.MainMenu;
             var play = Child(mainMenu.gameObject, "PlayButton", typeof(RectTransform)).AddComponent<Button>();
-            var firstLevel = Selector(FirstLevel);
+            BuildGameSettings();
             play.onClick.AddListener(saves._CreateNewSave);
-            play.onClick.AddListener(() => MasterScene_Manager._Instance._ChangeScene(firstLevel));
+            play.onClick.AddListener(mainMenu.gameObject.AddComponent<HODLTeleporter>().ChangeScene); // the first level of the list
             play.onClick.AddListener(root.DisableAllScreens);
 
             var pause = Child(canvas, "PauseMenu", typeof(RectTransform));
@@ -220,8 +221,9 @@ namespace Host
             menu.Menues = new[] { audioTab, graphicsTab, controlsTab };
         }
 
-        // The first level: it remembers in the world state that it has been visited, and welcomes the player back.
-        static void BuildFirstLevel()
+        // A level of the list (both are built alike; each generates from its name as seed): it remembers in the world state that
+        // it has been visited, and welcomes the player back.
+        static void BuildLevel(string level)
         {
             RenderSettings.fog = true;
             RenderSettings.fogColor = new Color(0.1f, 0.1f, 0.2f);
@@ -231,7 +233,7 @@ namespace Host
 
             var worldState = new GameObject("WorldState");
             var writer = worldState.AddComponent<WorldManager_KeyWriter>();
-            writer.TargetWorld = Selector(FirstLevel);
+            writer.TargetWorld = Selector(level);
             var visited = worldState.AddComponent<WorldManager_Eventcaller>();
             visited.RequiredKey = "Visited";
             visited.OnNotExisting.AddListener(() => writer._WriteKey("Visited"));
@@ -239,13 +241,13 @@ namespace Host
             activator.RequiredKey = "Visited";
             activator.TargetObjects = new[] { welcomeBack };
 
-            BuildLevelGenerator();
+            var generator = BuildLevelGenerator(level);
             var camera = new GameObject("MainCamera").AddComponent<Camera>();
             (camera.tag, camera.gameObject.AddComponent<FollowPlayer>().Offset) = ("MainCamera", new Vector3(0, 0, -20));
             var player = BuildPlayerShip(BuildCore());
             player.AddComponent<HostPlayerInput>();
-            BuildMenus();
-            worldState.AddComponent<SaveWorld>().ID.uniqueId = FirstLevel + "/World";
+            BuildLevelFlow(BuildMenus(), generator);
+            worldState.AddComponent<SaveWorld>().ID.uniqueId = level + "/World";
 
             var target = new GameObject("Target");
             target.transform.position = new Vector3(12, 0, 0);
@@ -267,7 +269,7 @@ namespace Host
         }
 
         // The in-game menus: the inventory (with its tooltip), the leave menu and the settings.
-        static void BuildMenus()
+        static GameObject BuildMenus()
         {
             var canvas = new GameObject("GameMenus", typeof(RectTransform));
             var root = canvas.AddComponent<InventoryRoot>();
@@ -289,6 +291,7 @@ namespace Host
             menus.SystemMenue = Child(canvas, "SystemMenu", typeof(RectTransform));
             menus.Helptext = Child(canvas, "Helptext", typeof(RectTransform)).AddComponent<Text>();
             menus.Hover = Child(canvas, "Hover", typeof(RectTransform)).GetComponent<RectTransform>();
+            return canvas;
         }
 
         // A core item (an asset) whose model carries the weapon: a launcher, its bullet prefab and their pool (a BulletContainer asset).
@@ -396,9 +399,23 @@ namespace Host
         IEnumerator Start()
         {
             yield return null;
+            bool firstLevel = gameObject.scene.name == Scenes.FirstLevel;
             var gem = (HODLGemstone)GetComponentsInChildren<ItemSlot>().First(slot => slot.Identifier == "Gemstone").Item;
-            Debug.Log($"[host] starter gemstone: {gem.itemName} ({gem.Clarity}, {gem.Cut}, {gem.Carat}), model with "
+            if (firstLevel) Debug.Log($"[host] starter gemstone: {gem.itemName} ({gem.Clarity}, {gem.Cut}, {gem.Carat}), model with "
                 + $"{GetComponentInChildren<HODLGemstoneObject>().GemManipulator.AdditionalInclusion[3].NumInclusions} inclusions");
+            // The equipment screen shows while the level generates; once it lets the player start, the host presses Start.
+            var screen = FindObjectOfType<IXRATOREquipmentScreen>();
+            yield return new WaitUntil(() => screen.StartButton.gameObject.activeSelf);
+            Debug.Log($"[host] the equipment screen of {screen.LevelNameText.text}: {screen.GetGemstoneCount()} gemstones, {screen.TimerText.text}; pressing Start");
+            screen.StartButton.GetComponent<Button>().onClick.Invoke();
+            yield return new WaitUntil(() => GetComponent<Player>().Interactible);
+            Debug.Log("[host] the level has started: the ship takes the player's input");
+            yield return firstLevel ? FlyThroughFirstLevel() : Leave();
+        }
+
+        // The first level's demo: the target, the zones, the swarm and its loot, then the teleporter to the next level.
+        IEnumerator FlyThroughFirstLevel()
+        {
             yield return new WaitForSeconds(1.5f);
             Debug.Log("[host] holding Attack");
             GetComponent<PlayerInput>().actions["Attack"].Press();
@@ -454,12 +471,29 @@ namespace Host
                 yield return new WaitForSeconds(0.2f);
                 if (drop.GetComponent<PowerUp>()) Debug.Log($"[host] the ship picked up the power-up {drop.name}: health {data.Health:0}");
             }
+            yield return PressEscape();
+            Debug.Log($"[host] the leave menu shows: {GameObject.Find("ActiveModifiers").GetComponent<TextMeshProUGUI>().text.Replace("\n\n", "").Replace("\n", "; ")}");
+            yield return PressEscape();
+            Debug.Log("[host] flying into the teleporter at the level's end");
+            transform.position = GameObject.Find("Teleporter").transform.position;
+        }
+
+        IEnumerator PressEscape()
+        {
             Debug.Log("[host] pressing Escape");
             Input.SetKey(KeyCode.Escape, true);
             yield return null;
             Input.SetKey(KeyCode.Escape, false);
+            yield return null;
+        }
+
+        IEnumerator Leave()
+        {
+            bool arrived = false;
+            MasterScene_Manager._onFinishTransistioning += () => arrived = true;
+            yield return new WaitUntil(() => arrived); // the change to this level is over
+            yield return PressEscape();
             yield return new WaitUntil(() => GameObject.Find("LeaveButton"));
-            Debug.Log($"[host] the leave menu shows: {GameObject.Find("ActiveModifiers").GetComponent<TextMeshProUGUI>().text.Replace("\n\n", "").Replace("\n", "; ")}");
             Debug.Log("[host] pressing Leave");
             GameObject.Find("LeaveButton").GetComponent<Button>().onClick.Invoke();
         }

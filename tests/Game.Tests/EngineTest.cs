@@ -42,6 +42,7 @@ namespace Game.Tests
             // ... and its static queues of objects to load or balance are empty.
             ProceduralDatabase.UnloadedContent.Clear();
             ProceduralGameBalancerTarget.RequiresBalancingQueue.Clear();
+            GamePlayStatics.Settings = new IXRATORSettings(); // no level of the list completed yet
         }
 
         void Record(string text, string stackTrace, LogType type) => Log.Add((text, type));

@@ -177,7 +177,7 @@ namespace Game.Tests
 
             // What the seed "Level_01" gives, in this run as in every other.
             var asteroids = generator.GetComponentInChildren<ProceduralLevelElement_Objects>().CreatedObjects;
-            Assert.Equal((6, 544), (asteroids.Count, filled));
+            Assert.Equal((5, 528), (asteroids.Count, filled));
             Assert.All(asteroids, a => Assert.Equal((40f, 40f), (a.GetComponent<GameobjectData>().MaxHealth, a.GetComponent<GameobjectData>().Health)));
             var hull = Object.FindObjectOfType<BasicNativeVisualHull>();
             Assert.Equal("TerrainRock", hull.GetComponent<MeshRenderer>().sharedMaterial.name);

@@ -16,7 +16,7 @@ namespace Game.Tests
         void StartInFirstLevel()
         {
             Scenes.Register();
-            EngineLoop.RegisterScene("Level_02", () =>
+            EngineLoop.RegisterScene("Level_Gate", () =>
             {
                 var gateSwitch = Add<WorldManager_Activator>("GateSwitch");
                 gateSwitch.TargetObjects = new[] { new GameObject("Gate") };
@@ -55,7 +55,7 @@ namespace Game.Tests
                 Assert.Equal(-50 + 50 * t, loading.transform.localPosition.y, 3);
             };
 
-            MasterScene_Manager._Instance._ChangeScene(Scenes.Selector("Level_02"));
+            MasterScene_Manager._Instance._ChangeScene(Scenes.Selector("Level_Gate"));
             RunUntil(() => events.LastOrDefault() == "finish");
 
             Assert.Equal(new[] { "start", "progress", "unload", "loaded", "progress", "finish" }, events);
@@ -63,9 +63,9 @@ namespace Game.Tests
             Assert.Equal(0f, progress[0]);
             Assert.True(top > 10 && progress.Skip(top + 1).First() == 1f && progress.Last() == 0f);
             Assert.True(levelOneAtUnload && gateStartedAtLoad);
-            Assert.Equal("Level_02", MasterScene_Manager._CurrentScene);
+            Assert.Equal("Level_Gate", MasterScene_Manager._CurrentScene);
             Assert.Null(GameObject.Find("WorldState"));
-            Assert.True(SceneManager.GetSceneByName("Level_02").isLoaded && !SceneManager.GetSceneByName(Scenes.FirstLevel).isLoaded);
+            Assert.True(SceneManager.GetSceneByName("Level_Gate").isLoaded && !SceneManager.GetSceneByName(Scenes.FirstLevel).isLoaded);
             Assert.Equal(0f, fade.color.a);
             Assert.False(loading.activeSelf);
             Assert.False(RenderSettings.fog);

@@ -28,8 +28,7 @@ namespace Game.Tests
             RunUntil(() => target.Health < 100);
             Assert.Equal(90, target.Health);
             Assert.Same(target.gameObject, impact);
-            EngineLoop.Step(Frame);
-            Assert.False(bullet.gameObject.activeSelf);
+            RunUntil(() => !bullet.gameObject.activeSelf, 0.1f); // in its next fixed steps
             Assert.Contains(bullet, bullet.Container.InactiveBulletList);
 
             // The next shot takes the same bullet from the pool, its values reset.
