@@ -32,6 +32,8 @@ namespace Host
             EngineLoop.RegisterScene(SecondLevel, () => BuildLevel(SecondLevel));
             EngineLoop.RegisterScene(MainMenu, () => new GameObject("MainMenuBackdrop"));
             EngineLoop.RegisterScene(HODLMenu, BuildHODLMenu);
+            EngineLoop.RegisterScene(NFTProduction, BuildNFTProduction);
+            EngineLoop.RegisterScene(TradingChart, BuildTradingChart);
         }
 
         public static MasterScene_Selector Selector(string sceneName)

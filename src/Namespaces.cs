@@ -20,5 +20,4 @@ namespace Sollevik.Tools { }
 namespace Sollevik.Core.Variables { }
 namespace DesignPattern { }
 namespace SollevikStatistics.JsonScript.StatisticsData { }
-namespace Sollevik.Core.Samples { }
 namespace Sollevik.Core.Synty.Defense { }

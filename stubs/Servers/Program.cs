@@ -1,13 +1,15 @@
 // Loopback stand-in for the web services the game calls (not their code), for the host and the tests; nothing here
-// leaves this machine. Two services: the Google Drive API v3 as GoogleImageDownloadService calls it, serving the image
+// leaves this machine. Three services: the Google Drive API v3 as GoogleImageDownloadService calls it, serving the image
 // files under drive/<folderId>/ (small blank placeholders: the real folder's art is not had here; the API key is not
 // checked); and the HODL play-to-earn game server as HODLRestService calls it (P2E.cs: accounts, assets, NFTs, scores
-// and one season in memory, payloads read with the client's own HODLCryptoLibrary). Run:
+// and one season in memory, payloads read with the client's own HODLCryptoLibrary); and the exchange's candle API as
+// FuturesTradingController calls it (Exchange.cs: the candles of exchange/candles.csv by resolution and time). Run:
 //   dotnet run --project stubs/Servers [-- --port N] [--maintenance] [--allowed-version X]
 // (default port 5080; the game server's maintenance flag off and allowed version "1.0.1", HODLRestService.Version; both can
 // be changed while running with POST /stand-in/settings). It prints one line when ready and stops on Ctrl+C. Point the game
 // at Drive with UNITY_HOST_MAP="www.googleapis.com=127.0.0.1:5080" (see stubs/Unity/UnityEngine/Networking.cs), and at
-// the game server with GlobalVars.P2EServerEndpoint = "http://127.0.0.1:5080" and the endpoint paths below.
+// the game server with GlobalVars.P2EServerEndpoint = "http://127.0.0.1:5080" and the endpoint paths below, and at the
+// exchange with FuturesTradingController.BaseURL = "http://127.0.0.1:5080".
 using System;
 using System.IO;
 using System.Linq;
@@ -52,6 +54,8 @@ app.MapPost("/p2e/asset/add", P2E.AddAsset);
 app.MapPost("/p2e/asset/use", P2E.UseAsset);
 app.MapPost("/p2e/score", P2E.SubmitScore);
 app.MapGet("/p2e/highscores", P2E.Highscores);
+// The exchange's candle API (FuturesTradingController.BaseURL = http://127.0.0.1:<port>)
+app.MapGet("/api/charts/v1/{tickType}/{symbol}/{resolution}", Exchange.Candles);
 // The stand-in's own calls, for the host and the tests: the game server's settings, a user's assets, a wallet's NFTs
 app.MapPost("/stand-in/settings", P2E.Settings);
 app.MapPost("/stand-in/assets", P2E.GiveAsset);

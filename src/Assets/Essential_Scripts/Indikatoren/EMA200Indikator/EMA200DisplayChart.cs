@@ -58,7 +58,7 @@ public class EMA200DisplayChart : MonoBehaviour
 
                 emaDataEntry.emaSMAValues = CalculateSMA(emaDataEntry.emaValues, emaDataEntry.SMALength);
 
-                for (int i = 0; i < closingPrices.Count; i++)
+                for (int i = emaDataEntry.SMALength - 1; i < closingPrices.Count; i++)
                 {
                     graphchart.DataSource.AddPointToCategory(emaDataEntry.GraphCategory, i, (float)emaDataEntry.emaSMAValues[i] + emaDataEntry.Offset);
                 }
