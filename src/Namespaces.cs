@@ -21,3 +21,5 @@ namespace Sollevik.Core.Variables { }
 namespace DesignPattern { }
 namespace SollevikStatistics.JsonScript.StatisticsData { }
 namespace Sollevik.Core.Synty.Defense { }
+namespace Essentials.Network { }
+namespace Essentials.RESTAPI.AccountManager { }

@@ -14,7 +14,7 @@ namespace UnityEngine
         const float MaxAngularVelocity = 7f;
         [SerializeField] float m_Mass = 1f, m_Drag, m_AngularDrag = 0.05f;
         [SerializeField] bool m_UseGravity = true, m_IsKinematic;
-        Vector3 acceleration, velocityChange, movePosition;
+        Vector3 acceleration, velocityChange, angularAcceleration, angularVelocityChange, movePosition;
         Quaternion moveRotation;
         bool moving, rotating;
 
@@ -34,6 +34,7 @@ namespace UnityEngine
         public int solverIterations { get; set; } = 6;
         public int solverVelocityIterations { get; set; } = 1;
         public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // Both moves take effect in the next fixed step (a dynamic body is placed there, as by setting position).
         public void MovePosition(Vector3 position) { movePosition = position; moving = true; }
@@ -53,6 +54,19 @@ namespace UnityEngine
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
 
+        // The inertia tensor is taken as the mass (a unit sphere's, roughly): a torque turns as a force moves.
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (m_IsKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: angularAcceleration += torque / m_Mass; break;
+                case ForceMode.Acceleration: angularAcceleration += torque; break;
+                case ForceMode.Impulse: angularVelocityChange += torque / m_Mass; break;
+                default: angularVelocityChange += torque; break;
+            }
+        }
+
         static Vector3 Frozen(Vector3 v, int axes) => new Vector3((axes & 1) != 0 ? 0f : v.x, (axes & 2) != 0 ? 0f : v.y, (axes & 4) != 0 ? 0f : v.z);
 
         internal void Step(float dt)
@@ -60,9 +74,10 @@ namespace UnityEngine
             if (moving) transform.position = movePosition;
             if (rotating) transform.rotation = moveRotation;
             moving = rotating = false;
-            Vector3 a = acceleration, dv = velocityChange;
-            acceleration = velocityChange = Vector3.zero;
+            Vector3 a = acceleration, dv = velocityChange, angularA = angularAcceleration, angularDv = angularVelocityChange;
+            acceleration = velocityChange = angularAcceleration = angularVelocityChange = Vector3.zero;
             if (m_IsKinematic) return;
+            angularVelocity += angularDv + angularA * dt;
             velocity = (velocity + dv + (a + (m_UseGravity ? Physics.gravity : Vector3.zero)) * dt) * Mathf.Clamp01(1f - m_Drag * dt);
             angularVelocity = Vector3.ClampMagnitude(angularVelocity * Mathf.Clamp01(1f - m_AngularDrag * dt), MaxAngularVelocity);
             // Frozen axes keep no motion.

@@ -131,6 +131,12 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
+    // Nothing is drawn: a mesh drawn for a frame leaves no trace.
+    public static class Graphics
+    {
+        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
+    }
+
     // No global illumination is baked or drawn: updating the environment lighting does nothing here.
     public static class DynamicGI
     {

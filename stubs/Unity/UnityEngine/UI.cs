@@ -147,6 +147,9 @@ namespace UnityEngine.UI
     // Whether the canvas takes pointer input: held, no events are raycast here.
     public class GraphicRaycaster : UIBehaviour { }
 
+    // No layout is computed here: a layout group arranges nothing.
+    public class GridLayoutGroup : UIBehaviour { }
+
     public class Text : MaskableGraphic
     {
         [SerializeField] internal string m_Text = "";
