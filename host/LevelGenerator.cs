@@ -98,6 +98,11 @@ namespace Host
             swarm.SwarmObjects.Add(drone);
             (swarm.RangeMin, swarm.RangeMax, swarm.DensityMin, swarm.DensityMax) = (0, 30, 2, 4);
 
+            // The level's music: its music engine starts the first song once the dimension generates.
+            var music = new GameObject("Music").AddComponent<SimpleAudioManager.Manager>();
+            Child(music.gameObject, "Source").AddComponent<AudioSource>();
+            music.Songs = new[] { new AudioClip("Dimension", 300), new AudioClip("Dimension (calm)", 300), new AudioClip("Rift Guardian", 300) };
+            Child(generator.gameObject, "Music").AddComponent<HODLMusicEngine>();
             return generator;
         }
 
@@ -115,17 +120,7 @@ namespace Host
             var drone = Template<GameobjectData>(templates, "Drone", typeof(SphereCollider), typeof(Rigidbody));
             (drone.MaxHealth, drone.Health, drone.gameObject.layer, drone.Classifier) = (30, 30, 9, GameobjectData.ObjectClassifier.SmallShip);
             drone.gameObject.AddComponent<ProceduralGameBalancerTarget>(); // the difficulty's modifiers reach it
-            drone.GetComponent<Rigidbody>().useGravity = false;
-            var ai = drone.gameObject.AddComponent<EnemyAI>();
-            (ai.UsePhysics3D, ai.UseWallAvoidance, ai.DetectionRange, ai.FireRange, ai.Speed, ai.TargetFilter) = (true, false, 30, 15, 5, 1 << 8);
-            drone.gameObject.AddComponent<AI_Pursue>().ToClose = 6;
-            drone.gameObject.AddComponent<AI_RotateToTarget>();
-            drone.gameObject.AddComponent<AI_Attack>().RequiredPriority = AI_Priority.Attacking;
-            foreach (var brain in drone.GetComponents<AI_Base>()) if (!(brain is AI_Attack)) brain.RequiredPriority = AI_Priority.Permanent;
-            drone.gameObject.AddComponent<ShipController>(); // after the AI: its physics step keeps the rotation the AI gave
-            var gun = Child(drone.gameObject, "MainCore").AddComponent<ItemSlot>();
-            gun.Identifier = "MainCore";
-            var cannon = BuildCannon(gun.gameObject, templates, "DroneShot");
+            var cannon = BuildAIShip(drone, templates, "DroneShot");
             (cannon.cooldown, cannon.Launcher.Bullet.Damage) = (2f, 5f);
             // Its loot: a collectible item and a heal power-up, picked up by flying into them; their pickup effect flies to the player.
             var effect = Template<PickupEffect>(templates, "PickupEffect");
@@ -157,6 +152,22 @@ namespace Host
                 point.ClearSpaceCheckMask = 1;
             }
             return (ball, asteroid, drone, zone);
+        }
+
+        // An enemy ship's AI: it pursues the player's ship, turns to it and fires its own cannon (returned) at it.
+        static BulletLauncherController BuildAIShip(GameobjectData ship, GameObject templates, string shotName)
+        {
+            ship.GetComponent<Rigidbody>().useGravity = false;
+            var ai = ship.gameObject.AddComponent<EnemyAI>();
+            (ai.UsePhysics3D, ai.UseWallAvoidance, ai.DetectionRange, ai.FireRange, ai.Speed, ai.TargetFilter) = (true, false, 30, 15, 5, 1 << 8);
+            ship.gameObject.AddComponent<AI_Pursue>().ToClose = 6;
+            ship.gameObject.AddComponent<AI_RotateToTarget>();
+            ship.gameObject.AddComponent<AI_Attack>().RequiredPriority = AI_Priority.Attacking;
+            foreach (var brain in ship.GetComponents<AI_Base>()) if (!(brain is AI_Attack)) brain.RequiredPriority = AI_Priority.Permanent;
+            ship.gameObject.AddComponent<ShipController>(); // after the AI: its physics step keeps the rotation the AI gave
+            var gun = Child(ship.gameObject, "MainCore").AddComponent<ItemSlot>();
+            gun.Identifier = "MainCore";
+            return BuildCannon(gun.gameObject, templates, shotName);
         }
 
         /// <summary>How many voxels of the block are at least half full.</summary>

@@ -34,6 +34,7 @@ namespace Host
             EngineLoop.RegisterScene(HODLMenu, BuildHODLMenu);
             EngineLoop.RegisterScene(NFTProduction, BuildNFTProduction);
             EngineLoop.RegisterScene(TradingChart, BuildTradingChart);
+            RegisterRosary(); // Rosary_Master, Rosary_MainMenu, Rosary_Prayer
         }
 
         public static MasterScene_Selector Selector(string sceneName)
@@ -133,6 +134,7 @@ namespace Host
             hud.InfoText = Child(hud.gameObject, "Info", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             hud.WinMessage = Child(hud.gameObject, "WinMessage", typeof(RectTransform));
             hud.WinMessage.SetActive(false);
+            BuildBossHUD(hud);
 
             // Prefabs that Resources.Load finds (Unity's Resources folder); the inactive root keeps them from running.
             var prefabs = new GameObject("Prefabs");
@@ -246,6 +248,7 @@ namespace Host
             var generator = BuildLevelGenerator(level);
             var camera = new GameObject("MainCamera").AddComponent<Camera>();
             (camera.tag, camera.gameObject.AddComponent<FollowPlayer>().Offset) = ("MainCamera", new Vector3(0, 0, -20));
+            BuildBossRun();
             var player = BuildPlayerShip(BuildCore());
             player.AddComponent<HostPlayerInput>();
             BuildLevelFlow(BuildMenus(), generator);
@@ -354,6 +357,7 @@ namespace Host
             body.isKinematic = true;
             body.useGravity = false;
             ship.AddComponent<SphereCollider>().radius = 0.5f;
+            ship.AddComponent<CircleCollider2D>(); // what the level's 2D parts (the save shrine) meet
             ship.AddComponent<PlayerInput>().actions = actions ?? BuildActions();
             ship.AddComponent<GameobjectData>().Classifier = GameobjectData.ObjectClassifier.PlayerShip;
             ship.AddComponent<ShipController>().speed = 10f;
@@ -395,8 +399,8 @@ namespace Host
     }
 
     /// <summary>What the player does in the level: holds Attack once the ship's weapons are up; when the target is down it flies
-    /// out through the zones behind it, its shield raised, and leaves.</summary>
-    public class HostPlayerInput : MonoBehaviour
+    /// out through the zones behind it, its shield raised, rides to the boss and shoots it down, and leaves.</summary>
+    public partial class HostPlayerInput : MonoBehaviour
     {
         IEnumerator Start()
         {
@@ -476,6 +480,7 @@ namespace Host
             yield return PressEscape();
             Debug.Log($"[host] the leave menu shows: {GameObject.Find("ActiveModifiers").GetComponent<TextMeshProUGUI>().text.Replace("\n\n", "").Replace("\n", "; ")}");
             yield return PressEscape();
+            yield return RunToTheBoss();
             Debug.Log("[host] flying into the teleporter at the level's end");
             transform.position = GameObject.Find("Teleporter").transform.position;
         }

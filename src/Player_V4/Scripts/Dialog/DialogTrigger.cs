@@ -38,12 +38,14 @@ public class DialogTrigger : MonoBehaviour
     public bool DurationFitAudioClip = true;
 
     public List<DialogEntry> AlternativeDialogues = new List<DialogEntry>();
+    string shownKey;
 
 
 
     public void StartDialogue()
     {
         HUD.GetSingleton.DialogMessage.ShowDialogue(Title, Message, Icon, Key, Voice, Icon_Sprite);
+        shownKey = Key;
 
         float duration = MessageDuration;
         if (DurationFitAudioClip && Voice)
@@ -60,6 +62,7 @@ public class DialogTrigger : MonoBehaviour
         DialogEntry alternative = AlternativeDialogues[Random.Range(0, AlternativeDialogues.Count)];
 
         HUD.GetSingleton.DialogMessage.ShowDialogue(alternative.Title, alternative.Message, alternative.Icon, alternative.Key, alternative.Voice, alternative.Icon_Sprite);
+        shownKey = alternative.Key;
 
         float duration = alternative.MessageDuration;
         if (alternative.DurationFitAudioClip && alternative.Voice)
@@ -73,6 +76,6 @@ public class DialogTrigger : MonoBehaviour
 
     private void HideMessage()
     {
-        HUD.GetSingleton.DialogMessage.HideDialogue(Key);
+        HUD.GetSingleton.DialogMessage.HideDialogue(shownKey);
     }
 }

@@ -85,6 +85,7 @@ public class ScheduleSystem : MonoBehaviour
         if (end <= start)
         {
             end = end.AddDays(1);
+            if (now < start) { start = start.AddDays(-1); end = end.AddDays(-1); }
         }
 
         return now >= start && now <= end;
