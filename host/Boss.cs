@@ -28,12 +28,12 @@ namespace Host
             foreach (var part in new Component[] { hud.Bossbar, hud.BossName, dialog }) part.gameObject.SetActive(false);
         }
 
-        /// <summary>An event sequence of one event on <paramref name="owner"/>, as the inspector wires it.</summary>
-        public static EventSequence Sequence(GameObject owner, UnityAction action)
+        /// <summary>An event sequence of one step on <paramref name="owner"/> that runs the given actions, as the inspector wires it.</summary>
+        public static EventSequence Sequence(GameObject owner, params UnityAction[] actions)
         {
             var sequence = owner.AddComponent<EventSequence>();
             sequence.TimedEvents = new[] { new TimedEvent { Event = new UnityEvent() } };
-            sequence.TimedEvents[0].Event.AddListener(action);
+            foreach (var action in actions) sequence.TimedEvents[0].Event.AddListener(action);
             return sequence;
         }
 
@@ -113,12 +113,7 @@ namespace Host
             bool killed = false;
             spawner.OnBossKilled.AddListener(() => killed = true);
             attack.Press();
-            for (float t = 0; t < 20f && !killed; t += Time.deltaTime)
-            {
-                Vector3 to = boss.transform.position - transform.position;
-                transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(to.y, to.x) * Mathf.Rad2Deg);
-                yield return null;
-            }
+            yield return AimAt(boss.transform, 20f, () => killed);
             attack.Release();
             Debug.Log($"[host] the boss is destroyed after {boss.GetComponentInChildren<BulletHitCounter>(true).ProjectileHits} hits on its armour: "
                 + $"OnBossKilled {(killed ? "fired" : "not fired")}, the bar {(hud.Bossbar.gameObject.activeSelf ? "shown" : "hidden")}, the scroller {(scroller.MoveToTarget ? "held" : "released")}, the music plays {music.clip.name}");

@@ -17,15 +17,6 @@ namespace Host
         /// <summary>The game server's address: the servers' stand-in on this machine (stubs/Servers, its default port).</summary>
         public static string GameServer = "http://127.0.0.1:5080";
 
-        // A sequence of one step that runs the given actions (the scene's UnityEvent targets).
-        static EventSequence Sequence(GameObject parent, string name, params UnityAction[] actions)
-        {
-            var sequence = Child(parent, name).AddComponent<EventSequence>();
-            sequence.TimedEvents = new[] { new TimedEvent { Event = new UnityEvent() } };
-            foreach (var action in actions) sequence.TimedEvents[0].Event.AddListener(action);
-            return sequence;
-        }
-
         static T Label<T>(GameObject parent, string name, string text = "") where T : Component
         {
             var label = Child(parent, name, typeof(RectTransform), typeof(TextMeshProUGUI));
@@ -91,24 +82,24 @@ namespace Host
 
             // The controller's sequences, as the menu's scene wires them.
             var sequences = Child(canvas, "Sequences");
-            controller.IntroSequence = Sequence(sequences, "Intro", controller.AutoLogin);
-            controller.StartLoginSequence = Sequence(sequences, "StartLogin", pipeline.ShowLoginScreen);
-            controller.LoginUserPWSuccessfulSequence = Sequence(sequences, "LoginUserPWSuccessful");
-            controller.LoginSuccessfulSequence = Sequence(sequences, "LoginSuccessful", pipeline.LoginSuccesful, pipeline._AttemptStartGame);
-            controller.MaintenanceSequence = Sequence(sequences, "Maintenance", Fader(canvas, "MaintenancePanel").Show);
-            controller.InvalidVersionSequence = Sequence(sequences, "InvalidVersion", Fader(canvas, "InvalidVersionPanel").Show);
-            controller.DisconnectSequence = Sequence(sequences, "Disconnect", pipeline.ShowLoginScreen);
-            controller.RetrieveWalletDataSuccessfulSequence = Sequence(sequences, "RetrieveWalletDataSuccessful");
-            controller.RetrieveWalletDataFailedSequence = Sequence(sequences, "RetrieveWalletDataFailed");
+            controller.IntroSequence = Sequence(Child(sequences, "Intro"), controller.AutoLogin);
+            controller.StartLoginSequence = Sequence(Child(sequences, "StartLogin"), pipeline.ShowLoginScreen);
+            controller.LoginUserPWSuccessfulSequence = Sequence(Child(sequences, "LoginUserPWSuccessful"));
+            controller.LoginSuccessfulSequence = Sequence(Child(sequences, "LoginSuccessful"), pipeline.LoginSuccesful, pipeline._AttemptStartGame);
+            controller.MaintenanceSequence = Sequence(Child(sequences, "Maintenance"), Fader(canvas, "MaintenancePanel").Show);
+            controller.InvalidVersionSequence = Sequence(Child(sequences, "InvalidVersion"), Fader(canvas, "InvalidVersionPanel").Show);
+            controller.DisconnectSequence = Sequence(Child(sequences, "Disconnect"), pipeline.ShowLoginScreen);
+            controller.RetrieveWalletDataSuccessfulSequence = Sequence(Child(sequences, "RetrieveWalletDataSuccessful"));
+            controller.RetrieveWalletDataFailedSequence = Sequence(Child(sequences, "RetrieveWalletDataFailed"));
             foreach (var (name, difficulty) in new[] { ("StartFreeGame", 0), ("StartEasyGame", 1), ("StartLegendaryGame", 3) })
             {
-                var start = Sequence(sequences, name, () => run.SetActive(true), () => leaderboard.CurrentDifficulty = difficulty);
+                var start = Sequence(Child(sequences, name), () => run.SetActive(true), () => leaderboard.CurrentDifficulty = difficulty);
                 if (difficulty == 0) controller.StartFreeGameSequence = start;
                 else if (difficulty == 1) controller.StartEasyGameSequence = start;
                 else controller.StartLegendaryGameSequence = start;
             }
-            controller.GameOverSequence = Sequence(sequences, "GameOver", () => run.SetActive(false), controller.SubmitScore);
-            controller.ScoreSubmittedSequence = Sequence(sequences, "ScoreSubmitted", () => leaderboard.SetDifficulty(leaderboard.CurrentDifficulty));
+            controller.GameOverSequence = Sequence(Child(sequences, "GameOver"), () => run.SetActive(false), controller.SubmitScore);
+            controller.ScoreSubmittedSequence = Sequence(Child(sequences, "ScoreSubmitted"), () => leaderboard.SetDifficulty(leaderboard.CurrentDifficulty));
 
             var flow = new GameObject("HostHODLFlow").AddComponent<HostHODLFlow>();
             (flow.Pipeline, flow.Controller, flow.Leaderboard) = (pipeline, controller, leaderboard);

@@ -459,12 +459,7 @@ namespace Host
             foreach (var drone in drones) drone.OnKilled.AddListener(() => Debug.Log("[host] the ship destroyed an enemy drone"));
             actions["Attack"].Press();
             foreach (var drone in drones)
-                for (float t = 0; t < 5f && drone.gameObject.activeSelf; t += Time.deltaTime)
-                {
-                    Vector3 to = drone.transform.position - transform.position;
-                    transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(to.y, to.x) * Mathf.Rad2Deg);
-                    yield return null;
-                }
+                yield return AimAt(drone.transform, 5f, () => !drone.gameObject.activeSelf);
             actions["Attack"].Release();
 
             // The destroyed drones' loot: the ship flies into each drop and picks it up.
@@ -483,6 +478,17 @@ namespace Host
             yield return RunToTheBoss();
             Debug.Log("[host] flying into the teleporter at the level's end");
             transform.position = GameObject.Find("Teleporter").transform.position;
+        }
+
+        // Keeps the ship turned to the target (its cannon fires while Attack is held) until done or the time is up.
+        IEnumerator AimAt(Transform target, float seconds, System.Func<bool> done)
+        {
+            for (float t = 0; t < seconds && !done(); t += Time.deltaTime)
+            {
+                Vector3 to = target.position - transform.position;
+                transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(to.y, to.x) * Mathf.Rad2Deg);
+                yield return null;
+            }
         }
 
         IEnumerator PressEscape()
