@@ -3,7 +3,8 @@
 // from the request. The routes are registered in Program.cs. Payloads come in header `k` = cipher text + the 16-character IV
 // that /p2e/key handed out, ciphered with the client's own HODLCryptoLibrary (linked into this project); the request body is
 // not read. Errors are Strapi-shaped, {"error":{"status","name","message"}}, plus "success":false and "status":<message>
-// for the client's callers that read those instead. No mail is sent: e-mail addresses are never verified here.
+// for the client's callers that read those instead. No mail is sent: the verification mail's link is printed on the console
+// instead, and a GET on it verifies the address.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +18,8 @@ static class P2E
 {
     sealed class Account
     {
-        public string Username, Password, Email = "", Wallet = "", UserId;
+        public string Username, Password, Email = "", Wallet = "", UserId, MailToken;
+        public bool MailVerified;
         public readonly Dictionary<string, double> Assets = new Dictionary<string, double>();
         public readonly Dictionary<(string game, int difficulty), int> Best = new Dictionary<(string, int), int>();
     }
@@ -146,7 +148,7 @@ static class P2E
             maintenance,
             allowedVersion,
             wallet = account.Wallet,
-            user = new { mailVerified = "false" },
+            user = new { mailVerified = account.MailVerified ? "true" : "false" },
             details = new { user = new { email = account.Email } },
         });
     });
@@ -161,6 +163,7 @@ static class P2E
             if (Find(username) != null) return Error(400, "Username already taken");
             var account = new Account { Username = username, Password = password, Email = email, UserId = (++lastUserId).ToString(CultureInfo.InvariantCulture) };
             accounts.Add(account);
+            SendVerificationMail(request, account);
             return Answer(new { success = true, status = "Account created", username, userid = account.UserId });
         }
         if (wallet == "") return Error(400, "Username or wallet is required");
@@ -168,8 +171,28 @@ static class P2E
         if (holder == null) return Error(404, "No account holds this wallet");
         holder.Password = password;
         holder.Email = email;
+        SendVerificationMail(request, holder);
         return Answer(new { success = true, status = "Account enhanced", username = holder.Username, userid = holder.UserId });
     });
+
+    // A new address is unverified until the link of its mail is followed; the mail is the console line.
+    static void SendVerificationMail(HttpRequest request, Account account)
+    {
+        (account.MailVerified, account.MailToken) = (false, RandomNumberGenerator.GetHexString(32, true));
+        if (account.Email != "") Console.WriteLine($"Mail to {account.Email}: verify it at http://{request.Host}/p2e/verify-mail?token={account.MailToken}");
+    }
+
+    // GET ?token=T: the link of the verification mail.
+    public static IResult VerifyMail(string token)
+    {
+        lock (gate)
+        {
+            var account = accounts.FirstOrDefault(a => a.MailToken != null && a.MailToken == token);
+            if (account == null) return Error(404, "Unknown verification link");
+            (account.MailVerified, account.MailToken) = (true, null);
+            return Answer(new { success = true, status = "Mail verified: " + account.Email });
+        }
+    }
 
     // {username,password,new_username,wallet}; the scores go along (they belong to the account).
     public static IResult ChangeUsername(HttpRequest request) => Authenticated(request, (payload, account) =>

@@ -48,6 +48,7 @@ app.MapPost("/p2e/create-account", P2E.CreateAccount);
 app.MapPost("/p2e/change-username", P2E.ChangeUsername);
 app.MapPost("/p2e/link-wallet", P2E.LinkWallet);
 app.MapPost("/p2e/recover-password", P2E.RecoverPassword);
+app.MapGet("/p2e/verify-mail", (string token) => P2E.VerifyMail(token));
 app.MapGet("/p2e/wallet-data", P2E.WalletData);
 app.MapGet("/p2e/asset", P2E.RetrieveAsset);
 app.MapPost("/p2e/asset/add", P2E.AddAsset);

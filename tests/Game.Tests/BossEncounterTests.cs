@@ -179,6 +179,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void An_interaction_zones_prompt_shows_while_the_player_is_inside_and_leaving_without_Aktion_clears_it()
+        {
+            HUD hud = null;
+            LoadScene("Hatch", () =>
+            {
+                hud = Hud();
+                var actions = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>();
+                actions.AddActionMap("Player").AddAction("Aktion", "<Keyboard>/f");
+                Add<InputManagement>("InputManagement", null, typeof(UnityEngine.InputSystem.PlayerInput)).GetComponent<UnityEngine.InputSystem.PlayerInput>().actions = actions;
+                var hatch = Add<InteractionZone>("Hatch", null, typeof(BoxCollider));
+                (hatch.InteractionText, hatch.DisableAfterTrigger, hatch.GetComponent<BoxCollider>().isTrigger) = ("Open the hatch", false, true);
+            });
+            var ship = Pilot(Vector3.zero);
+            EngineLoop.Run(0.1f);
+            Assert.Equal("Open the hatch  [f]", hud.InfoText.text);
+            ship.transform.position = new Vector3(20, 0, 0);
+            EngineLoop.Run(0.1f);
+            Assert.Equal("", hud.InfoText.text);
+        }
+
+        [Fact]
         public void Dialogue_triggers_zones_and_hints_show_their_popups_on_the_HUD_and_hide_them_after_their_time_or_voice_on_Aktion_or_on_leaving()
         {
             (HUD hud, DialogTrigger radio, Hint hint) = (null, null, null);

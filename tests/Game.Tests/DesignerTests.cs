@@ -125,6 +125,10 @@ namespace Game.Tests
             EngineLoop.Run(0.2f);
             Assert.Equal(new[] { "switched" }, events); // the key is pulled into the socket
             Assert.True(socket.GetComponent<Schalter>().State);
+            Object.Destroy(block.gameObject); // no exit for a destroyed collider: the switch stays on
+            EngineLoop.Run(0.1f);
+            Assert.True(socket.GetComponent<Schalter>().State);
+            Assert.DoesNotContain(Log, l => l.type == LogType.Exception);
 
             Input.SetButton("Fire1", true);
             EngineLoop.Run(0.55f);

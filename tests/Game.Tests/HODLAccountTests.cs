@@ -113,21 +113,35 @@ namespace Game.Tests
                 RunUntil(() => PlayerPrefs.HasKey("password"), 30); // linked, then logged in
                 Assert.Equal(("pilot", "0xA11CE", true), (vars.CurrentUsername, vars.Wallet, vars.IsWalletValid));
 
+                Type(pipeline, "NewUsername", "x y");
+                pipeline._ChangeUsername();
+                Assert.Equal("Username must not contain spaces!", Text("Status")); // refused, and the wizard takes the next one
                 Type(pipeline, "NewUsername", "ace");
                 pipeline._ChangeUsername();
                 RunUntil(() => !HODLController.UserLoggedIn, 30);
                 Assert.Equal("ace", HODLController.username);
                 Assert.All(pipeline.GetComponentsInChildren<TMP_InputField>(true), field => Assert.Equal("", field.text));
 
-                pipeline._ShowLoginAndPlay();
-                Assert.True(pipeline.AccountCreationScreen.gameObject.activeInHierarchy);
-                controller.LoginUserPW();
-                RunUntil(() => PlayerPrefs.HasKey("password"), 30);
+                void LoginAndPlay()
+                {
+                    pipeline._ShowLoginAndPlay();
+                    Assert.True(pipeline.AccountCreationScreen.gameObject.activeInHierarchy);
+                    controller.LoginUserPW();
+                    RunUntil(() => PlayerPrefs.HasKey("password"), 30);
+                }
+                LoginAndPlay();
                 Assert.Null(GameObject.Find("Run")); // the e-mail is not confirmed yet: the wizard asks for it instead of starting
                 Assert.True(pipeline.ConfirmEmailPanel.gameObject.activeSelf);
-                pipeline._ShowLoginAndPlay();
-                Assert.NotNull(GameObject.Find("Run"));
-                Assert.Equal(("ace", HODLDifficulty.Easy), (vars.CurrentUsername, HODLController.CurrentDifficulty));
+                // The mail's link (the stand-in prints the mail) and 5 Energy bought on the website; logged out, login and play again.
+                string mail = server.StandardOutput.ReadLine();
+                Assert.StartsWith("Mail to pilot@example.com: verify it at ", mail);
+                using var http = new HttpClient();
+                http.GetAsync(mail[mail.IndexOf("http")..]).Result.EnsureSuccessStatusCode();
+                http.PostAsync(Scenes.GameServer + "/stand-in/assets?username=ace&asset=Energy&qty=5", null).Result.EnsureSuccessStatusCode();
+                controller.Disconnect();
+                LoginAndPlay();
+                RunUntil(() => GameObject.Find("Run"), 30); // the login read the Energy, and the easy run pays it
+                Assert.Equal(("ace", HODLDifficulty.Easy, 0f), (vars.CurrentUsername, HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"]));
 
                 Type(pipeline, "Password", "hodl3moon");
                 Type(pipeline, "PasswordConfirm", "hodl3moon");

@@ -41,17 +41,13 @@ namespace Game.Tests
             var statuses = new List<string>();
             HODLRestService.OnStatusTextChanged += statuses.Add;
             CreateAccount("ace");
+            // The user's Energy (7, given by the stand-in), which the login reads into the asset cache.
+            var give = UnityWebRequest.PostWwwForm($"http://127.0.0.1:{port}/stand-in/assets?username=ace&asset=Energy&qty=7", "").SendWebRequest();
+            RunUntil(() => give.isDone);
             controller.SetUsername("ace");
             controller.SetPassword("hodl2moon");
             controller.LoginUserPW(); // as the wizard's fields and its login button
             RunUntil(() => PlayerPrefs.GetString("username") == "ace", 30);
-
-            // The login's read of the user's Energy (7, given by the stand-in) is kept by the asset cache.
-            var give = UnityWebRequest.PostWwwForm($"http://127.0.0.1:{port}/stand-in/assets?username=ace&asset=Energy&qty=7", "").SendWebRequest();
-            RunUntil(() => give.isDone);
-            bool read = false;
-            controller.StartCoroutine(HODLRestService.Instance._RetrieveAssetRestAPI("Energy", (_, _) => read = true));
-            RunUntil(() => read);
             controller.StartEasyGame();
             RunUntil(() => run.activeSelf, 30);
             Assert.Equal(new[] { "3", "2", "1" }, statuses.TakeLast(3));
@@ -123,7 +119,8 @@ namespace Game.Tests
             for (int i = 1; i <= 11; i++)
             {
                 CreateAccount("pilot" + i);
-                controller.StartGame(HODLDifficulty.Easy);
+                HODLController.ClearScore();
+                HODLController.CurrentDifficulty = HODLDifficulty.Easy; // as a paid easy run
                 HODLController.AddScore(1000 * i);
                 controller.SubmitScore();
                 RunUntil(() => submitted == i, 10);

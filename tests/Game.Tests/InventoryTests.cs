@@ -59,6 +59,9 @@ namespace Game.Tests
         public void Items_fill_free_slots_and_dragging_moves_or_swaps_them()
         {
             LoadInventory();
+            inventory.gameObject.SetActive(false); // as Menus.Start initializes its hidden inventory
+            inventory.Initialize();
+            inventory.gameObject.SetActive(true);
             Gemstone ruby = Item("Ruby"), opal = Item("Opal");
             bool full = false;
             inventory.OnInventoryFull += (item, position) => full = true;

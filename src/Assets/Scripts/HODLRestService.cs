@@ -148,6 +148,7 @@ public partial class HODLRestService : MonoBehaviour
         if (!valid)
         {
             StatusText = message;
+            callback?.Invoke(false, message, null);
             yield break;
         }
         Debug.Log("Change Username");

@@ -221,19 +221,7 @@ public class HODLController : MonoBehaviour
 
         yield return new WaitForSeconds(0.1f);
 
-        HODLRestAPI.RetrieveAsset.Root data = null;
-        while (data == null)
-        {
-            yield return HODLRestService.Instance._RetrieveAssetRestAPI("Energy", (HODLRestAPI.RetrieveAsset.Root x, string error) =>
-            {
-                data = x;
-            });
-
-            if (data == null)
-			{
-                yield return new WaitForSeconds(2);
-            }
-        }
+        yield return RetrieveEnergySequence();
 
         yield return new WaitForSeconds(0.1f);
 
@@ -247,6 +235,24 @@ public class HODLController : MonoBehaviour
         if (LoginSuccessfulSequence)
         {
             LoginSuccessfulSequence._Startsequence();
+        }
+    }
+
+    // The account's Energy, read until the server answers; the asset cache keeps it.
+    IEnumerator RetrieveEnergySequence()
+    {
+        HODLRestAPI.RetrieveAsset.Root data = null;
+        while (data == null)
+        {
+            yield return HODLRestService.Instance._RetrieveAssetRestAPI("Energy", (HODLRestAPI.RetrieveAsset.Root x, string error) =>
+            {
+                data = x;
+            });
+
+            if (data == null)
+			{
+                yield return new WaitForSeconds(2);
+            }
         }
     }
 
@@ -300,6 +306,7 @@ public class HODLController : MonoBehaviour
 
 
         yield return new WaitForSeconds(0.1f);
+        yield return RetrieveEnergySequence();
         if (PlayButton)
             PlayButton.interactable = true;
         if (Interaction)
@@ -355,6 +362,8 @@ public class HODLController : MonoBehaviour
 
     public void StartGame(HODLDifficulty difficulty)
     {
+        if (difficulty == HODLDifficulty.Easy) { StartEasyGame(); return; }
+        if (difficulty == HODLDifficulty.Legendary) { StartLegendaryGame(); return; }
         ClearScore();
         StartFreeGameSequence._Startsequence();
         CurrentDifficulty = difficulty;

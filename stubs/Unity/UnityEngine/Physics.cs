@@ -432,7 +432,8 @@ namespace UnityEngine
     }
 
     // A touching pair of colliders, and Unity's message rules for such pairs, shared by 3D and 2D physics: Enter on the first
-    // step a pair touches, Stay on each step after, Exit when it no longer touches (also when a side was disabled or destroyed).
+    // step a pair touches, Stay on each step after, Exit when it no longer touches (also when a side was disabled; none when a
+    // side was destroyed, as Unity registers no exit for a destroyed collider).
     // Each side gets the message on its collider's object and on its Rigidbody's object if that is another; disabled
     // MonoBehaviours get it too, as in Unity.
     internal sealed class Contact<TC, TB> where TC : Component where TB : Component
@@ -474,7 +475,7 @@ namespace UnityEngine
             touching.Clear();
             foreach (var c in now) touching[c.Key] = c;
             foreach (var c in now) c.Raise(last.ContainsKey(c.Key) ? "Stay" : "Enter", suffix, collision);
-            foreach (var c in last.Values) if (!touching.ContainsKey(c.Key)) c.Raise("Exit", suffix, collision);
+            foreach (var c in last.Values) if (!touching.ContainsKey(c.Key) && c.a && c.b) c.Raise("Exit", suffix, collision);
         }
 
         void Raise(string phase, string suffix, Func<TC, TB, TC, TB, object> collision)

@@ -22,7 +22,7 @@ public class Inventory : MonoBehaviour, IInventory
  
         Items.Clear();
 
-        foreach (var slot in SlotCollection.GetComponentsInChildren<InventorySlot>())
+        foreach (var slot in SlotCollection.GetComponentsInChildren<InventorySlot>(true))
         {
             slot.Index = index;
             BasicItem item = slot.ITEM;

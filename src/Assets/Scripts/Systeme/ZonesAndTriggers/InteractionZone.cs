@@ -22,6 +22,9 @@ public class InteractionZone : TriggerZone
     {
         HasEnteredArea = false;
         IsInteracting = false;
+        if (HUD.GetSingleton == null) return;
+        HUD.GetSingleton.Info = "";
+        HUD.GetSingleton.FokusInfo = "";
     }
 
     void Update()
