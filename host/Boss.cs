@@ -74,6 +74,7 @@ namespace Host
             (boss.startDisabled, boss.activateAllAIs) = (true, true);
             var ship = boss.Boss = Child(boss.gameObject, "GuardianShip", typeof(SphereCollider), typeof(Rigidbody), typeof(BossInitialisator)).AddComponent<GameobjectData>();
             (ship.MaxHealth, ship.gameObject.layer, ship.Classifier) = (60, 9, GameobjectData.ObjectClassifier.Boss);
+            ship.gameObject.AddComponent<HODLDestructionScore>().ScoreToAdd = 20000;
             var templates = new GameObject("BossTemplates");
             templates.SetActive(false);
             var cannon = BuildAIShip(ship, templates, "GuardianShot");

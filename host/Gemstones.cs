@@ -88,11 +88,15 @@ namespace Host
             {
                 var item = ScriptableObject.CreateInstance<HODLGemstone>();
                 item.name = item.itemName = $"{color} {shape}";
-                item.itemType = ItemType.Gemstone;
+                // The socket it fits on the equipment screen: fire attacks, ice defends, the other elements are spells.
+                item.itemType = color == HODLElement.Fire ? ItemType.Cores : color == HODLElement.Ice ? ItemType.Defense : ItemType.Spell;
                 item.itemIcon = new Sprite();
                 item.Color = color;
                 item.Shape = shape;
                 item.itemModel = BuildModel(shape, color, prefabs.transform).gameObject;
+                // What the gem does in its socket: an attack gem's model carries a cannon, a defense gem's a shield.
+                if (item.itemType == ItemType.Cores) Scenes.BuildCannon(item.itemModel, prefabs, $"Shot_{shape}");
+                else if (item.itemType == ItemType.Defense) Scenes.AddShield(item.itemModel);
                 return item;
             }).ToList();
             templates.Gemstones_Round = Items(HODLGemstoneShape.Round);

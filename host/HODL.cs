@@ -12,8 +12,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        public const string HODLMenu = "HODL_MainMenu";
-
         /// <summary>The game server's address: the servers' stand-in on this machine (stubs/Servers, its default port).</summary>
         public static string GameServer = "http://127.0.0.1:5080";
 
@@ -24,7 +22,12 @@ namespace Host
             return label.GetComponent<T>() is T existing ? existing : label.AddComponent<T>();
         }
 
-        static void BuildHODLMenu()
+        /// <summary>The address that the wallet stand-in holds in the host's runs; the servers' stand-in holds its gems
+        /// (stubs/Servers/chain/nfts.csv).</summary>
+        public const string Wallet = "0xC0FFEE";
+
+        // The master scene's play-to-earn services, which live across the menu and the levels: the REST client and the wallet session.
+        static void BuildHODLServices()
         {
             var service = new GameObject("HODLRestService").AddComponent<HODLRestService>();
             var p2e = "/p2e/";
@@ -41,13 +44,26 @@ namespace Host
                 },
             };
             service.gameObject.AddComponent<HODLWalletConnectService>();
+        }
 
+        // The game's menu (the scene MainMenu, under the master scene): the play-to-earn client's menu with its Play buttons,
+        // which run the level list; back here after a run, the finalizer submits the run's score.
+        static void BuildMainMenu()
+        {
             var canvas = new GameObject("HODLCanvas", typeof(RectTransform), typeof(GraphicRaycaster));
             Label<HODLStatusText>(canvas, "Status");
             Label<HODLVersion>(canvas, "Version");
             var controller = canvas.AddComponent<HODLController>();
             controller.Interaction = canvas.GetComponent<GraphicRaycaster>();
-            controller.PlayButton = Child(canvas, "PlayButton", typeof(RectTransform)).AddComponent<Button>();
+            Button Play(string name, UnityAction start)
+            {
+                var button = Child(canvas, name, typeof(RectTransform)).AddComponent<Button>();
+                button.onClick.AddListener(start);
+                return button;
+            }
+            controller.PlayButton = Play("PlayButton", controller.StartFreeGame);
+            Play("EasyButton", controller.StartEasyGame);
+            Play("LegendaryButton", controller.StartLegendaryGame);
 
             // The account wizard: its screens under one root, its input fields typed into its properties.
             var pipeline = Child(canvas, "AccountPipeline", typeof(RectTransform)).AddComponent<HODLAccountPipeline>();
@@ -69,23 +85,24 @@ namespace Host
             pipeline.ConfirmEmailPanel = Fader(pipeline.gameObject, "ConfirmEmailPanel");
             Label<TextMeshProUGUI>(pipeline.ConfirmEmailPanel.gameObject, "Text", "Please confirm your e-mail address <EMAIL>");
 
-            // A run: its clock, the HUD's score, energy and time, and three drones that score when destroyed.
-            var run = Child(canvas, "Run");
-            run.SetActive(false);
-            run.AddComponent<HODLGameTimer>();
-            Label<HODLScore>(run, "Score");
-            Label<HODLEnergyReward>(run, "Energy");
-            Label<HODLTime>(run, "Time");
-            for (int i = 0; i < 3; i++) Child(run, "Drone" + i, typeof(GameobjectData)).AddComponent<HODLDestructionScore>().ScoreToAdd = 5000;
-
             var leaderboard = BuildLeaderboard(canvas);
+            BuildNFTViewer(canvas);
+            BuildStoryAndTutorial(canvas);
+
+            // A run: the level list from its first level; the finalizer at its end submits the score (or skips the submission).
+            var teleporter = Child(canvas, "Teleporter").AddComponent<HODLTeleporter>();
+            var finalizer = Child(canvas, "Finalizer").AddComponent<IXRATORFinalizeGame>();
+            finalizer.DefaultFinalizer = Sequence(finalizer.gameObject, controller.SubmitScore);
+            finalizer.SkipSumbission = Sequence(Child(finalizer.gameObject, "Skip"));
 
             // The controller's sequences, as the menu's scene wires them.
             var sequences = Child(canvas, "Sequences");
+            UnityAction walletGems = () => controller.RetrieveWalletData("Gem Fighter");
             controller.IntroSequence = Sequence(Child(sequences, "Intro"), controller.AutoLogin);
+            controller.SkipIntroSequence = Sequence(Child(sequences, "SkipIntro"), finalizer.FinalizeGame, walletGems); // back from a run
             controller.StartLoginSequence = Sequence(Child(sequences, "StartLogin"), pipeline.ShowLoginScreen);
             controller.LoginUserPWSuccessfulSequence = Sequence(Child(sequences, "LoginUserPWSuccessful"));
-            controller.LoginSuccessfulSequence = Sequence(Child(sequences, "LoginSuccessful"), pipeline.LoginSuccesful, pipeline._AttemptStartGame);
+            controller.LoginSuccessfulSequence = Sequence(Child(sequences, "LoginSuccessful"), pipeline.LoginSuccesful, pipeline._AttemptStartGame, walletGems);
             controller.MaintenanceSequence = Sequence(Child(sequences, "Maintenance"), Fader(canvas, "MaintenancePanel").Show);
             controller.InvalidVersionSequence = Sequence(Child(sequences, "InvalidVersion"), Fader(canvas, "InvalidVersionPanel").Show);
             controller.DisconnectSequence = Sequence(Child(sequences, "Disconnect"), pipeline.ShowLoginScreen);
@@ -93,16 +110,54 @@ namespace Host
             controller.RetrieveWalletDataFailedSequence = Sequence(Child(sequences, "RetrieveWalletDataFailed"));
             foreach (var (name, difficulty) in new[] { ("StartFreeGame", 0), ("StartEasyGame", 1), ("StartLegendaryGame", 3) })
             {
-                var start = Sequence(Child(sequences, name), () => run.SetActive(true), () => leaderboard.CurrentDifficulty = difficulty);
+                var start = Sequence(Child(sequences, name), () => leaderboard.CurrentDifficulty = difficulty, () => SaveSystem.getSingleton._CreateNewSave(), teleporter.ChangeScene);
                 if (difficulty == 0) controller.StartFreeGameSequence = start;
                 else if (difficulty == 1) controller.StartEasyGameSequence = start;
                 else controller.StartLegendaryGameSequence = start;
             }
-            controller.GameOverSequence = Sequence(Child(sequences, "GameOver"), () => run.SetActive(false), controller.SubmitScore);
+            controller.GameOverSequence = Sequence(Child(sequences, "GameOver"), controller.SubmitScore);
             controller.ScoreSubmittedSequence = Sequence(Child(sequences, "ScoreSubmitted"), () => leaderboard.SetDifficulty(leaderboard.CurrentDifficulty));
 
+            if (!menuStart) return; // the player's part here is the host's only in a start in this scene
             var flow = new GameObject("HostHODLFlow").AddComponent<HostHODLFlow>();
             (flow.Pipeline, flow.Controller, flow.Leaderboard) = (pipeline, controller, leaderboard);
+        }
+
+        // The NFT viewer: the wallet's gems on pages of eight slots, the clicked one shown on its stand.
+        static void BuildNFTViewer(GameObject canvas)
+        {
+            var root = Child(canvas, "NFTViewer", typeof(RectTransform)).AddComponent<InventoryRoot>();
+            root.ItemDragSlot = Child(root.gameObject, "DragSlot", typeof(RectTransform)).transform;
+            var inventory = Child(root.gameObject, "Gems", typeof(RectTransform)).AddComponent<Inventory>();
+            inventory.SlotCollection = inventory.transform;
+            for (int i = 0; i < 8; i++) Child(inventory.gameObject, "Slot" + i, typeof(RectTransform)).AddComponent<InventorySlot>();
+            var pages = root.gameObject.AddComponent<InventoryMultiPage>();
+            (pages.BaseInventory, pages.PageNumberText) = (inventory, Label<TextMeshProUGUI>(root.gameObject, "Page"));
+            pages.AdditionalInventoryTemplate = Object.Instantiate(inventory, EngineLoop.CreatePrefabRoot("ViewerPrefabs").transform);
+            var viewer = root.gameObject.AddComponent<HODLNFTViewer>();
+            (viewer.GemstoneInventory, viewer.MultiPageInventory) = (inventory, pages);
+            (viewer.ViewerSlot, viewer.ViewerPoint) = (Child(root.gameObject, "Shown", typeof(RectTransform)).AddComponent<InventorySlot>(), Child(root.gameObject, "Stand").AddComponent<ItemSlot>());
+            (viewer.Highlighting, viewer.NoGemLayer) = (Child(root.gameObject, "Highlight", typeof(RectTransform)).AddComponent<AlphaFade>(), Fader(root.gameObject, "NoGems"));
+        }
+
+        // The story's pages with their dots and buttons, and the tutorial's pages.
+        static void BuildStoryAndTutorial(GameObject canvas)
+        {
+            var story = Child(canvas, "Story", typeof(RectTransform)).AddComponent<HODLStory>();
+            for (int i = 0; i < 3; i++)
+            {
+                story.Pages.Add(Label<AlphaFade>(story.gameObject, "Page" + i, $"Chapter {i + 1}"));
+                story.SelectionToggles.Add(Child(story.gameObject, "Dot" + i, typeof(RectTransform)).AddComponent<Toggle>());
+            }
+            (story.PreviousButton, story.NextButton) = (Child(story.gameObject, "Previous", typeof(RectTransform)).AddComponent<Button>(), Child(story.gameObject, "Next", typeof(RectTransform)).AddComponent<Button>());
+            story.PreviousButton.onClick.AddListener(story.PreviousPage);
+            story.NextButton.onClick.AddListener(story.NextPage);
+            var tutorial = Child(canvas, "Tutorial", typeof(RectTransform)).AddComponent<HODLTutorial>();
+            (tutorial.PageNumberLabel, tutorial.PageTitle, tutorial.PageText) = (Label<TextMeshProUGUI>(tutorial.gameObject, "Number"), Label<TextMeshProUGUI>(tutorial.gameObject, "Title"), Label<TextMeshProUGUI>(tutorial.gameObject, "Text"));
+            (tutorial.PageImage, tutorial.PageRawImage) = (Child(tutorial.gameObject, "Image", typeof(RectTransform)).AddComponent<Image>(), Child(tutorial.gameObject, "Video", typeof(RectTransform)).AddComponent<RawImage>());
+            tutorial.Pages.Add(new HODLTutorial.Page { Title = "Fly", Text = "WASD or the left stick", RawImage = new Texture2D(2, 2) });
+            tutorial.Pages.Add(new HODLTutorial.Page { Title = "Fight", Text = "Space fires, Shift raises the shield", Image = new Sprite() });
+            Child(tutorial.gameObject, "Next", typeof(RectTransform)).AddComponent<Button>().onClick.AddListener(tutorial.NextPage);
         }
 
         // The season's leaderboard: a difficulty toggle each, ten rows, the page buttons and the season's footer.
@@ -131,8 +186,9 @@ namespace Host
         }
     }
 
-    /// <summary>What the player does in the HODL menu: creates an account through the wizard (first with a password that
-    /// it refuses), logs in, plays a free run, submits its score and looks at the leaderboard; the host prints each status.</summary>
+    /// <summary>What the player does in the game's menu: creates an account through the wizard (first with a password that it
+    /// refuses), links the wallet, which logs the account in, looks at the wallet's gems in the NFT viewer and presses Play (a
+    /// free run of the level list); back from the run, finds its submitted score on the leaderboard. The host prints each status.</summary>
     public class HostHODLFlow : MonoBehaviour
     {
         public HODLAccountPipeline Pipeline;
@@ -141,9 +197,11 @@ namespace Host
 
         void Awake()
         {
-            // A new player on this machine: no stored login.
-            PlayerPrefs.DeleteKey("username");
-            PlayerPrefs.DeleteKey("password");
+            if (!HODLController.UserLoggedIn) // a new player on this machine: no stored login
+            {
+                PlayerPrefs.DeleteKey("username");
+                PlayerPrefs.DeleteKey("password");
+            }
             HODLRestService.OnStatusTextChanged += Print;
         }
 
@@ -158,6 +216,7 @@ namespace Host
 
         IEnumerator Start()
         {
+            if (HODLController.UserLoggedIn) { yield return BackFromTheRun(); yield break; }
             yield return new WaitUntil(() => Pipeline.AccountCreationScreen.gameObject.activeInHierarchy);
             string user = "pilot" + System.DateTime.Now.ToString("HHmmss");
             Debug.Log($"[host] the account wizard: creating {user}, first with the password \"moon\"");
@@ -171,22 +230,27 @@ namespace Host
             Type("PasswordConfirm", "hodl2moon");
             Pipeline._CreateAccount();
             yield return new WaitUntil(() => Pipeline.AccountCreationConnectWallet.gameObject.activeSelf);
-            Debug.Log("[host] closing the wizard, which logs the new account in");
-            Pipeline._CloseScreens();
+            Debug.Log($"[host] connecting the wallet {Scenes.Wallet} and linking it, which logs the new account in");
+            Browser.Wallet.Address = Scenes.Wallet;
+            Pipeline._AssignWallet();
+            yield return new WaitUntil(() => Pipeline.AccountCreationConfirm.gameObject.activeSelf);
+            Pipeline._ConfirmAssignedWallet();
             yield return new WaitUntil(() => HODLController.UserLoggedIn);
 
+            var viewer = FindObjectOfType<HODLNFTViewer>();
+            yield return new WaitUntil(() => viewer.GemstoneInventory.GetSlot(0).ITEM.Validate);
+            var gems = viewer.GemstoneInventory.Items.OfType<HODLGemstone>().Select(gem => $"#{gem.NFTID} {gem.itemName} ({gem.Clarity})");
+            Debug.Log($"[host] the NFT viewer shows the wallet's gems: {string.Join(", ", gems)}");
             Debug.Log("[host] pressing Play (a free run)");
-            Controller.StartFreeGame();
-            yield return new WaitForSeconds(1f);
-            foreach (var drone in FindObjectsOfType<HODLDestructionScore>())
-            {
-                drone.GetComponent<GameobjectData>().DoDamage(1000, null);
-                yield return new WaitForSeconds(1f);
-            }
+            Controller.PlayButton.onClick.Invoke();
+        }
+
+        // Back in the menu after the list's last level: the finalizer submits the run's score, and the leaderboard shows it.
+        IEnumerator BackFromTheRun()
+        {
             string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
-            Debug.Log($"[host] the run is over: score {Text("Score")}, energy {Text("Energy")}, time {Text("Time")}");
-            Controller.GameOverSequence._Startsequence();
-            yield return new WaitUntil(() => Leaderboard.HighScoreEntries.Any(row => row.Username.text == user));
+            Debug.Log($"[host] back in the menu: the run scored {Text("Score")} (energy {Text("Energy")}, the last level took {Text("Time")})");
+            yield return new WaitUntil(() => Leaderboard.HighScoreEntries.Any(row => row.Username.text == HODLController.username));
             Debug.Log($"[host] the leaderboard ({Leaderboard.SeasonName.text}, {Leaderboard.RemainingDays.text}):");
             foreach (var row in Leaderboard.HighScoreEntries.Where(row => row.Username.text != ""))
                 Debug.Log($"[host]   {row.Rank.text}. {row.Username.text} {row.HighScore.text} (energy {row.Reward_HODL.text})");

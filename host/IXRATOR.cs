@@ -33,6 +33,9 @@ namespace Host
             (screen.Alternate_AttackSlot, screen.Alternate_DefenseSlot, screen.Alternate_SpellSlot_1, screen.Alternate_SpellSlot_2) =
                 (Socket("Alternate_Attack"), Socket("Alternate_Defense"), Socket("Alternate_Spell1"), Socket("Alternate_Spell2"));
             screen.UIPlayerShip = Child(root, "UIPlayerShip");
+            foreach (var group in new[] { "MainCore", "DefenseCore", "Spell_1", "Spell_2" }) Child(screen.UIPlayerShip, group).AddComponent<ItemSlot>().Identifier = group;
+            screen.UIPlayerShip.AddComponent<ShipController>(); // the sockets' gems go onto the ship on its stand
+            screen.UIPlayerShip.AddComponent<ProceduralContent>().Key = "PlayerShip"; // its hull: the player's ship's, which shields copy
             screen.Fader = Child(root, "Fader", typeof(RectTransform)).AddComponent<AlphaFade>();
             screen.InfoText = Child(root, "Info", typeof(RectTransform), typeof(AlphaFade)).AddComponent<TextMeshProUGUI>();
             (screen.TimerText, screen.LevelNameText) = (Child(root, "Timer", typeof(RectTransform)).AddComponent<TextMeshProUGUI>(), Child(root, "LevelName", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());

@@ -120,6 +120,7 @@ namespace Host
             var drone = Template<GameobjectData>(templates, "Drone", typeof(SphereCollider), typeof(Rigidbody));
             (drone.MaxHealth, drone.Health, drone.gameObject.layer, drone.Classifier) = (30, 30, 9, GameobjectData.ObjectClassifier.SmallShip);
             drone.gameObject.AddComponent<ProceduralGameBalancerTarget>(); // the difficulty's modifiers reach it
+            drone.gameObject.AddComponent<HODLDestructionScore>().ScoreToAdd = 5000; // its kill scores in the run
             var cannon = BuildAIShip(drone, templates, "DroneShot");
             (cannon.cooldown, cannon.Launcher.Bullet.Damage) = (2f, 5f);
             // Its loot: a collectible item and a heal power-up, picked up by flying into them; their pickup effect flies to the player.

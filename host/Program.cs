@@ -12,7 +12,7 @@ namespace Host
         const string Usage = "usage: dotnet run --project host [-- [--seconds N] [--fps N] [--scene NAME]]\n"
             + "  --seconds N   seconds of game time to run (default 60); Application.Quit ends it sooner\n"
             + "  --fps N       frames per second of game time (default 60)\n"
-            + "  --scene NAME  start in this scene (e.g. HODL_MainMenu) instead of the master scene and the main menu's Play";
+            + "  --scene NAME  start in this scene (e.g. MainMenu) instead of the master scene and the main menu's Play";
 
         public static int Main(string[] args)
         {

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Host
@@ -27,11 +28,11 @@ namespace Host
         /// <summary>Adds the game's scenes to the build settings' list; the master scene comes first.</summary>
         public static void Register()
         {
+            menuStart = false;
             EngineLoop.RegisterScene(Master, BuildMasterScene);
             EngineLoop.RegisterScene(FirstLevel, () => BuildLevel(FirstLevel));
             EngineLoop.RegisterScene(SecondLevel, () => BuildLevel(SecondLevel));
-            EngineLoop.RegisterScene(MainMenu, () => new GameObject("MainMenuBackdrop"));
-            EngineLoop.RegisterScene(HODLMenu, BuildHODLMenu);
+            EngineLoop.RegisterScene(MainMenu, MainMenuScene);
             EngineLoop.RegisterScene(NFTProduction, BuildNFTProduction);
             EngineLoop.RegisterScene(TradingChart, BuildTradingChart);
             RegisterRosary(); // Rosary_Master, Rosary_MainMenu, Rosary_Prayer
@@ -43,6 +44,18 @@ namespace Host
             selector.name = sceneName;
             selector.SceneName = sceneName;
             return selector;
+        }
+
+        // Whether the program started in the menu scene (--scene MainMenu): the master then changes to it after the splash, and
+        // the player's part in the menu is the host's.
+        static bool menuStart;
+
+        // The menu scene loaded while no master runs (as by --scene) loads the master scene first, which then changes to it.
+        static void MainMenuScene()
+        {
+            if (MasterScene_Manager._Instance) { BuildMainMenu(); return; }
+            menuStart = true;
+            SceneManager.LoadScene(Master);
         }
 
         static GameObject Child(GameObject parent, string name, params System.Type[] components)
@@ -59,6 +72,7 @@ namespace Host
             managers.AddComponent<MasterScene_Manager>();
             managers.AddComponent<WorldManager>();
             var saves = managers.AddComponent<SaveSystem>();
+            BuildHODLServices();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             var cursors = new GameObject("CursorManager").AddComponent<CursorManager>();
             cursors._NormalCursor = new Texture2D(32, 32);
@@ -134,6 +148,10 @@ namespace Host
             hud.InfoText = Child(hud.gameObject, "Info", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             hud.WinMessage = Child(hud.gameObject, "WinMessage", typeof(RectTransform));
             hud.WinMessage.SetActive(false);
+            // A run's score, the Energy it earns and its time (the level's clock).
+            Label<HODLScore>(hud.gameObject, "Score");
+            Label<HODLEnergyReward>(hud.gameObject, "Energy");
+            Label<HODLTime>(hud.gameObject, "Time");
             BuildBossHUD(hud);
 
             // Prefabs that Resources.Load finds (Unity's Resources folder); the inactive root keeps them from running.
@@ -148,7 +166,8 @@ namespace Host
             // The item database: its items by item type (here the gemstones).
             var accessor = ScriptableObject.CreateInstance<DatabaseAccessor>();
             accessor.database = ScriptableObject.CreateInstance<Database>();
-            accessor.database.ItemDatabase[nameof(ItemType.Gemstone)] = gemstones.Gemstones_Round.Concat(gemstones.Gemstones_Princess).Concat(gemstones.Gemstones_Trillon).ToList<BasicItem>();
+            foreach (var type in gemstones.Gemstones_Round.Concat(gemstones.Gemstones_Princess).Concat(gemstones.Gemstones_Trillon).GroupBy(gem => gem.itemType))
+                accessor.database.ItemDatabase[type.Key.ToString()] = type.ToList<BasicItem>();
             EngineLoop.RegisterResource("DatabaseAccessor", accessor);
 
             var flow = new GameObject("HostFlow").AddComponent<HostFlow>();
@@ -156,6 +175,7 @@ namespace Host
             flow.Splash = splash;
             flow.MainMenu = mainMenu;
             flow.Play = play;
+            flow.StartInMenu = menuStart;
         }
 
         static AlphaFade Fader(GameObject parent, string name)
@@ -246,6 +266,7 @@ namespace Host
             activator.TargetObjects = new[] { welcomeBack };
 
             var generator = BuildLevelGenerator(level);
+            new GameObject("RunClock").AddComponent<HODLGameTimer>();
             var camera = new GameObject("MainCamera").AddComponent<Camera>();
             (camera.tag, camera.gameObject.AddComponent<FollowPlayer>().Offset) = ("MainCamera", new Vector3(0, 0, -20));
             BuildBossRun();
@@ -386,12 +407,18 @@ namespace Host
         {
             var model = new GameObject("ShieldGenerator");
             model.transform.SetParent(templates, false);
-            model.AddComponent<BasicShield>().ShieldMaterial = new Material { name = "Shield" };
-            model.AddComponent<BasicAbility_ShieldLike>();
+            AddShield(model);
             var item = ScriptableObject.CreateInstance<Core>();
             item.name = item.itemName = "Shield Core";
             (item.itemType, item.itemModel) = (ItemType.Defense, model);
             return item;
+        }
+
+        // A shield on a defense item's model, raised while Defense is held.
+        internal static void AddShield(GameObject model)
+        {
+            model.AddComponent<BasicShield>().ShieldMaterial = new Material { name = "Shield" };
+            model.AddComponent<BasicAbility_ShieldLike>();
         }
 
         static void SetField(object target, string field, object value) =>
@@ -402,8 +429,11 @@ namespace Host
     /// out through the zones behind it, its shield raised, rides to the boss and shoots it down, and leaves.</summary>
     public partial class HostPlayerInput : MonoBehaviour
     {
+        bool arrived;
+
         IEnumerator Start()
         {
+            MasterScene_Manager._onFinishTransistioning += () => arrived = true;
             yield return null;
             bool firstLevel = gameObject.scene.name == Scenes.FirstLevel;
             var gem = (HODLGemstone)GetComponentsInChildren<ItemSlot>().First(slot => slot.Identifier == "Gemstone").Item;
@@ -412,11 +442,19 @@ namespace Host
             // The equipment screen shows while the level generates; once it lets the player start, the host presses Start.
             var screen = FindObjectOfType<IXRATOREquipmentScreen>();
             yield return new WaitUntil(() => screen.StartButton.gameObject.activeSelf);
+            if (HODLController.UserLoggedIn) // the wallet's gems reach the screen: the host sockets the rarest of each kind
+            {
+                yield return new WaitUntil(() => screen.GetGemstoneCount() > 0);
+                screen.AutoSocket();
+                string Gem(InventorySlot slot) => slot.ITEM is HODLGemstone gem ? $"#{gem.NFTID} {gem.itemName} ({gem.Clarity})" : "none";
+                Debug.Log($"[host] the equipment screen lists the wallet's gems; AutoSocket: attack {Gem(screen.AttackSlot)}, defense {Gem(screen.DefenseSlot)}, "
+                    + $"spells {Gem(screen.SpellSlot_1)} and {Gem(screen.SpellSlot_2)}");
+            }
             Debug.Log($"[host] the equipment screen of {screen.LevelNameText.text}: {screen.GetGemstoneCount()} gemstones, {screen.TimerText.text}; pressing Start");
             screen.StartButton.GetComponent<Button>().onClick.Invoke();
             yield return new WaitUntil(() => GetComponent<Player>().Interactible);
             Debug.Log("[host] the level has started: the ship takes the player's input");
-            yield return firstLevel ? FlyThroughFirstLevel() : Leave();
+            yield return firstLevel ? FlyThroughFirstLevel() : FlyThroughSecondLevel();
         }
 
         // The first level's demo: the target, the zones, the swarm and its loot, then the teleporter to the next level.
@@ -449,18 +487,7 @@ namespace Host
             yield return null;
             actions["Aktion"].Release();
 
-            // Into a swarm zone: its drones come at the ship and fire; the ship aims at each in turn and fires back.
-            var zone = FindObjectOfType<SwarmSpawner>();
-            Debug.Log("[host] flying into a swarm zone");
-            transform.position = zone.transform.position;
-            data.OnDamaged += hit => { if (hit.Origin && hit.Origin.GetComponent<EnemyAI>()) Debug.Log($"[host] an enemy shot hit the ship: health {data.Health:0}"); };
-            yield return new WaitUntil(() => !zone.IsSpawning);
-            var drones = zone.GetComponentsInChildren<EnemyAI>().Select(ai => ai.GetComponent<GameobjectData>()).ToList();
-            foreach (var drone in drones) drone.OnKilled.AddListener(() => Debug.Log("[host] the ship destroyed an enemy drone"));
-            actions["Attack"].Press();
-            foreach (var drone in drones)
-                yield return AimAt(drone.transform, 5f, () => !drone.gameObject.activeSelf);
-            actions["Attack"].Release();
+            yield return FightSwarm();
 
             // The destroyed drones' loot: the ship flies into each drop and picks it up.
             var loot = DynamicGameObjectsRoot.ROOT.Cast<Transform>().ToList();
@@ -476,6 +503,32 @@ namespace Host
             Debug.Log($"[host] the leave menu shows: {GameObject.Find("ActiveModifiers").GetComponent<TextMeshProUGUI>().text.Replace("\n\n", "").Replace("\n", "; ")}");
             yield return PressEscape();
             yield return RunToTheBoss();
+            Debug.Log("[host] flying into the teleporter at the level's end");
+            transform.position = GameObject.Find("Teleporter").transform.position;
+        }
+
+        // Into a swarm zone: its drones come at the ship and fire; the ship aims at each in turn and fires back.
+        IEnumerator FightSwarm()
+        {
+            var (zone, data, actions) = (FindObjectOfType<SwarmSpawner>(), GetComponent<GameobjectData>(), GetComponent<PlayerInput>().actions);
+            Debug.Log("[host] flying into a swarm zone");
+            transform.position = zone.transform.position;
+            data.OnDamaged += hit => { if (hit.Origin && hit.Origin.GetComponent<EnemyAI>()) Debug.Log($"[host] an enemy shot hit the ship: health {data.Health:0}"); };
+            yield return new WaitUntil(() => zone.IsSpawning);
+            yield return new WaitUntil(() => !zone.IsSpawning);
+            var drones = zone.GetComponentsInChildren<EnemyAI>().Select(ai => ai.GetComponent<GameobjectData>()).ToList();
+            foreach (var drone in drones) drone.OnKilled.AddListener(() => Debug.Log($"[host] the ship destroyed an enemy drone: score {HODLController.Score}"));
+            actions["Attack"].Press();
+            foreach (var drone in drones)
+                yield return AimAt(drone.transform, 5f, () => !drone.gameObject.activeSelf);
+            actions["Attack"].Release();
+        }
+
+        // The last level of the list: its swarm, then its teleporter, which ends the list in the menu.
+        IEnumerator FlyThroughSecondLevel()
+        {
+            yield return new WaitUntil(() => arrived); // the change to this level is over
+            yield return FightSwarm();
             Debug.Log("[host] flying into the teleporter at the level's end");
             transform.position = GameObject.Find("Teleporter").transform.position;
         }
@@ -499,17 +552,6 @@ namespace Host
             Input.SetKey(KeyCode.Escape, false);
             yield return null;
         }
-
-        IEnumerator Leave()
-        {
-            bool arrived = false;
-            MasterScene_Manager._onFinishTransistioning += () => arrived = true;
-            yield return new WaitUntil(() => arrived); // the change to this level is over
-            yield return PressEscape();
-            yield return new WaitUntil(() => GameObject.Find("LeaveButton"));
-            Debug.Log("[host] pressing Leave");
-            GameObject.Find("LeaveButton").GetComponent<Button>().onClick.Invoke();
-        }
     }
 
     /// <summary>What the player does at the start: watches the splash screen, then presses Play in the main menu.</summary>
@@ -519,10 +561,17 @@ namespace Host
         public UIScreen Splash;
         public UIScreen MainMenu;
         public Button Play;
+        public bool StartInMenu;
 
         IEnumerator Start()
         {
             yield return new WaitUntil(() => !Splash.gameObject.activeSelf);
+            if (StartInMenu)
+            {
+                Debug.Log("[host] splash screen done, changing to the menu scene");
+                MasterScene_Manager._Instance._ChangeScene(Scenes.MainMenu);
+                yield break;
+            }
             Debug.Log("[host] splash screen done, showing the main menu");
             bool shown = false;
             MainMenu.OnShow += () => shown = true;

@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Encodings.Web;
@@ -40,12 +41,16 @@ static class P2E
 
     static readonly JsonSerializerOptions json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-    // Called once at startup with the command line's settings; the season is placed around this moment.
+    // Called once at startup with the command line's settings; the season is placed around this moment. The chain's NFTs are
+    // chain/nfts.csv (wallet,asset,id and the attributes HODLGemstoneConverter reads), a few gems of the wallet stand-in's address.
     public static void Configure(bool maintenanceOn, string allowed)
     {
         maintenance = maintenanceOn;
         allowedVersion = allowed;
         started = DateTime.UtcNow;
+        foreach (string[] row in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "chain", "nfts.csv")).Skip(1).Select(line => line.Split(',')))
+            nfts.Add(new Nft(row[0], row[1], int.Parse(row[2], CultureInfo.InvariantCulture),
+                new[] { "Color", "Shape", "Clarity", "Cut", "Carat" }.Select((name, i) => (name, row[3 + i])).ToDictionary(a => a.name, a => a.Item2)));
     }
 
     // ---- Answers ----

@@ -43,6 +43,9 @@ namespace Game.Tests
             ProceduralDatabase.UnloadedContent.Clear();
             ProceduralGameBalancerTarget.RequiresBalancingQueue.Clear();
             GamePlayStatics.Settings = new IXRATORSettings(); // no level of the list completed yet
+            typeof(HODLController).GetField("introPlayed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false); // no menu shown yet
+            typeof(HODLController).GetProperty(nameof(HODLController.UserLoggedIn)).SetValue(null, false);
+            Browser.Wallet.Address = null; // no wallet connected
         }
 
         void Record(string text, string stackTrace, LogType type) => Log.Add((text, type));
@@ -89,15 +92,15 @@ namespace Game.Tests
             return server;
         }
 
-        /// <summary>The host's HODL menu against a fresh servers' stand-in (returned, to be killed); the test plays the player's
-        /// part unless the host's flow is kept.</summary>
+        /// <summary>The game's menu (the HODL menu, under the master scene) against a fresh servers' stand-in (returned, to be
+        /// killed), as `--scene MainMenu` starts it; the test plays the player's part unless the host's flow is kept.</summary>
         protected static System.Diagnostics.Process LoadHODLMenu(out int port, bool keepFlow = false)
         {
             var server = StartServers(out port);
             Host.Scenes.GameServer = $"http://127.0.0.1:{port}";
             Host.Scenes.Register();
-            SceneManager.LoadScene(Host.Scenes.HODLMenu);
-            EngineLoop.Step(Frame);
+            SceneManager.LoadScene(Host.Scenes.MainMenu);
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<HODLController>());
             if (!keepFlow) UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectOfType<Host.HostHODLFlow>());
             return server;
         }

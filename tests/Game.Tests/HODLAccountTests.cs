@@ -124,25 +124,18 @@ namespace Game.Tests
 
                 void LoginAndPlay()
                 {
+                    controller.Disconnect();
                     pipeline._ShowLoginAndPlay();
                     Assert.True(pipeline.AccountCreationScreen.gameObject.activeInHierarchy);
                     controller.LoginUserPW();
                     RunUntil(() => PlayerPrefs.HasKey("password"), 30);
                 }
                 LoginAndPlay();
-                Assert.Null(GameObject.Find("Run")); // the e-mail is not confirmed yet: the wizard asks for it instead of starting
-                Assert.True(pipeline.ConfirmEmailPanel.gameObject.activeSelf);
-                // The mail's link (the stand-in prints the mail) and 5 Energy bought on the website; logged out, login and play again.
-                string mail = server.StandardOutput.ReadLine();
-                Assert.StartsWith("Mail to pilot@example.com: verify it at ", mail);
-                using var http = new HttpClient();
-                http.GetAsync(mail[mail.IndexOf("http")..]).Result.EnsureSuccessStatusCode();
-                http.PostAsync(Scenes.GameServer + "/stand-in/assets?username=ace&asset=Energy&qty=5", null).Result.EnsureSuccessStatusCode();
-                controller.Disconnect();
-                LoginAndPlay();
-                RunUntil(() => GameObject.Find("Run"), 30); // the login read the Energy, and the easy run pays it
-                Assert.Equal(("ace", HODLDifficulty.Easy, 0f), (vars.CurrentUsername, HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"]));
-
+                Assert.True(pipeline.ConfirmEmailPanel.gameObject.activeSelf); // the e-mail is not confirmed yet: the wizard asks for it instead of starting
+                Application.absoluteURL = "https://hodl.example";
+                pipeline._ShowLoginAndPlay(); // logged in: an easy run, but without Energy it opens the top-up page
+                EngineLoop.Run(1);
+                Assert.Equal(new[] { "https://hodl.example/play-to-earn?p2e-usermenu" }, Application.OpenedURLs);
                 Type(pipeline, "Password", "hodl3moon");
                 Type(pipeline, "PasswordConfirm", "hodl3moon");
                 Type(pipeline, "EMail", "ace@example.com");
@@ -155,6 +148,17 @@ namespace Game.Tests
 
                 pipeline._RecoverPassword();
                 RunUntil(() => Text("Status") == "A recovery mail was sent to ace@example.com", 30);
+
+                // The last mail's link (the stand-in prints each mail) and 5 Energy bought on the website; login and play again.
+                server.StandardOutput.ReadLine(); // the first address's mail
+                string mail = server.StandardOutput.ReadLine();
+                Assert.StartsWith("Mail to ace@example.com: verify it at ", mail);
+                using var http = new HttpClient();
+                http.GetAsync(mail[mail.IndexOf("http")..]).Result.EnsureSuccessStatusCode();
+                http.PostAsync(Scenes.GameServer + "/stand-in/assets?username=ace&asset=Energy&qty=5", null).Result.EnsureSuccessStatusCode();
+                LoginAndPlay();
+                RunUntil(() => Sollevik.MasterScene.MasterScene_Manager._CurrentScene == Scenes.FirstLevel, 30); // the login read the Energy, and the easy run pays it
+                Assert.Equal(("ace", HODLDifficulty.Easy, 0f), (vars.CurrentUsername, HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"]));
             }
             finally
             {

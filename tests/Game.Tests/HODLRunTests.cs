@@ -35,9 +35,9 @@ namespace Game.Tests
         static string Row(HODLLeaderboardEntry row) => string.Join(" ", row.Rank.text, row.Username.text, row.HighScore.text, row.Reward_HODL.text, row.Reward_GEM.text);
 
         [Fact]
-        public void An_easy_run_spends_five_energy_through_the_server_or_opens_the_top_up_page_and_its_checked_score_reaches_the_highscores() => Menu((controller, port) =>
+        public void An_easy_run_spends_five_energy_through_the_server_and_runs_the_level_list_and_the_wallet_data_is_asked_for() => Menu((controller, port) =>
         {
-            var (run, board) = (controller.transform.Find("Run").gameObject, Object.FindObjectOfType<HODLLeaderboard>());
+            var board = Object.FindObjectOfType<HODLLeaderboard>();
             var statuses = new List<string>();
             HODLRestService.OnStatusTextChanged += statuses.Add;
             CreateAccount("ace");
@@ -48,34 +48,20 @@ namespace Game.Tests
             controller.SetPassword("hodl2moon");
             controller.LoginUserPW(); // as the wizard's fields and its login button
             RunUntil(() => PlayerPrefs.GetString("username") == "ace", 30);
-            controller.StartEasyGame();
-            RunUntil(() => run.activeSelf, 30);
-            Assert.Equal(new[] { "3", "2", "1" }, statuses.TakeLast(3));
-            Assert.Equal((HODLDifficulty.Easy, 2f, 1), (HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"], board.CurrentDifficulty));
-
-            EngineLoop.Step(Frame);
-            foreach (var drone in run.GetComponentsInChildren<GameobjectData>()) drone.DoDamage(1000, null);
-            EngineLoop.Step(Frame); // the drones die in their next update
-            controller.GameOverSequence._Startsequence();
-            RunUntil(() => Row(board.HighScoreEntries[0]) == "1 ace 15001 50k 2", 30); // Score + 1, accepted with its checksum
-
-            // 2 Energy left: the next easy run opens the top-up page instead.
-            Application.absoluteURL = "https://hodl.example";
-            controller.StartEasyGame();
-            EngineLoop.Run(10);
-            Assert.Equal(new[] { "https://hodl.example/play-to-earn?p2e-usermenu" }, Application.OpenedURLs);
-            Assert.False(run.activeSelf);
-
-            controller.StartLegendaryGame();
-            Assert.Equal((HODLDifficulty.Legendary, 0, 3), (HODLController.CurrentDifficulty, HODLController.Score, board.CurrentDifficulty));
 
             var wallet = new List<string>();
             controller.RetrieveWalletDataSuccessfulSequence.TimedEvents[0].Event.AddListener(() => wallet.Add("ok"));
             controller.RetrieveWalletDataFailedSequence.TimedEvents[0].Event.AddListener(() => wallet.Add("failed"));
             controller.RetrieveWalletData("Gem Fighter");
             controller.RetrieveWalletData(""); // refused by the server: no asset type
-            RunUntil(() => wallet.Count == 2, 30);
-            Assert.Equal(new[] { "failed", "ok" }, wallet.Order());
+            RunUntil(() => wallet.Count == 3, 30); // the login's own request too
+            Assert.Equal(new[] { "failed", "ok", "ok" }, wallet.Order());
+
+            controller.StartEasyGame();
+            RunUntil(() => board.CurrentDifficulty == 1, 30);
+            Assert.Equal(new[] { "3", "2", "1" }, statuses.TakeLast(3));
+            Assert.Equal((HODLDifficulty.Easy, 2f), (HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"]));
+            RunUntil(() => Sollevik.MasterScene.MasterScene_Manager._CurrentScene == Host.Scenes.FirstLevel); // the level list's first level
         });
 
         [Fact]
@@ -143,19 +129,24 @@ namespace Game.Tests
             board.RefreshButton.onClick.Invoke();
             Assert.Equal(("Is refreshing...", false), (refresh.text, board.RefreshButton.interactable));
             RunUntil(() => refresh.text == "Refresh");
+
+            controller.StartLegendaryGame();
+            Assert.Equal((HODLDifficulty.Legendary, 0, 3), (HODLController.CurrentDifficulty, HODLController.Score, board.CurrentDifficulty));
         });
 
         [Fact]
-        public void In_the_HODL_menu_the_host_creates_an_account_logs_in_plays_a_free_run_submits_it_and_finds_its_score_on_the_leaderboard() => Menu((_, _) =>
+        public void In_the_menu_the_host_creates_an_account_links_the_wallet_plays_a_free_run_through_both_levels_with_its_gems_and_finds_the_finalized_score_on_the_leaderboard() => Menu((_, _) =>
         {
-            EngineLoop.Run(60);
-            Assert.True(Time.time < 30, "the host's flow ends the run with Application.Quit");
+            EngineLoop.Run(150);
+            Assert.True(Time.time < 120, "the host's flow ends the run with Application.Quit");
             var board = Object.FindObjectOfType<HODLLeaderboard>();
-            Assert.Matches(@"^1 pilot\d{6} 15001 0 $", Row(board.HighScoreEntries[0])); // the free board: 1 energy per 30000
-            Assert.Equal((HODLDifficulty.Free, "1 Energy per 30000 Score"), (HODLController.CurrentDifficulty, board.RewardAmounts[0].text));
-            var expected = new[] { "Password must be at least 8 characters long!", "Account created", "Login successful", "Submitting result successful" };
+            Assert.Matches(@"^1 pilot\d{6} 40001 1 $", Row(board.HighScoreEntries[0])); // 4 drones and the boss; the free board: 1 energy per 30000
+            var expected = new[] { "Account created", "Wallet linked", "Login successful", "Submitting result successful" };
             Assert.Equal(expected, Log.Where(l => l.text.StartsWith("[host] status: ")).Select(l => l.text.Substring(15)).Intersect(expected));
-            Assert.Contains(Log, l => l.text.StartsWith("[host] the run is over: score 15000, energy 0.5, time 0:0"));
+            Assert.Contains(Log, l => l.text == "[host] the NFT viewer shows the wallet's gems: #101 Fire Round (I), #102 Fire Princess (FL), #103 Ice Round (VSI), #104 Wind Trillon (VVSI), #105 Ice Princess (SI)");
+            Assert.Equal(2, Log.Count(l => l.text.StartsWith("[host] the equipment screen lists the wallet's gems; AutoSocket: attack #102 Fire Princess (FL), defense #103 Ice Round (VSI)")));
+            Assert.Contains(Log, l => l.text.StartsWith("[host] back in the menu: the run scored 40000"));
+            Assert.Equal((0, -1), (GamePlayStatics.Settings.CompletedLevels, GamePlayStatics.Settings.DifficultySettings.Difficulty)); // finalized: a new game starts at the first level
         }, keepFlow: true);
     }
 }

@@ -12,19 +12,12 @@ namespace Game.Tests
 {
     public class IXRATORLevelTests : EngineTest
     {
-        // The host's first level, the player's part left to the test; the gem templates typed for the sockets (fire attacks, ice
-        // defends, others are spells); a ship on the screen's UI stand.
+        // The host's first level, the player's part left to the test.
         static IXRATOREquipmentScreen StartLevel()
         {
             StartInFirstLevel();
             Object.DestroyImmediate(Object.FindObjectOfType<HostPlayerInput>());
-            var t = HODLGemstoneTemplates.Instance;
-            foreach (var gem in t.Gemstones_Round.Concat(t.Gemstones_Princess).Concat(t.Gemstones_Trillon))
-                gem.itemType = gem.Color == HODLElement.Fire ? ItemType.Cores : gem.Color == HODLElement.Ice ? ItemType.Defense : ItemType.Spell;
-            var screen = Object.FindObjectOfType<IXRATOREquipmentScreen>();
-            foreach (var group in new[] { "MainCore", "DefenseCore", "Spell_1", "Spell_2" }) Add<ItemSlot>(group, screen.UIPlayerShip.transform).Identifier = group;
-            screen.UIPlayerShip.AddComponent<ShipController>();
-            return screen;
+            return Object.FindObjectOfType<IXRATOREquipmentScreen>();
         }
 
         static BasicItem Slot(GameObject ship, string group) => ship.GetComponent<ShipController>().CoreGroups[group][0].Item;
@@ -34,7 +27,7 @@ namespace Game.Tests
         public void The_equipment_screen_sorts_the_wallets_gems_restores_and_mirrors_its_sockets_on_the_UI_ship_autosockets_the_rarest_counts_down_saves_the_equipment_and_equips_a_collected_gem_into_the_live_ship()
         {
             var server = StartServers(out int port);
-            string url = "http://127.0.0.1:" + port;
+            string url = Scenes.GameServer = "http://127.0.0.1:" + port; // the master scene's service asks it
             try
             {
                 foreach (var (id, color, clarity) in new[] { (1, "Fire", "I"), (2, "Fire", "FL"), (3, "Ice", "VSI"), (4, "Wind", "VVSI"), (5, "Ice", "SI") })
@@ -42,8 +35,8 @@ namespace Game.Tests
                 PlayerPrefs.SetInt("Defense", 3); // socketed in an earlier run
                 var screen = StartLevel();
                 var ui = screen.UIPlayerShip;
-                var service = new GameObject("HODLRestService").AddComponent<HODLRestService>();
-                service.runtime = new Runtime { GlobalVars = new GlobalVars { P2EServerEndpoint = url, P2EKeyEndpoint = "/p2e/key", P2ERetrieveWalletDataEndpoint = "/p2e/wallet-data", Wallet = "0xIX" } };
+                var service = HODLRestService.Instance;
+                service.runtime.GlobalVars.Wallet = "0xIX"; // as a login leaves it
                 service.StartCoroutine(service._RetrieveWalletDataRestAPI("Gem Fighter"));
 
                 RunUntil(() => screen.DefenseSlot.ITEM.Validate, 30);

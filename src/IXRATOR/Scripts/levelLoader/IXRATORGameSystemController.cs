@@ -1,8 +1,8 @@
 using System.Collections;
 using UnityEngine;
 
-// The level's controller: once the level has loaded it shows the equipment screen and generates the level's dimension
-// meanwhile, then lets the player start. When the player starts (the screen's start button or its countdown finalizes
+// The level's controller: once the level has loaded it shows the equipment screen (asking the logged-in player's wallet for
+// its gems) and generates the level's dimension meanwhile, then lets the player start. When the player starts (the screen's start button or its countdown finalizes
 // the equipment), the player's ship takes the chosen equipment and the player's input, and OnLevelStarted is raised.
 public class IXRATORGameSystemController : GameSystemController
 {
@@ -14,6 +14,7 @@ public class IXRATORGameSystemController : GameSystemController
     IEnumerator Start()
     {
         EquipmentScreen.Show(gameObject.scene.name);
+        if (HODLController.UserLoggedIn) StartCoroutine(HODLRestService.Instance._RetrieveWalletDataRestAPI("Gem Fighter"));
         LevelGenerator.GenerateLevel();
         yield return new WaitUntil(() => LevelGenerator.GenerationFinished);
         EquipmentScreen.AllowStart();

@@ -61,6 +61,7 @@ public class HODLTeleporter : MonoBehaviour
                     }
                     else
                     {
+                        GamePlayStatics.Settings.CompletedLevels = 0;
                         MasterScene_Manager._Instance._ChangeScene(GamePlayStatics.Settings.WinScene);
                     }
                 }
