@@ -115,7 +115,6 @@ namespace Host
                 else if (difficulty == 1) controller.StartEasyGameSequence = start;
                 else controller.StartLegendaryGameSequence = start;
             }
-            controller.GameOverSequence = Sequence(Child(sequences, "GameOver"), controller.SubmitScore);
             controller.ScoreSubmittedSequence = Sequence(Child(sequences, "ScoreSubmitted"), () => leaderboard.SetDifficulty(leaderboard.CurrentDifficulty));
 
             if (!menuStart) return; // the player's part here is the host's only in a start in this scene

@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 // The level's controller: once the level has loaded it shows the equipment screen (asking the logged-in player's wallet for
-// its gems) and generates the level's dimension meanwhile, then lets the player start. When the player starts (the screen's start button or its countdown finalizes
-// the equipment), the player's ship takes the chosen equipment and the player's input, and OnLevelStarted is raised.
+// its gems) and generates the level's dimension meanwhile, then lets the player start. When the player starts (the screen's
+// start button or its countdown finalizes the equipment), the player's ship takes the chosen equipment and the player's
+// input, and OnLevelStarted is raised.
 public class IXRATORGameSystemController : GameSystemController
 {
     public static event System.Action OnLevelStarted;
