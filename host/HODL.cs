@@ -115,7 +115,7 @@ namespace Host
                 else if (difficulty == 1) controller.StartEasyGameSequence = start;
                 else controller.StartLegendaryGameSequence = start;
             }
-            controller.ScoreSubmittedSequence = Sequence(Child(sequences, "ScoreSubmitted"), () => leaderboard.SetDifficulty(leaderboard.CurrentDifficulty));
+            controller.ScoreSubmittedSequence = Sequence(Child(sequences, "ScoreSubmitted"), () => leaderboard.SetDifficulty((int)HODLController.CurrentDifficulty)); // the run's board
 
             if (!menuStart) return; // the player's part here is the host's only in a start in this scene
             var flow = new GameObject("HostHODLFlow").AddComponent<HostHODLFlow>();

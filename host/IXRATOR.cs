@@ -20,7 +20,7 @@ namespace Host
             (settings.WinScene, settings.UseLevelQueue) = (Selector(MainMenu), true);
         }
 
-        static void BuildLevelFlow(GameObject menus, ProceduralLevelGenerator generator)
+        static IXRATOREquipmentScreen BuildLevelFlow(GameObject menus)
         {
             // The equipment screen: the wallet's gemstones, the four sockets with their mirrors, the UI ship and the start.
             var screen = Child(menus, "EquipmentScreen", typeof(RectTransform)).AddComponent<IXRATOREquipmentScreen>();
@@ -35,7 +35,7 @@ namespace Host
             screen.UIPlayerShip = Child(root, "UIPlayerShip");
             foreach (var group in new[] { "MainCore", "DefenseCore", "Spell_1", "Spell_2" }) Child(screen.UIPlayerShip, group).AddComponent<ItemSlot>().Identifier = group;
             screen.UIPlayerShip.AddComponent<ShipController>(); // the sockets' gems go onto the ship on its stand
-            screen.UIPlayerShip.AddComponent<ProceduralContent>().Key = "PlayerShip"; // its hull: the player's ship's, which shields copy
+            AddHull(screen.UIPlayerShip); // the player's ship's hull, which shields copy
             screen.Fader = Child(root, "Fader", typeof(RectTransform)).AddComponent<AlphaFade>();
             screen.InfoText = Child(root, "Info", typeof(RectTransform), typeof(AlphaFade)).AddComponent<TextMeshProUGUI>();
             (screen.TimerText, screen.LevelNameText) = (Child(root, "Timer", typeof(RectTransform)).AddComponent<TextMeshProUGUI>(), Child(root, "LevelName", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
@@ -43,9 +43,6 @@ namespace Host
             screen.StartButton.gameObject.AddComponent<Button>().onClick.AddListener(screen.FinalizeEquipment);
             (screen.MapInfo, screen.NoGemstonesInfo) = (Child(root, "MapInfo"), Fader(root, "NoGemstones"));
             screen.CountDownAlert = root.AddComponent<AudioSource>();
-
-            var controller = new GameObject("IXRATORGameSystemController").AddComponent<IXRATORGameSystemController>();
-            (controller.EquipmentScreen, controller.LevelGenerator) = (screen, generator);
 
             // The level's end: flying into the teleporter changes to the next level of the list.
             var end = new GameObject("Teleporter", typeof(BoxCollider));
@@ -56,6 +53,7 @@ namespace Host
             zone.PlayerOnly = true;
             zone.triggerobject_enter.AddListener(teleporter.HidePlayer);
             zone.triggerobject_enter.AddListener(teleporter.ChangeScene);
+            return screen;
         }
     }
 }

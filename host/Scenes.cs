@@ -270,9 +270,11 @@ namespace Host
             var camera = new GameObject("MainCamera").AddComponent<Camera>();
             (camera.tag, camera.gameObject.AddComponent<FollowPlayer>().Offset) = ("MainCamera", new Vector3(0, 0, -20));
             BuildBossRun();
+            var screen = BuildLevelFlow(BuildMenus()); // its UI ship before the player's ship, whose hull, always shown, then loads first
             var player = BuildPlayerShip(BuildCore());
             player.AddComponent<HostPlayerInput>();
-            BuildLevelFlow(BuildMenus(), generator);
+            var controller = new GameObject("IXRATORGameSystemController").AddComponent<IXRATORGameSystemController>();
+            (controller.EquipmentScreen, controller.LevelGenerator) = (screen, generator);
             worldState.AddComponent<SaveWorld>().ID.uniqueId = level + "/World";
 
             var target = new GameObject("Target");
@@ -383,12 +385,7 @@ namespace Host
             ship.AddComponent<GameobjectData>().Classifier = GameobjectData.ObjectClassifier.PlayerShip;
             ship.AddComponent<ShipController>().speed = 10f;
             ship.AddComponent<Player>().MovementType = Player.MovementMode.FreeMovement;
-            // The ship's hull, procedural content that its shield copies; a box in place of the ship's art.
-            ship.AddComponent<ProceduralContent>().Key = "PlayerShip";
-            var hull = Child(ship, "Hull", typeof(MeshFilter)).AddComponent<MeshRenderer>();
-            Mesh box = null;
-            MeshGenerators.GenerateCube(ref box, 2, 1, 1, Vector3.zero);
-            (hull.GetComponent<MeshFilter>().sharedMesh, hull.sharedMaterial) = (box, new Material { name = "ShipHull" });
+            AddHull(ship);
 
             var slots = new[] { "MainCore", "DefaultAttack", "DefenseCore", "DefaultDefense", "Spell_1", "Spell_2", "Gemstone" }
                 .ToDictionary(group => group, group => Child(ship, group).AddComponent<ItemSlot>());
@@ -400,6 +397,16 @@ namespace Host
             slots["Gemstone"].gameObject.AddComponent<HODLGemstoneItemDrop>().Gemstones =
                 templates.Gemstones_Round.Concat(templates.Gemstones_Princess).Concat(templates.Gemstones_Trillon).ToList();
             return ship;
+        }
+
+        // The player's ship's hull, procedural content that its shield copies; a box in place of the ship's art.
+        internal static void AddHull(GameObject ship)
+        {
+            ship.AddComponent<ProceduralContent>().Key = "PlayerShip";
+            var hull = Child(ship, "Hull", typeof(MeshFilter)).AddComponent<MeshRenderer>();
+            Mesh box = null;
+            MeshGenerators.GenerateCube(ref box, 2, 1, 1, Vector3.zero);
+            (hull.GetComponent<MeshFilter>().sharedMesh, hull.sharedMaterial) = (box, new Material { name = "ShipHull" });
         }
 
         // A defense core whose model is a shield: raised while Defense is held, it pays damage from the ship's mana.

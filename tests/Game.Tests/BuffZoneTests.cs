@@ -123,6 +123,8 @@ namespace Game.Tests
             Assert.Contains(Log, l => l.text == "[host] through the damage zone: health 100, the shield paid with mana (80 left)");
             Assert.Contains(Log, l => l.text == "[host] the interaction zone shows: \"Open the hatch  [f]\"; pressing Aktion");
             Assert.Equal("", HUD.GetSingleton.InfoText.text);
+            var shield = GamePlayStatics.CurrentPlayer.transform.Find("PROCEDURALROOT").GetComponentsInChildren<MeshRenderer>(true);
+            Assert.Equal((2, "Shield"), (shield.Length, shield[0].sharedMaterial.name)); // the ship's meshes (hull and gem) as the shield
         }
     }
 }

@@ -46,6 +46,7 @@ namespace Game.Tests
             typeof(HODLController).GetField("introPlayed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false); // no menu shown yet
             typeof(HODLController).GetProperty(nameof(HODLController.UserLoggedIn)).SetValue(null, false);
             Browser.Wallet.Address = null; // no wallet connected
+            IXRATORFinalizeGame.Finalize = IXRATORFinalizeGame.FinalizeMode.Default;
         }
 
         void Record(string text, string stackTrace, LogType type) => Log.Add((text, type));

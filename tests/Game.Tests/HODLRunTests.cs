@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Sollevik.MasterScene;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -34,6 +35,16 @@ namespace Game.Tests
         // A leaderboard row as the player reads it: rank, name, score, HODL and GEM rewards.
         static string Row(HODLLeaderboardEntry row) => string.Join(" ", row.Rank.text, row.Username.text, row.HighScore.text, row.Reward_HODL.text, row.Reward_GEM.text);
 
+        // Leave in the level's leave menu, back to the game's menu (its controller after the run).
+        static HODLController Leave()
+        {
+            EngineLoop.Run(3); // the change into the level is over
+            Menus.menu.LeaveGane();
+            RunUntil(() => MasterScene_Manager._CurrentScene == Host.Scenes.MainMenu, 30);
+            EngineLoop.Run(2);
+            return Object.FindObjectOfType<HODLController>();
+        }
+
         [Fact]
         public void An_easy_run_spends_five_energy_through_the_server_and_runs_the_level_list_and_the_wallet_data_is_asked_for() => Menu((controller, port) =>
         {
@@ -61,7 +72,29 @@ namespace Game.Tests
             RunUntil(() => board.CurrentDifficulty == 1, 30);
             Assert.Equal(new[] { "3", "2", "1" }, statuses.TakeLast(3));
             Assert.Equal((HODLDifficulty.Easy, 2f), (HODLController.CurrentDifficulty, HODLAssetDatabase.AssetDatabase["Energy"]));
-            RunUntil(() => Sollevik.MasterScene.MasterScene_Manager._CurrentScene == Host.Scenes.FirstLevel); // the level list's first level
+            RunUntil(() => MasterScene_Manager._CurrentScene == Host.Scenes.FirstLevel); // the level list's first level
+            bool answered = false;
+            HODLRestService.OnRetrieveWalletData += _ => answered = true;
+            RunUntil(() => Object.FindObjectOfType<IXRATOREquipmentScreen>().StartButton.gameObject.activeSelf, 30);
+            Assert.True(answered); // the player starts with the wallet's gems in
+
+            Leave();
+            RunUntil(() => statuses.Last() == "Submitting result successful", 30);
+            EngineLoop.Step(Frame);
+            Assert.Equal(1, Object.FindObjectOfType<HODLLeaderboard>().CurrentDifficulty); // the run's board
+        });
+
+        [Fact]
+        public void A_run_left_before_any_login_is_not_submitted_and_the_next_run_starts_at_the_first_level() => Menu((controller, _) =>
+        {
+            EngineLoop.Run(2); // the change into the menu is over
+            controller.StartLegendaryGame();
+            RunUntil(() => MasterScene_Manager._CurrentScene == Host.Scenes.FirstLevel, 30);
+            controller = Leave();
+            Assert.True(controller.Interaction.enabled && controller.PlayButton.interactable); // no submission locks the menu
+            controller.PlayButton.onClick.Invoke();
+            RunUntil(() => MasterScene_Manager._CurrentScene != Host.Scenes.MainMenu, 30);
+            Assert.Equal(Host.Scenes.FirstLevel, MasterScene_Manager._CurrentScene);
         });
 
         [Fact]

@@ -156,7 +156,6 @@ namespace Game.Tests
             finalizer.FinalizeGame();
             IXRATORFinalizeGame.Finalize = IXRATORFinalizeGame.FinalizeMode.SkipSubmission;
             finalizer.FinalizeGame();
-            IXRATORFinalizeGame.Finalize = IXRATORFinalizeGame.FinalizeMode.Default;
             Assert.Equal("A B Win 4 B 5 A Win submit -1 skip -1", string.Join(" ", log));
         }
     }

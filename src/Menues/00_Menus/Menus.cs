@@ -127,6 +127,7 @@ public class Menus : MonoBehaviour
     public void LeaveGane()
     {
         SaveSystem.getSingleton._Save(null);
+        GamePlayStatics.Settings.CompletedLevels = 0; // a left run is over: the next starts at the list's first level
         ClearInventories();
         disablemenues();
         MasterScene_Manager._Instance._ChangeScene("MainMenu");

@@ -84,6 +84,8 @@ public class HODLController : MonoBehaviour
     {
         if (SkipIntroSequence && introPlayed)
         {
+            // Back from a run: a run that no account played is finalized without submission.
+            IXRATORFinalizeGame.Finalize = UserLoggedIn ? IXRATORFinalizeGame.FinalizeMode.Default : IXRATORFinalizeGame.FinalizeMode.SkipSubmission;
             SkipIntroSequence._Startsequence();
         }
         else if (IntroSequence)
