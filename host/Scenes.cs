@@ -449,9 +449,8 @@ namespace Host
             // The equipment screen shows while the level generates; once it lets the player start, the host presses Start.
             var screen = FindObjectOfType<IXRATOREquipmentScreen>();
             yield return new WaitUntil(() => screen.StartButton.gameObject.activeSelf);
-            if (HODLController.UserLoggedIn) // the wallet's gems reach the screen: the host sockets the rarest of each kind
+            if (HODLController.UserLoggedIn) // the wallet's gems are on the screen: the host sockets the rarest of each kind
             {
-                yield return new WaitUntil(() => screen.GetGemstoneCount() > 0);
                 screen.AutoSocket();
                 string Gem(InventorySlot slot) => slot.ITEM is HODLGemstone gem ? $"#{gem.NFTID} {gem.itemName} ({gem.Clarity})" : "none";
                 Debug.Log($"[host] the equipment screen lists the wallet's gems; AutoSocket: attack {Gem(screen.AttackSlot)}, defense {Gem(screen.DefenseSlot)}, "
