@@ -41,6 +41,7 @@ namespace Game.Tests
             if (assetCacheListens) HODLAssetDatabase.AssetDatabase["Energy"] = 0; // the asset cache starts empty, as in a fresh start
             // ... and its static queues of objects to load or balance are empty.
             ProceduralDatabase.UnloadedContent.Clear();
+            ProceduralDatabase._DestroyAllProceduralData(); // no key's meshes made yet
             ProceduralGameBalancerTarget.RequiresBalancingQueue.Clear();
             GamePlayStatics.Settings = new IXRATORSettings(); // no level of the list completed yet
             typeof(HODLController).GetField("introPlayed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false); // no menu shown yet
