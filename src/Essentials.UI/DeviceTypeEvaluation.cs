@@ -41,7 +41,7 @@ namespace Essentials.UI
                 actualType = DeviceType.PHONE_PORTRAIT;
                 return;
             }
-            if (screenWidth / screenHeight > 1.4)
+            if (Mathf.Max(screenWidth, screenHeight) / Mathf.Min(screenWidth, screenHeight) > 1.4) // held in portrait too
             {
 
                 actualType = DeviceType.TABLET_169;

@@ -54,6 +54,8 @@ public class SystemGraphics : MonoBehaviour
         ResolutionOption.options = newOptions;
 
         int savedResolutionIndex = PlayerPrefs.GetInt(PREF_RES, 0);
+        if (savedResolutionIndex > resolutionlist.Count)
+            savedResolutionIndex = 0; // saved on a display with more resolutions: the current one
         ResolutionOption.value = savedResolutionIndex;
         ChangeResolution(savedResolutionIndex);
 

@@ -86,6 +86,10 @@ namespace Game.Tests
             Assert.Equal(DeviceType.TABLET_169, DeviceTypeEvaluator.ActualType);
             settings.SetActive(true);
             Assert.Equal((ScreenOrientation.LandscapeRight, true), (Screen.orientation, Screen.autorotateToPortrait));
+
+            Screen.SetDevice(1600, 2560, 300); // started held in portrait
+            LoadMenu("Menu169Portrait", settingsOpen: false);
+            Assert.Equal(DeviceType.TABLET_169, DeviceTypeEvaluator.ActualType);
         }
 
         [Fact]

@@ -76,6 +76,20 @@ namespace Game.Tests
                 Assert.Equal("", vars.CurrentUsername);
                 EngineLoop.Step(Frame);
                 Assert.True(pipeline.AccountCreationScreen.gameObject.activeInHierarchy); // the disconnect's sequence: the login screen
+
+                // The server gone: the login fails and frees the menu, an asset read fails, a score submission answers no.
+                server.Kill();
+                server.WaitForExit();
+                var service = HODLRestService.Instance;
+                bool assetFailed = false, submitted = true;
+                (failed, controller.Interaction.enabled) = (false, true);
+                HODLRestService.OnRetrieveAssetFailed += (_, _) => assetFailed = true;
+                controller.LoginUserPW();
+                service.StartCoroutine(service._RetrieveAssetRestAPI("Energy"));
+                service.StartCoroutine(service._SubmitScoreCoroutine(1, 0, ok => submitted = ok));
+                Assert.False(controller.Interaction.enabled);
+                RunUntil(() => controller.Interaction.enabled && assetFailed && !submitted, 30);
+                Assert.True(failed);
             }
             finally
             {

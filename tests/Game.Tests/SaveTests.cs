@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Host;
 using Sollevik.MasterScene;
 using UnityEngine;
@@ -112,6 +113,13 @@ namespace Game.Tests
             File.WriteAllText(SaveFile, "not a save file");
             save.Load();
             Assert.Contains(Log, l => l.text == "Savefile corrupted");
+            Assert.Equal(new[] { selected }, save.savedGames);
+
+            var replaced = new SaveGame(); // a save whose data holds a type that no save holds
+            replaced.SaveInformation["World"] = new Dictionary<string, object> { ["WORLD"] = new System.Text.StringBuilder("Cave") };
+            using (var file = File.Create(SaveFile)) new BinaryFormatter().Serialize(file, new List<SaveGame> { replaced });
+            save.Load();
+            Assert.Equal(2, Log.FindAll(l => l.text == "Savefile corrupted").Count);
             Assert.Equal(new[] { selected }, save.savedGames);
         }
 

@@ -72,6 +72,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_master_scene_loaded_anew_changes_the_level_though_the_first_ones_transition_is_destroyed()
+        {
+            StartInFirstLevel();
+            SceneManager.LoadScene(Scenes.Master);
+            EngineLoop.Step(Frame);
+            Object.DestroyImmediate(Object.FindObjectOfType<HostFlow>()); // no Play pressed
+
+            MasterScene_Manager._Instance._ChangeScene(Scenes.Selector("Level_Gate"));
+            RunUntil(() => MasterScene_Manager._CurrentScene == "Level_Gate");
+            Assert.DoesNotContain(Log, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
         public void Unknown_scene_logs_an_error_and_changes_nothing()
         {
             StartInFirstLevel();

@@ -69,6 +69,7 @@ namespace Game.Tests
             EngineLoop.Step(Frame);
             Assert.False(menu.gameObject.activeSelf);
             Assert.Equal(UIScreenType.Settings, root.Screen);
+            root.Screen = UIScreenType.Settings; // already shown: no fade in to wait for
 
             settings.MainMenu.onClick.Invoke();
             RunUntil(() => !settings.gameObject.activeSelf);

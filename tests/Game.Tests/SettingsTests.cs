@@ -49,6 +49,12 @@ namespace Game.Tests
             Assert.False(graphics.FullscreenOption.isOn);
             Assert.Equal(60, Application.targetFrameRate);
             Assert.True(graphics.LimitFPSToggle.isOn);
+
+            PlayerPrefs.SetInt("GraphicsSetting_Resolution", Screen.resolutions.Length + 1); // saved on a display with more modes
+            PlayerPrefs.Save();
+            EngineLoop.Reset();
+            LoadGraphics();
+            Assert.True(graphics.LimitFPSToggle.isOn && !graphics.FullscreenOption.isOn);
         }
 
         [Fact]

@@ -271,7 +271,7 @@ public partial class HODLRestService : MonoBehaviour
                 OnRetrieveAssetFailed?.Invoke(response, assetToRetrieve);
             }
         }
-        catch (HttpRequestException e)
+        catch (Exception e) // no answer, or one that is not the asset's JSON
         {
             Console.Error.WriteLine($"Failed to retrieve asset: {assetToRetrieve}, {e}");
 
@@ -326,7 +326,7 @@ public partial class HODLRestService : MonoBehaviour
                 OnAddAssetFailed?.Invoke(response, assetToAdd);
             }
         }
-        catch (HttpRequestException e)
+        catch (Exception e) // no answer, or one that is not the asset's JSON
         {
             callback?.Invoke(false);
             Debug.LogError($"Failed to retrieve asset: {assetToAdd}, {e}");
@@ -381,7 +381,7 @@ public partial class HODLRestService : MonoBehaviour
                 OnUseAssetFailed?.Invoke(response, assetToAdd);
             }
         }
-        catch (HttpRequestException e)
+        catch (Exception e) // no answer, or one that is not the asset's JSON
         {
             Debug.LogError($"Failed to retrieve asset: {assetToAdd}, {e}");
 
@@ -429,10 +429,17 @@ public partial class HODLRestService : MonoBehaviour
         {
             Debug.Log("Downloadhandler.text is null");
         }
-        HODLRestAPI.SubmitScore.Root response = JsonUtility.FromJson<HODLRestAPI.SubmitScore.Root>(request.downloadHandler.text);
+        HODLRestAPI.SubmitScore.Root response = null;
+        try
+        {
+            response = JsonUtility.FromJson<HODLRestAPI.SubmitScore.Root>(request.downloadHandler.text);
+        }
+        catch (Exception) // no answer, or one that is not JSON
+        {
+        }
         Debug.Log("SubmitScore processing response:");
 
-        if (response.success)
+        if (response != null && response.success)
         {
             Debug.Log("Success submitting score");
             
@@ -798,8 +805,15 @@ public partial class HODLRestService : MonoBehaviour
         if (request.result != UnityWebRequest.Result.Success)
         {
             string serverResponse = request.downloadHandler.text;
-            var responseObject = JObject.Parse(serverResponse);
-            string message = (string)(responseObject["error"]?["message"]);
+            JObject responseObject = null;
+            try
+            {
+                responseObject = JObject.Parse(serverResponse);
+            }
+            catch (Exception) // no answer, or an error page that is not JSON
+            {
+            }
+            string message = (string)(responseObject?["error"]?["message"]);
             response.response = serverResponse;
 
             response.success = false;
@@ -817,7 +831,7 @@ public partial class HODLRestService : MonoBehaviour
                 StatusText = request.error;
             }
             
-            response.responseDictionary = JsonUtils.ParseJson(responseObject);
+            response.responseDictionary = JsonUtils.ParseJson(responseObject ?? new JObject());
             
            Debug.Log("Server Response: " + response.response);
 

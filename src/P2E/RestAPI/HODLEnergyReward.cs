@@ -19,4 +19,9 @@ public class HODLEnergyReward : MonoBehaviour
 	{
 		Label.text = string.Format("{0:0.##}", HODLController.EnergyEarned);
 	}
+
+	private void OnDestroy()
+	{
+		HODLController.OnScoreChanged -= HODLController_OnScoreChanged;
+	}
 }

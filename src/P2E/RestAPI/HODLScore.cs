@@ -19,4 +19,9 @@ public class HODLScore : MonoBehaviour
 	{
 		Label.text = score + "";
 	}
+
+	private void OnDestroy()
+	{
+		HODLController.OnScoreChanged -= HODLController_OnScoreChanged;
+	}
 }

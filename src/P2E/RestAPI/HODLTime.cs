@@ -20,4 +20,9 @@ public class HODLTime : MonoBehaviour
 		int seconds = score % 60;
 		Label.text = string.Format("{0}:{1:00}", minutes, seconds);
 	}
+
+	private void OnDestroy()
+	{
+		HODLGameTimer.OnTimeChanged -= HODLController_OnTimeChanged;
+	}
 }

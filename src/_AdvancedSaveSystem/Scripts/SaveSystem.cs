@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using Sollevik;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Sollevik.MasterScene;
 using System.IO;
@@ -56,7 +57,7 @@ public class SaveSystem:MonoBehaviour
 
         if (File.Exists(Application.persistentDataPath + "/" + "savedGames.swag"))
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new SaveGameBinder() };
 
             FileStream F_STREAM = File.Open(Application.persistentDataPath + "/" + "savedGames.swag", FileMode.Open);
             try
@@ -187,5 +188,20 @@ public class SaveSystem:MonoBehaviour
                 SaveGame.CurrentSaveGame.Minutes -= 60;
             }
         }
+    }
+
+    // Reading the save file binds only the types a save holds: a replaced file can make the formatter create no other type.
+    class SaveGameBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsSaveType(type))
+                throw new SerializationException("Not a type of a save: " + typeName);
+            return type;
+        }
+
+        static bool IsSaveType(Type type) => type == typeof(SaveGame) || type == typeof(string) || type == typeof(object) || type.IsPrimitive
+            || type.IsGenericType && type.Namespace == "System.Collections.Generic" && Array.TrueForAll(type.GetGenericArguments(), IsSaveType);
     }
 }

@@ -116,6 +116,8 @@ public class RandomPitch : MonoBehaviour
     public void Stop()
     {
         Audio.Stop();
+        if (current)
+            current.Stop(); // the sound system's source that played it
 
         if (playSequenceCoroutine != null)
         {
@@ -129,8 +131,6 @@ public class RandomPitch : MonoBehaviour
         {
             if (currentCooldown > Time.time)
                 return false;
-
-            currentCooldown = Time.time + Cooldown;
         }
 
         if (WaitUntilFinished)
@@ -141,6 +141,8 @@ public class RandomPitch : MonoBehaviour
             if (Audio.isPlaying)
                 return false;
         }
+        if (UseCooldown)
+            currentCooldown = Time.time + Cooldown;
         return true;
     }
 

@@ -49,6 +49,9 @@ public class InputManagement : MonoBehaviour
 
     private void OnDeviceChange(InputDevice device, InputDeviceChange change)
     {
+        if (!(device is Gamepad || device is Joystick))
+            return; // a keyboard or mouse: no controller changed
+
         switch (change)
         {
             case InputDeviceChange.Added:

@@ -48,6 +48,7 @@ namespace Essentials.UI.Screens
             {
                 Screens[i].Hide();
             }
+            IsTransitioning = false; // a screen hidden while it fades in sends no OnShow
         }
 
         public void SetBackground(bool enabled)
@@ -66,12 +67,12 @@ namespace Essentials.UI.Screens
         {
             if (IsTransitioning) return;
 
-            IsTransitioning = true;
-
             for(int i = 0; i < Screens.Length; i++)
             {
                 if(Screens[i].ScreenType == screentype)
                 {
+                    if (!Screens[i].gameObject.activeSelf)
+                        IsTransitioning = true; // until its OnShow: a shown screen, or none, sends none
                     Screens[i].Show();
                 }
                 else

@@ -32,12 +32,14 @@ namespace Essentials.UI.Screens
         virtual public void Hide()
         {
             if (ishidden) return;
+            ishidden = true;
             routine = FadeOut();
         }
 
         virtual public void Show()
         {
             if (!ishidden) return;
+            ishidden = false;
             gameObject.SetActive(true);
             routine = FadeIn();
         }

@@ -163,6 +163,8 @@ public class HODLLeaderboard : MonoBehaviour
 
   private void AssignData(int difficulty, Root data)
   {
+    if (difficulty != CurrentDifficulty) return; // a late answer for a board no longer shown
+
     if (RefreshButton)
     {
       RefreshButton.interactable = true;

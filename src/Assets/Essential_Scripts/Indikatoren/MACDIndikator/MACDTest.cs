@@ -40,7 +40,7 @@ public class MACDIndikator
 
         for (int i = 0; i < prices.Count; i++)
         {
-            MACDLine.Add(emaFast[i] - emaSlow[i]);
+            MACDLine.Add(prices.Count < SlowLength ? 0 : emaFast[i] - emaSlow[i]); // no slow EMA yet: no MACD
         }
 
         SignalLine = CalculateEMA(MACDLine, SignalLength);

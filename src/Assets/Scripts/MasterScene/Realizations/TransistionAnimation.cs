@@ -39,5 +39,12 @@ namespace Sollevik.MasterScene
             if (AnimationComponent && AnimationComponent.clip != null)
                 AnimationComponent.clip.SampleAnimation(gameObject, Transistion);
         }
+
+        void OnDestroy()
+        {
+            MasterScene_Manager._onTransistioning -= SceneManagement_onTransistioning;
+            MasterScene_Manager._onStartTransistioning -= MasterScene_Manager__onStartTransistioning;
+            MasterScene_Manager._onFinishTransistioning -= MasterScene_Manager__onFinishTransistioning;
+        }
     }
 }

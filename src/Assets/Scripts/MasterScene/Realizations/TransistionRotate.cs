@@ -16,6 +16,11 @@ namespace Sollevik.MasterScene
             GetComponent<RectTransform>().rotation = Quaternion.Euler(Vector3.Lerp(eulerAngles_Start, eulerAngles_End, Transistion));
         }
 
+        void OnDestroy()
+        {
+            MasterScene_Manager._onTransistioning -= SceneManagement_onTransistioning;
+        }
+
         
     }
 }

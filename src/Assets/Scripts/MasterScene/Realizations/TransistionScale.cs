@@ -15,5 +15,10 @@ namespace Sollevik.MasterScene
             transform.localScale = Vector3.Lerp(StartScale, EndScale, Transistion);
         }
 
+        void OnDestroy()
+        {
+            MasterScene_Manager._onTransistioning -= SceneManagement_onTransistioning;
+        }
+
     }
 }

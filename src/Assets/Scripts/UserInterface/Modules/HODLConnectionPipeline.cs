@@ -148,10 +148,12 @@ public class HODLAccountPipeline : MonoBehaviour
             isProcessing = false;
         }));
     }
+    private Coroutine assignWallet;
     public void _AssignWallet()
     {
-        StopAllCoroutines();
-        StartCoroutine(AssignWalletSequence());
+        if (assignWallet != null)
+            StopCoroutine(assignWallet); // the account requests in flight go on
+        assignWallet = StartCoroutine(AssignWalletSequence());
     }
     public IEnumerator AssignWalletSequence()
     {

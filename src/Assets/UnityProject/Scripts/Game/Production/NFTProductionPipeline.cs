@@ -60,7 +60,7 @@ public class NFTProductionPipeline : MonoBehaviour
 
                         
                         gem.gameObject.SetActive(true);
-                        gem.InitialSeed = x * y * z * i * 10;
+                        gem.InitialSeed = (((i * numCarats + x) * numClarity + y) * numCut + z) * 10; // one seed per combination
                         gem.Cut = (HODLGemstoneCut)z;
                         gem.Clarity = (HODLGemstoneClarity)y;
                         gem.Carat = (HODLGemstoneCarat)x;
