@@ -77,6 +77,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_boss_spawned_and_activated_in_one_frame_keeps_its_AI_on_and_its_bar_shown()
+        {
+            (HUD hud, BossSpawner spawner) = (null, null);
+            LoadScene("Lair", () =>
+            {
+                hud = Hud();
+                var template = Add<BossObject>("Kraken", EngineLoop.CreatePrefabRoot("Prefabs").transform);
+                (template.activateAllAIs, template.Boss) = (true, Add<GameobjectData>("Body", template.transform, typeof(EnemyAI)));
+                (spawner = Add<BossSpawner>("Spawner")).BossTemplate = template;
+            });
+            spawner.ActivateBoss(); // spawns it first: its Start comes after
+            EngineLoop.Run(0.1f);
+            Assert.True(spawner.GetComponentInChildren<EnemyAI>().ACTIV && hud.Bossbar.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void The_scroller_moves_by_speed_times_modifier_each_fixed_step_brakes_and_accelerates_to_its_bounds_and_follows_the_players_height_once_unlocked()
         {
             AutoScroller scroller = null;

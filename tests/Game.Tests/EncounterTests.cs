@@ -26,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void Cameras_follow_orbit_and_zoom_on_the_player_and_the_button_toggles_first_person()
         {
-            Transform orbit = null, free = null;
+            Transform orbit = null, free = null, turned = null;
             Camera main = null;
             CameraSystem system = null;
             LoadScene("Cameras", () =>
@@ -38,6 +38,7 @@ namespace Game.Tests
                 var rig = Add<RotateAroundTarget>("Orbit", null, typeof(Rigidbody), typeof(Zoom));
                 (rig.Distance, rig.collisionoffset, rig.collisionMask, orbit) = (30, 1, ~0, rig.transform);
                 (free = Add<Zoom>("Free", null, typeof(Rigidbody)).transform).position = new Vector3(0, 0, -40);
+                (turned = Add<Zoom>("Turned", null, typeof(Rigidbody)).transform).rotation = Quaternion.Euler(0, 90, 0); // looks along x
                 new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(60, 4, 0);
                 foreach (var body in Object.FindObjectsOfType<Rigidbody>()) body.isKinematic = true;
                 system = Add<CameraSystem>("CameraSystem");
@@ -59,6 +60,7 @@ namespace Game.Tests
             Assert.Equal(25, main.orthographicSize, 0.5);
             Assert.Equal(25, Vector3.Distance(orbit.position, new Vector3(50, 4, 0)), 1);
             Assert.InRange(free.position.z, -39.99f, -38);
+            Assert.InRange(turned.position.x, 0.01f, 2);
 
             system.ToggleCameraButton.onClick.Invoke();
             Assert.True(system.FirstPerson.activeSelf); // hidden at start

@@ -76,6 +76,8 @@ namespace Game.Tests
             hold.ActivationDistance = 3;
             var wheels = Enemy<AI_Move_Wheels>(10, -10);
             (wheels.Wheels, wheels.TargetSpeed) = (new[] { Add<HingeJoint>("Wheel", wheels.transform) }, 100);
+            var drifter = Enemy<AI_Pursue>(20, -20); // kinematic: moved by position, within its speed
+            (drifter.NoRotation, drifter.GetComponent<Rigidbody>().isKinematic) = (true, true);
 
             EngineLoop.Run(1);
             Assert.Equal(new Vector2(-20, 2 * Mathf.Sin(Time.fixedTime * 5)), (Vector2)sinus.transform.position);
@@ -83,6 +85,7 @@ namespace Game.Tests
             Assert.Equal(5, around.magnitude, 3);
             Assert.Equal(0, Vector3.Angle(straight.GetComponent<Rigidbody>().velocity, Vector3.up), 2);
             Assert.Equal((-100f, true), (wheels.Wheels[0].motor.targetVelocity, wheels.Wheels[0].useMotor));
+            Assert.InRange(Vector3.Distance(drifter.transform.position, new Vector3(20, -20)), 0.1f, 0.25f); // 5 * 0.001 a step
             EngineLoop.Run(0.5f);
             Assert.Equal(45, Vector3.Angle(around, orbit.transform.position), 0);
             hold.transform.position += new Vector3(6, 0);
@@ -139,6 +142,30 @@ namespace Game.Tests
             EngineLoop.Run(1.5f);
             float Angle(Component enemy) => Mathf.Round(Mathf.DeltaAngle(0, enemy.transform.eulerAngles.z));
             Assert.Equal((90, -45, 30, -135), (Angle(facing), Angle(limited), Angle(spinner), Angle(mover)));
+        }
+
+        [Fact]
+        public void The_defense_casts_its_spell_for_a_shot_on_course_for_the_spells_time_and_counters_hits_only_while_raised()
+        {
+            LoadScene("Defense", () => { });
+            var defense = Enemy<AI_Defense>(0, 0);
+            defense.gameObject.AddComponent<ShipController>();
+            AI_SpellElementPattern Spell(string name) => new AI_SpellElementPattern { Duration_MinMax = new Vector2(0.5f, 0.5f),
+                SpellToActivate = { new AI_SpellElementPattern.AI_SpellElementPatternEntry { Spell = name, Probability = 100, IsDefense = true } } };
+            (defense.DefenseSpell, defense.CounterSpell, defense.DefenseAttacks) = (Spell("Shield"), Spell("Counter"), new AI_AttackElementPattern());
+            (defense.DefenseRate, defense.DetectorRange, defense.BulletMask) = (100, 20, 1 << 10);
+            (defense.UseCounterAttack, defense.RequiresRaisedDefense, defense.HitsUntilCounter) = (true, true, 1);
+            FixedSteps(2);
+            defense.GetComponent<GameobjectData>().DoDamage(1, null);
+            FixedSteps(2);
+            Assert.False(defense.CounterSpell.IsActivated); // not defending
+
+            var shot = Add<BulletScript>("Shot", null, typeof(SphereCollider));
+            (shot.gameObject.layer, shot.transform.position) = (10, new Vector3(-10, 0)); // flying along x at the enemy
+            FixedSteps(1);
+            Assert.True(defense.DefenseSpell.IsActivated);
+            EngineLoop.Run(0.7f);
+            Assert.Equal((false, true), (defense.DefenseSpell.IsActivated, defense.CounterSpell.IsActivated));
         }
 
         [Fact]

@@ -106,6 +106,10 @@ namespace Game.Tests
             var bullet = gun._LaunchBullet();
             Assert.Equal(20, bullet.Damage);
             Assert.Equal(Vector3.one * 2, bullet.transform.localScale);
+
+            var turret = Add<BulletLauncher>("Turret"); // needs no owner and has none
+            (turret.Bullet, turret.requiresowner) = (gun.Bullet, false);
+            Assert.Null(turret._LaunchBullet().Owner);
         }
 
         [Fact]

@@ -64,6 +64,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_prayer_entry_whose_bead_the_rosary_lacks_keeps_the_camera_and_the_prayer_goes_on()
+        {
+            var prayer = JsonUtility.FromJson<RosaryPrayerSequence>(Resources.Load<TextAsset>("Rosenkranz").text);
+            prayer.Entries[1].ComponentFocusIndex = 999;
+            EngineLoop.RegisterResource("Rosenkranz", new TextAsset(JsonUtility.ToJson(prayer)));
+            LoadPrayerScene(RosaryMode.Prayer, PrayerObject.StandardRosary);
+            RunUntil(() => MasterScene_Manager._CurrentScene == Host.Scenes.RosaryMenu, 60);
+            Assert.Equal(Host.Scenes.RosaryMenu, MasterScene_Manager._CurrentScene);
+        }
+
+        [Fact]
         public void A_prayer_focuses_each_entrys_bead_turns_its_pages_and_ends_in_the_main_menu_and_the_viewer_shows_only_its_panel()
         {
             LoadPrayerScene(RosaryMode.Prayer, PrayerObject.StandardRosary, latin: true);

@@ -52,5 +52,20 @@ namespace Game.Tests
             ship.RemoveItem("MainCore");
             Assert.Same(BasicItem.NullObject, mainCore.Item);
         }
+
+        [Fact]
+        public void A_ship_with_only_a_2D_body_is_held_within_its_screen_boundary()
+        {
+            ShipController ship = null;
+            LoadScene("Screen", () =>
+            {
+                Add<Camera>("MainCamera").tag = "MainCamera";
+                ship = Add<ShipController>("Ship", null, typeof(Rigidbody2D));
+                (ship.ScreenConstraint, ship.ScreenBoundary, ship.GetComponent<Rigidbody2D>().isKinematic) = (true, new Vector2(10, 5), true);
+            });
+            ship.transform.position = new Vector3(12, 0, 0);
+            EngineLoop.Run(0.1f);
+            Assert.Equal(10, ship.transform.position.x, 3);
+        }
     }
 }

@@ -43,16 +43,17 @@ namespace Game.Tests
                 StartHour = now.AddHours(fromHours).Hour, StartMinute = now.Minute, EndHour = now.AddHours(toHours).Hour, EndMinute = now.Minute,
                 OnInside = Note(name + " in"), OnOutside = Note(name + " out")
             };
-            var (hour, night) = (Window("hour", 0, 1), Window("night", 2, 1)); // overnight, begun yesterday
+            var (hour, night, days) = (Window("hour", 0, 1), Window("night", 2, 1), Window("days", 0, 1)); // overnight, begun yesterday
+            (days.DurationDays, days.UseDayOfWeek, days.DayOfWeek) = (1, true, now.AddDays(-1).DayOfWeek); // two days, begun yesterday
             var clock = Add<ScheduleSystem>("Clock");
             clock.EvaluateIntervalSeconds = 1;
-            clock.TimedEvents.AddRange(new[] { hour, night });
+            clock.TimedEvents.AddRange(new[] { hour, night, days });
             EngineLoop.Step(Frame);
-            Assert.Equal(new[] { "hour in", "night in" }, events);
+            Assert.Equal(new[] { "hour in", "night in", "days in" }, events);
 
             (hour.UseDayOfWeek, hour.DayOfWeek) = (true, now.AddDays(1).DayOfWeek); // now only tomorrow
             EngineLoop.Run(1.1f);
-            Assert.Equal(new[] { "hour in", "night in", "hour out" }, events);
+            Assert.Equal(new[] { "hour in", "night in", "days in", "hour out" }, events);
         }
 
         [Fact]
@@ -173,6 +174,12 @@ namespace Game.Tests
             seeker.target.transform.position = new Vector3(40, 40, 0); // its nearest node is linked to nothing
             seeker.UseASTAR();
             Assert.Equal(new[] { 0 }, seeker.Path.Select(n => graph.Nodes.IndexOf(n)));
+
+            graph.Nodes[0].Neighbours.Add(graph.Nodes.Count);
+            graph.Nodes.Add(At(9, 3, 0)); // a dead end nearer the goal than the way on
+            seeker.target.transform.position = new Vector3(21, 0, 0);
+            seeker.UseASTAR();
+            Assert.Equal(new[] { 0, 1, 2 }, seeker.Path.Select(n => graph.Nodes.IndexOf(n)));
         }
 
         [Fact]

@@ -27,14 +27,17 @@ public class DrehGate : BaseGate
     {
         if (Additive)
         {
-            if (CurrentState > 0.9)
+            for (int i = 0; i < Objects.Count; i++)
             {
-                CloseAngle[2] = OpenAngle[2] + Additor;
-            }
+                if (CurrentState > 0.9)
+                {
+                    CloseAngle[i] = OpenAngle[i] + Additor;
+                }
 
-            if (CurrentState < 0.1)
-            {
-                OpenAngle[2] = CloseAngle[2] + Additor;
+                if (CurrentState < 0.1)
+                {
+                    OpenAngle[i] = CloseAngle[i] + Additor;
+                }
             }
 
 

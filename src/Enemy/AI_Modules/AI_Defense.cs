@@ -147,7 +147,7 @@ public class AI_Defense : AI_Base
         }
         if (UseCounterAttack)
         {
-            if (damageHits >= HitsUntilCounter)
+            if (damageHits >= HitsUntilCounter && (DefenseRaised || !RequiresRaisedDefense))
             {
                 spellcastingduration = CounterSpell.ActivateSpell(Ship);
                 damageHits = 0;
@@ -195,10 +195,11 @@ public class AI_Defense : AI_Base
 
                         if (Physics.Raycast(startPos + dir * 5f, dir, 100f, 1 << this.gameObject.layer)) 
                         {
-                            DefenseSpell.ActivateSpell(Ship);
+                            defensespellcastingduration = DefenseSpell.ActivateSpell(Ship);
                             RaiseDefense();
                             spellRoutine = RandomAttack();
                             StartCoroutine(spellRoutine);
+                            break; // raised once for all the projectiles on course
                         }
                     }
                 }
@@ -218,8 +219,9 @@ public class AI_Defense : AI_Base
                     Debug.DrawLine(startPos, startPos + dir * DetectorRange,Color.blue);
                     if (Physics2D.Raycast(startPos + dir * 5f, dir, 100f, 1 << this.gameObject.layer))
                     {
-                        DefenseSpell.ActivateSpell(Ship);
+                        defensespellcastingduration = DefenseSpell.ActivateSpell(Ship);
                         RaiseDefense();
+                        break; // raised once for all the projectiles on course
                     }
                 }
             }
@@ -230,6 +232,8 @@ public class AI_Defense : AI_Base
         LowerDefense();
         DefenseSpell.DeactivateSpell(Ship);
         CounterSpell.DeactivateSpell(Ship);
+        if (spellRoutine != null)
+            StopCoroutine(spellRoutine);
     }
 
     public IEnumerator RandomAttack()

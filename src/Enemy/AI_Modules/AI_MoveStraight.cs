@@ -18,9 +18,9 @@ public class AI_MoveStraight : AI_Base
         else
         {
             if (Backward)
-                Movement.MoveNoRotation(AI._Rigidbody2D, transform.right * -1, AI.Speed * 40f);
+                Movement.MoveNoRotation(AI._Rigidbody2D, transform.right * -1, AI.Speed * 40f * SpeedMultiplicator);
             else
-                Movement.MoveNoRotation(AI._Rigidbody2D, transform.right, AI.Speed * 40f);
+                Movement.MoveNoRotation(AI._Rigidbody2D, transform.right, AI.Speed * 40f * SpeedMultiplicator);
         }
     }
 }

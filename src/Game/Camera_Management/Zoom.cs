@@ -99,7 +99,7 @@ public class Zoom : MonoBehaviour
                 }
                 else
                 {
-                    cam.GetComponent<Rigidbody>().MovePosition(cam.transform.position + (Vector3)(cam.transform.worldToLocalMatrix * (Vector4)zoomdirection * d));
+                    cam.GetComponent<Rigidbody>().MovePosition(cam.transform.position + (Vector3)(cam.transform.localToWorldMatrix * (Vector4)zoomdirection * d));
                 }
             }
         }

@@ -49,6 +49,7 @@ public class BulletLauncherModifier_Trail : BulletLauncherModifier
             TrailAngle_Min = parent.TrailAngle_Min;
             TrailAngle_Max = parent.TrailAngle_Max;
             MaxTrails = parent.MaxTrails;
+            TrailFrequency = parent.TrailFrequency;
             Parameter = parent.Parameter;
             BulletTemplate = parent.BulletTemplate;
 

@@ -38,7 +38,7 @@ public class AI_RotateSimple : AI_Base
                 var changerot = transform.rotation * Quaternion.Inverse(initialRotation);
 
                 changerot.ToAngleAxis(out angle, out rotationAxis);
-                angle = Mathf.Clamp(angle, -AngleLimit, AngleLimit);
+                angle = Mathf.Clamp(Mathf.DeltaAngle(0, angle), -AngleLimit, AngleLimit); // an angle past 180 is the other way round
 
                 transform.rotation = Quaternion.AngleAxis(angle, rotationAxis) * initialRotation;
             }

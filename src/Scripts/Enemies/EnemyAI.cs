@@ -321,49 +321,49 @@ public class EnemyAI : MonoBehaviour, IOwnable
                 RaycastHit hit;
                 if (Physics.Raycast(transform.position, transform.up, out hit, avoid_y, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / avoid_y;
+                    float orientation = 1 - hit.distance / avoid_y; // the nearer the wall, the stronger the push
                     WallResolveForce += new Vector2(0.0f, -orientation);
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, -transform.up, out hit, avoid_y, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / avoid_y;
+                    float orientation = 1 - hit.distance / avoid_y;
                     WallResolveForce += new Vector2(0.0f, orientation);
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, transform.right, out hit, avoid_x, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / avoid_x;
+                    float orientation = 1 - hit.distance / avoid_x;
                     WallResolveForce += new Vector2(-orientation, 0.0f);
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, -transform.right, out hit, avoid_x, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / avoid_x;
+                    float orientation = 1 - hit.distance / avoid_x;
                     WallResolveForce += new Vector2(orientation, 0.0f);
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, transform.right + transform.up, out hit, diagonalavoid, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / diagonalavoid;
+                    float orientation = 1 - hit.distance / diagonalavoid;
                     WallResolveForce += new Vector2(-1.0f, -1.0f) * orientation;
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, -transform.right + -transform.up, out hit, diagonalavoid, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / diagonalavoid;
+                    float orientation = 1 - hit.distance / diagonalavoid;
                     WallResolveForce += new Vector2(1.0f, 1.0f) * orientation;
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, transform.right + -transform.up, out hit, diagonalavoid, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / diagonalavoid;
+                    float orientation = 1 - hit.distance / diagonalavoid;
                     WallResolveForce += new Vector2(-1.0f, 1.0f) * orientation;
                     NearWall = true;
                 }
                 if (Physics.Raycast(transform.position, -transform.right + transform.up, out hit, diagonalavoid, WallAvoidanceMask))
                 {
-                    float orientation = hit.distance / diagonalavoid;
+                    float orientation = 1 - hit.distance / diagonalavoid;
                     WallResolveForce += new Vector2(1.0f, -1.0f) * orientation;
                     NearWall = true;
                     return;
@@ -436,7 +436,7 @@ public class EnemyAI : MonoBehaviour, IOwnable
             }
             else
             {
-                Vector3.ClampMagnitude(targetForce, Speed);
+                targetForce = Vector3.ClampMagnitude(targetForce, Speed);
                 _Rigidbody.transform.position += targetForce * 0.001f;
             }
             currentspeed = _Rigidbody.velocity;

@@ -62,7 +62,8 @@ public class BulletLauncher : MonoBehaviour,IOwnable
         bullet.Owner = Owner;
         bullet.Origin = Owner;
 
-        bullet.gameObject.layer = Owner.gameObject.layer;
+        if (Owner) // no owner required: the bullet keeps its own layer
+            bullet.gameObject.layer = Owner.gameObject.layer;
 
         return bullet;
     }
@@ -94,7 +95,8 @@ public class BulletLauncher : MonoBehaviour,IOwnable
         bullet.Owner = Owner;
         bullet.Origin = Owner;
 
-        bullet.SetLayer(Owner.gameObject.layer);
+        if (Owner)
+            bullet.SetLayer(Owner.gameObject.layer);
 
         return bullet;
     }

@@ -76,5 +76,7 @@ namespace UnityEngine
             EngineLoop.Invokes.Add(new EngineLoop.InvokeTimer { owner = this, method = methodName, due = Time.time + time });
         }
 
+        public void CancelInvoke(string methodName) => EngineLoop.Invokes.RemoveAll(timer => timer.owner == this && timer.method == methodName);
+
     }
 }

@@ -25,10 +25,9 @@ public class BossObject : MonoBehaviour
         EnemyAIElements = new List<EnemyAI>(GetComponentsInChildren<EnemyAI>());
         for (int i = 0; i < EnemyAIElements.Count; i++)
         {
-            EnemyAIElements[i].AIActive(false);
+            EnemyAIElements[i].AIActive(isActivated && activateAllAIs); // activated by its spawner before this Start: as ActivateBoss leaves them
         }
 
-        isActivated = false;
         IXRATORGameSystemController.OnLevelStarted += IXRATORGameSystemController_OnLevelStarted;
     }
 

@@ -83,7 +83,7 @@ public class RosaryObject : MonoBehaviour
                     rb.AddTorque(angularVelocityError, ForceMode.Acceleration);
                 }
 
-                if (currentPosDiff.sqrMagnitude > 0.001f || angle > 0.1f)
+                if (currentPosDiff.sqrMagnitude > 0.001f || Mathf.Abs(angle) > 0.1f)
                     allReached = false;
             }
 

@@ -125,7 +125,7 @@ public class RosaryPrayingController : MonoBehaviour
 
             RosaryPrayerSequenceEntry entry = prayerSequence.Entries[currentIndex];
 
-            RosaryElement element = rosaryObjects[entry.ComponentFocusIndex];
+            rosaryObjects.TryGetValue(entry.ComponentFocusIndex, out RosaryElement element); // no element: the focus stays
 
             if(element != null)
             {

@@ -176,7 +176,10 @@ public class ShipController : MonoBehaviour
 
             if (changePosition)
             {
-                this._RigidBody.MovePosition(pos);
+                if (_RigidBody)
+                    this._RigidBody.MovePosition(pos);
+                if (_RigidBody2D)
+                    _RigidBody2D.MovePosition(pos);
             }
 
         }
@@ -415,7 +418,8 @@ public class ShipController : MonoBehaviour
             var group = CoreGroups[Ability];
             for (int i = 0; i < group.Count; i++)
             {
-                return CanCastSpell(group[i]);
+                if (CanCastSpell(group[i]))
+                    return true;
             }
         }
         return false;

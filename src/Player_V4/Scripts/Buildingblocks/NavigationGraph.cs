@@ -87,7 +87,7 @@ public class NavigationGraph : MonoBehaviour
 
 
 
-        while ((current.pos != targetNode.pos) && loopcounter < Nodes.Count)
+        while ((current.pos != targetNode.pos) && loopcounter < 2 * Nodes.Count) // each node entered and left at most once
         {
             loopcounter++;
 
@@ -112,8 +112,9 @@ public class NavigationGraph : MonoBehaviour
 
             if (current == null)
             {
-
-                current = last;
+                if (path.Count > 1)
+                    path.RemoveAt(path.Count - 1); // a dead end: back to the node before it, whose other neighbours are still open
+                current = last = path[path.Count - 1];
             }
             else
             {

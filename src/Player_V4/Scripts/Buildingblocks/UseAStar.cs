@@ -56,7 +56,7 @@ public class UseAStar : MonoBehaviour
                 Gizmos.DrawWireSphere(graph.transform.position + (Vector3)DebugPath[i].pos, 5);
 
             }
-            Gizmos.DrawWireSphere(graph.transform.position + (Vector3)DebugPath[0].pos, 5);
+            Gizmos.DrawWireSphere(graph.transform.position + (Vector3)DebugPath[DebugPath.Count - 1].pos, 5);
             Gizmos.DrawLine(target.transform.position, graph.transform.position + (Vector3)DebugPath[DebugPath.Count - 1].pos);
 
 

@@ -51,6 +51,7 @@ public class DialogTrigger : MonoBehaviour
         if (DurationFitAudioClip && Voice)
             duration = Voice.length;
 
+        CancelInvoke("HideMessage"); // an earlier dialogue's hide would hide this one
         Invoke("HideMessage", duration);
     }
 
@@ -68,6 +69,7 @@ public class DialogTrigger : MonoBehaviour
         if (alternative.DurationFitAudioClip && alternative.Voice)
             duration = alternative.Voice.length;
 
+        CancelInvoke("HideMessage"); // an earlier dialogue's hide would hide this one
         Invoke("HideMessage", duration);
     }
 

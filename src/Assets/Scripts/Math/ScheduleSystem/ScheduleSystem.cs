@@ -51,43 +51,48 @@ public class ScheduleSystem : MonoBehaviour
 
     private bool IsInsideEvent(SheduledEvent evt, DateTime now)
     {
-        // --- Date constraints ---
-        if (evt.Year != 0 && evt.Year != now.Year)
-            return false;
-
-        if (evt.Month != 0 && evt.Month != now.Month)
-            return false;
-
-        if (evt.UseDayOfWeek)
+        // The window may have begun on an earlier day (multi-day or overnight): its date constraints hold for the day it began.
+        for (DateTime day = now.Date; day >= now.Date.AddDays(-evt.DurationDays - 1); day = day.AddDays(-1))
         {
-            if (now.DayOfWeek != evt.DayOfWeek)
-                return false;
-        }
-        else
-        {
-            if (evt.DayOfMonth != 0 && now.Day != evt.DayOfMonth)
-                return false;
-        }
+            // --- Date constraints ---
+            if (evt.Year != 0 && evt.Year != day.Year)
+                continue;
 
-        // --- Time window ---
-        DateTime start = new DateTime(now.Year, now.Month, now.Day,
-                                      evt.StartHour, evt.StartMinute, 0);
-        DateTime end = new DateTime(now.Year, now.Month, now.Day,
-                                    evt.EndHour, evt.EndMinute, 0);
+            if (evt.Month != 0 && evt.Month != day.Month)
+                continue;
 
-        // --- Handle multi-day duration ---
-        if (evt.DurationDays > 0)
-        {
-            end = end.AddDays(evt.DurationDays);
+            if (evt.UseDayOfWeek)
+            {
+                if (day.DayOfWeek != evt.DayOfWeek)
+                    continue;
+            }
+            else
+            {
+                if (evt.DayOfMonth != 0 && day.Day != evt.DayOfMonth)
+                    continue;
+            }
+
+            // --- Time window ---
+            DateTime start = new DateTime(day.Year, day.Month, day.Day,
+                                          evt.StartHour, evt.StartMinute, 0);
+            DateTime end = new DateTime(day.Year, day.Month, day.Day,
+                                        evt.EndHour, evt.EndMinute, 0);
+
+            // --- Handle multi-day duration ---
+            if (evt.DurationDays > 0)
+            {
+                end = end.AddDays(evt.DurationDays);
+            }
+
+            // If end is before start on the same day (e.g. 22:00 -> 02:00), treat as overnight
+            if (end <= start)
+            {
+                end = end.AddDays(1);
+            }
+
+            if (now >= start && now <= end)
+                return true;
         }
-
-        // If end is before start on the same day (e.g. 22:00 -> 02:00), treat as overnight
-        if (end <= start)
-        {
-            end = end.AddDays(1);
-            if (now < start) { start = start.AddDays(-1); end = end.AddDays(-1); }
-        }
-
-        return now >= start && now <= end;
+        return false;
     }
 }
