@@ -91,6 +91,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void An_inclusion_that_would_take_the_gem_with_all_its_inclusions_past_the_vertex_limit_is_left_out()
+        {
+            var generator = Add<InclusionGenerator>("Gem");
+            generator._OriginalMesh = generator.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[20000], triangles = new[] { 0, 1, 2 } };
+            var copy = generator.InclusionAlgorithm = generator.gameObject.AddComponent<Inclusion_OriginalMesh>();
+            generator.AdditionalInclusion = new[] { new InclusionManifest { InclusionAlgorithm = copy, IgnoreInsideCheck = true }, new InclusionManifest { InclusionAlgorithm = copy, IgnoreInsideCheck = true } };
+            generator.Reset();
+            foreach (int i in new[] { 0, 1, 1 }) generator.AddAdditionalInclusion(i);
+            Assert.Equal(60000, generator.GetComponent<MeshFilter>().sharedMesh.vertexCount);
+        }
+
+        [Fact]
         public void A_gem_is_the_same_for_the_same_seed_scaled_by_cut_and_carat_and_has_inclusion_materials_unless_flawless()
         {
             var gem = LoadGem();

@@ -61,6 +61,23 @@ namespace Game.Tests
             for (int i = 0; i < points.Length; i++)
                 Assert.Equal(points[i], (vertices[2 * i] + vertices[2 * i + 1]) / 2);
             Assert.Equal(1f, Vector3.Distance(vertices[2], vertices[3]), 3);
+
+            MeshGenerators.GenerateCurve(ref mesh, points.Take(2).ToArray(), 0.5f, Add<Transform>("Spark")); // one segment
+            Assert.Equal(new[] { 1f, 1f }, new[] { 0, 2 }.Select(i => Mathf.Round(Vector3.Distance(mesh.vertices[i], mesh.vertices[i + 1]) * 1000) / 1000));
+        }
+
+        [Fact]
+        public void A_mesh_exported_as_OBJ_writes_its_numbers_with_a_decimal_point_whatever_the_locale()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var mesh = Sollevik.AdvancedGemShader.Inclusion.MeshGenerator.CreateTriangle(Vector3.zero, new Vector3(0.5f, 0, 0), Vector3.up);
+                Sollevik.AdvancedGemShader.Inclusion.MeshGenerator.MeshToFile(mesh, new[] { new Material { name = "Glass" } }, "shard.obj", Application.persistentDataPath + "/");
+                Assert.Contains("v 0.5 0 0", System.IO.File.ReadAllText(Application.persistentDataPath + "/shard.obj"));
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -82,6 +99,11 @@ namespace Game.Tests
 
             Assert.Equal(new Vector2(6, 8) * Time.fixedDeltaTime / drone.mass, drone.velocity);
             Assert.Equal(new Vector3(0, 0, 1), ship.position);
+
+            var glider = Add<ConstantForce2D>("Glider");
+            Movement.MoveTowardsObject(glider.gameObject, target, 50);
+            Movement.Stop(glider.gameObject);
+            Assert.Equal(Vector2.zero, glider.relativeForce);
         }
     }
 }

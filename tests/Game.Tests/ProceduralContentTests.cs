@@ -44,7 +44,8 @@ namespace Game.Tests
                 original.Key = "Fighter";
                 Piece("Body", original.transform, steel, Vector3.zero);
                 Piece("Wing", original.transform, steel, new Vector3(2, 0, 0));
-                Piece("Canopy", original.transform, glass, new Vector3(0, 1, 0));
+                var canopy = Piece("Canopy", original.transform, glass, new Vector3(0, 1, 0)).transform;
+                (canopy.localRotation, canopy.localScale) = (Quaternion.Euler(0, 0, 90), new Vector3(1, 3, 1)); // lies along x
                 hull = Add<ProceduralHullEffect>("Shield", original.transform);
                 hull.EffectMaterial = glow;
             });
@@ -55,6 +56,7 @@ namespace Game.Tests
             var meshes = Meshes(original);
             Assert.Equal(2, meshes.Length); // one mesh a material
             Assert.Equal((48, 24), (meshes[0].sharedMesh.vertexCount, meshes[1].sharedMesh.vertexCount));
+            Assert.True(Vector3.Distance(new Vector3(3, 1, 1), meshes[1].sharedMesh.bounds.size) < 1e-4f);
             Assert.Equal(meshes.Select(m => m.sharedMesh), Meshes(copy).Select(m => m.sharedMesh));
             Assert.Equal(meshes.Select(m => m.sharedMesh), Meshes(caller).Select(m => m.sharedMesh));
             Assert.Equal(new[] { gold, glass }, Meshes(copy).Select(m => m.GetComponent<MeshRenderer>().sharedMaterial));
@@ -147,18 +149,24 @@ namespace Game.Tests
             var events = new List<string>();
             shield.OnMax.AddListener(() => events.Add("max"));
             shield.OnMin.AddListener(() => events.Add("min"));
+            var marker = Add<ProceduralDataScaler>("Marker"); // its StartScale follows the entry's own range
+            shield.VectorEntries = new[] { new ProceduralDataScaler.DataScaleEntry_Vector3 { Target = marker, FieldKey = "StartScale", ScaleMax = new Vector3(0, 0, 4) } };
 
             shield.Grow();
             EngineLoop.Step(Time.fixedDeltaTime * 2.5f);
             Assert.True(spark.activeSelf); // at 0.5
             EngineLoop.Run(0.2f);
             Assert.Equal((1f, 8f, 2f), (shield.Value, glow.range, glow.intensity));
-            Assert.Equal(Vector3.one * 2, shield.transform.localScale);
+            Assert.Equal((Vector3.one * 2, new Vector3(0, 0, 4)), (shield.transform.localScale, marker.StartScale));
             Assert.False(spark.activeSelf);
             shield.Shrink();
             EngineLoop.Run(0.2f);
             Assert.Equal(Vector3.zero, shield.transform.localScale);
             Assert.Equal(new[] { "max", "min" }, events);
+            shield.Pulse = true;
+            shield.Grow();
+            EngineLoop.Run(0.1f); // pulsing: up to its top
+            Assert.Equal(new[] { "max", "min", "max" }, events);
 
             // An attachment: a copy of a scaler that grows at an attachment point of its owner and follows it.
             var ship = Add<GameobjectData>("Ship");

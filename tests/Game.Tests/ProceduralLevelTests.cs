@@ -60,7 +60,7 @@ namespace Game.Tests
         public void Placement_elements_set_objects_on_surfaces_in_steps_by_other_elements_positions_and_only_at_their_difficulty()
         {
             int created = 0;
-            var (surface, linear, hard, crystals, onLinear) = LoadGenerator(g =>
+            var (surface, linear, hard, crystals, onLinear, swarm) = LoadGenerator(g =>
             {
                 var floor = Add<BoxCollider>("Floor");
                 (floor.size, floor.transform.position) = (new Vector3(100, 2, 10), new Vector3(0, -1, 0));
@@ -86,7 +86,12 @@ namespace Game.Tests
                 balls.Prefabs = new List<MetaBall_GameObject> { Template("Ball", typeof(MetaBall_GameObject)).GetComponent<MetaBall_GameObject>() };
                 balls.PositioningAlgorithm = Add<HODLLevelElementPositioning_Existing>("OnPosts");
                 ((HODLLevelElementPositioning_Existing)balls.PositioningAlgorithm).dependentElement = steps;
-                return (onSurface, steps, skipped, crystal, balls);
+                var zone = Add<SwarmSpawner>("Zone"); // the swarm's spawner placed in the scene: the swarm deactivates it
+                Add<SpawnModule>("Drones", zone.transform);
+                var swarms = Element<ProceduralLevelElement_Swarm>(g, 0, 0, 1);
+                swarms.SwarmSpawnerPrefabs = new List<SwarmSpawner> { zone };
+                swarms.SwarmObjects.Add(Template("Drone", typeof(GameobjectData)).GetComponent<GameobjectData>());
+                return (onSurface, steps, skipped, crystal, balls, swarms);
             });
 
             Generate();
@@ -99,6 +104,7 @@ namespace Game.Tests
             Assert.Equal(linear.CreatedObjects.Select(o => o.transform.position), onLinear.CreatedObjects.Select(o => o.transform.position));
             EngineLoop.Step(Frame);
             Assert.Equal(4, onLinear.Generator.GetComponentInChildren<MetaGenerator_ChunkRoot>().transform.childCount);
+            Assert.Single(Assert.Single(swarm.CreatedObjects).GetComponentInChildren<SpawnModule>().ObjectsToSpawn);
         }
 
         [Fact]

@@ -137,6 +137,12 @@ namespace Game.Tests
             Assert.True(gate.enabled);
             group._DisableGroup();
             Assert.False(gate.enabled);
+
+            var open = Add<TriggerZone>("Open"); // applied by code, and stays open
+            open.DisableAfterTrigger = false;
+            open.triggerobject_enter.AddListener(() => entered.Add(open.name));
+            open.ApplyTrigger(player);
+            Assert.Equal("Open", entered.Last());
         }
 
         [Fact]

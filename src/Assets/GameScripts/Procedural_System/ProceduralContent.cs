@@ -153,7 +153,7 @@ public class ProceduralContent : MonoBehaviour
             localpos.y = localpos.y / piecescale.y;
             localpos.z = localpos.z / piecescale.z;
 
-            combine[i].transform = Matrix4x4.TRS(localpos, Quaternion.identity, Vector3.one); 
+            combine[i].transform = Matrix4x4.TRS(Vector3.zero, localRot, piecescale) * Matrix4x4.TRS(localpos, Quaternion.identity, Vector3.one); // rotated and scaled about the piece's place
 
         }
 

@@ -66,7 +66,7 @@ public static class ProceduralDatabase
 
                 WaitingList[key].Add(proceduralRoot);
 
-                if (info.HasError)
+                if (info.HasError && proceduralRoot != null)
                 {
                     info.IsGenerating = true;
                     info.HasError = false;

@@ -114,7 +114,8 @@ public class MetaToVoxelica : MonoBehaviour
 
             for (int i = 0; i < Conversions.Count; i++)
             {
-                Conversions[i].Voxelica.Rebuild();
+                if (Conversions[i].Voxelica) // an unset entry is skipped, as Validate does
+                    Conversions[i].Voxelica.Rebuild();
             }
             yield return null;
         }

@@ -73,7 +73,7 @@ namespace Sollevik.AdvancedGemShader.Inclusion
             inclusionInstance.mesh = __inclusionmesh;
             inclusionInstance.transform = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, Vector3.one);
 
-            if (insideInstance.mesh.vertexCount + __inclusionmesh.vertexCount + instanceCombine.mesh.vertexCount > 64000)
+            if (insideInstance.mesh.vertexCount + __inclusionmesh.vertexCount + AdditionalInclusionVertexCount() + instanceCombine.mesh.vertexCount > 64000)
                 return;
 
             var instances = new[] { inclusionInstance, instanceCombine };
@@ -121,7 +121,7 @@ namespace Sollevik.AdvancedGemShader.Inclusion
             inclusionInstance.mesh = manifest.__inclusionmesh;
             inclusionInstance.transform = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, Vector3.one);
 
-            if (insideInstance.mesh.vertexCount + manifest.__inclusionmesh.vertexCount + instanceCombine.mesh.vertexCount > 64000)
+            if (insideInstance.mesh.vertexCount + __inclusionmesh.vertexCount + AdditionalInclusionVertexCount() + instanceCombine.mesh.vertexCount > 64000) // all that FinalizeMesh combines
                 return;
             var instances = new[] { inclusionInstance, instanceCombine };
 
@@ -137,6 +137,16 @@ namespace Sollevik.AdvancedGemShader.Inclusion
         }
         #endregion
         #region Internalfunctions
+
+        // The vertices of the additional inclusions, which FinalizeMesh combines with the gem and its inclusions.
+        int AdditionalInclusionVertexCount()
+        {
+            int count = 0;
+            for (int i = 0; i < AdditionalInclusion.Length; i++)
+                if (AdditionalInclusion[i] != null && AdditionalInclusion[i].__inclusionmesh != null)
+                    count += AdditionalInclusion[i].__inclusionmesh.vertexCount;
+            return count;
+        }
 
         public void FinalizeMesh()
         {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace Sollevik.AdvancedGemShader.Inclusion
         {
             Mesh m = new Mesh();
             m.vertices = new Vector3[] { PosA, PosB, PosC };
-            m.triangles = new int[] { 0, 1, 2, 1, 2, 0 };
+            m.triangles = new int[] { 0, 1, 2, 2, 1, 0 }; // front and back
             m.uv = new Vector2[] { new Vector2(0, 0), new Vector2(0, 1) * UVMultiplier, new Vector2(1, 1) * UVMultiplier };
             m.RecalculateNormals();
             m.name = "PROCEDURAL_MESH";
@@ -31,9 +32,11 @@ namespace Sollevik.AdvancedGemShader.Inclusion
 
         public static void MeshToFile(Mesh mf, Material[] mats, string name, string path)
         {
-            StreamWriter sw = new StreamWriter(path + name);
-            sw.Write(MeshToString(mf, mats, name));
-            sw.Close();
+            using (StreamWriter sw = new StreamWriter(path + name)) // closed also when the mesh's text fails
+            {
+                sw.Write(MeshToString(mf, mats, name));
+                sw.Close();
+            }
         }
 
         private static string MeshToString(Mesh mesh, Material[] Mats, string name)
@@ -45,17 +48,17 @@ namespace Sollevik.AdvancedGemShader.Inclusion
             sb.Append("g ").Append(name).Append("\n");
             foreach (Vector3 v in m.vertices)
             {
-                sb.Append(string.Format("v {0} {1} {2}\n", v.x, v.y, v.z));
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}\n", v.x, v.y, v.z));
             }
             sb.Append("\n");
             foreach (Vector3 v in m.normals)
             {
-                sb.Append(string.Format("vn {0} {1} {2}\n", v.x, v.y, v.z));
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "vn {0} {1} {2}\n", v.x, v.y, v.z));
             }
             sb.Append("\n");
             foreach (Vector3 v in m.uv)
             {
-                sb.Append(string.Format("vt {0} {1}\n", v.x, (v.y )));
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "vt {0} {1}\n", v.x, (v.y )));
             }
             for (int ii = 0; ii < m.subMeshCount; ii++)
             {

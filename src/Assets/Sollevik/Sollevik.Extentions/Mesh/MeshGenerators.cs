@@ -101,6 +101,7 @@ public class MeshGenerators
             }
             else
             {
+                perpendicular_2 = perpendicular_1.normalized; // two points: one segment, its ends across it
                 vertices.Add(curr_pos + perpendicular_2 * Width);
                 vertices.Add(curr_pos - perpendicular_2 * Width);
             }

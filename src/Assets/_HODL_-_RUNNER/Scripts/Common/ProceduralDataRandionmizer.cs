@@ -53,7 +53,7 @@ public class ProceduralDataRandomizer : MonoBehaviour
                     if (info != null)
                     {
                         float val = Random.Range(entry.RandomMinMax.x, entry.RandomMinMax.y);//Basic random
-                        if (entry.AllowedValues != null && entry.AllowedValues.Count > 1)
+                        if (entry.AllowedValues != null && entry.AllowedValues.Count > 0)
                         {
                             //Override with allowed values if they exists
                             val = entry.AllowedValues[Random.Range(0, entry.AllowedValues.Count)];

@@ -93,12 +93,12 @@ public class ProceduralDataScaler : MonoBehaviour
         {
             if (Value == 1)
             {
-                OnMin.Invoke();
+                OnMax.Invoke();
                 GrowSpeed = GrowSpeed * -1;
             }
             if(Value == 0)
             {
-                OnMax.Invoke();
+                OnMin.Invoke();
                 GrowSpeed = GrowSpeed * -1;
             }
         }
@@ -171,8 +171,9 @@ public class ProceduralDataScaler : MonoBehaviour
                 FieldInfo info = targetDeep.GetType().GetField(t.FieldKey);
                 if (info != null)
                 {
-                    if (info.FieldType == typeof(Vector3)) info.SetValue(targetDeep, val);
-                    if (info.FieldType == typeof(Vector2)) info.SetValue(targetDeep, new Vector2(val.x, val.y));
+                    var entryVal = Vector3.LerpUnclamped(t.ScaleMin, t.ScaleMax, Value); // the entry's own range
+                    if (info.FieldType == typeof(Vector3)) info.SetValue(targetDeep, entryVal);
+                    if (info.FieldType == typeof(Vector2)) info.SetValue(targetDeep, new Vector2(entryVal.x, entryVal.y));
                 }
             }
         }

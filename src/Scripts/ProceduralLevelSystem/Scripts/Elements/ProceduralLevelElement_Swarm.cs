@@ -83,7 +83,7 @@ namespace PritaRel.Basics
                     if (prefab)
                     {
                         var clone = CreateProceduralEntity(prefab.gameObject, transform, position, rotation, scale);
-                        var spawnModules = clone.GetComponent<SwarmSpawner>().GetComponentsInChildren<SpawnModule>();
+                        var spawnModules = clone.GetComponent<SwarmSpawner>().GetComponentsInChildren<SpawnModule>(true); // the clone of a deactivated spawner is still inactive
 
                         foreach (var module in spawnModules)
                         {

@@ -33,13 +33,13 @@ public class ObjectsFaceEach : MonoBehaviour
         Debug.DrawLine(firstObject.position, firstObject.position + (firstObject.forward * 10));
         Debug.DrawLine(secondObject.position, secondObject.position + (secondObject.forward * 10));
 
-        if (AngleToSecondRequired == true && angletowardsfirstobject > MaxAngleToSecond)
+        if (AngleToSecondRequired == true && angletowardssecondobject > MaxAngleToSecond)
         {
             IsCorrect = false;
             return;
         }
 
-        if (AngleToFirstRequired == true && angletowardssecondobject > MaxAngleToFirst)
+        if (AngleToFirstRequired == true && angletowardsfirstobject > MaxAngleToFirst)
         {
             IsCorrect = false;
             return;

@@ -32,6 +32,7 @@ public class TriggerZoneGroup : MonoBehaviour
 
     public void _DisableGroup()
     {
+        CancelInvoke("activate"); // an enable still waiting for its delay
         TriggerZone[] zones = this.GetComponentsInChildren<TriggerZone>();
 
         for (int i = 0; i < zones.Length; i++)

@@ -43,7 +43,7 @@ public class TriggerZone : MonoBehaviour
         if (PlayerOnly && !other.gameObject.GetComponentInParent<Player>())
             return;
 
-        if (!HasEntered && DisableAfterTrigger)
+        if (!HasEntered) // no enter message in 2D: the first stay enters
         {
             ZoneEnter(other.gameObject);
             triggerobject_enter.Invoke();
@@ -74,7 +74,7 @@ public class TriggerZone : MonoBehaviour
         if (PlayerOnly && !other.gameObject.GetComponentInParent<Player>())
             return;
 
-        if (!HasEntered && DisableAfterTrigger)
+        if (!HasEntered) // the first application enters
         {
             triggerobject_enter.Invoke();
             ZoneEnter(other.gameObject);
