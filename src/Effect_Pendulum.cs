@@ -36,6 +36,6 @@ public class Pendulum : MonoBehaviour
             keke.z = CurrentValue;
         }
 
-        transform.localEulerAngles = keke;
+        transform.localEulerAngles = StartRotation + keke; // swinging about its own start rotation
     }
 }

@@ -40,7 +40,7 @@ public class LigthningGenerator : MonoBehaviour
             Vector3 tomove = transform.TransformPoint(0, Random.Range(-Amplitude, Amplitude) / transform.localScale.x, 0);
             endpos = tomove;
             Positions.Enqueue(tomove);
-            if (count > MaxPositions) Positions.Dequeue();
+            if (count >= MaxPositions) Positions.Dequeue();
             else count++;
             Vector3[] gen = new Vector3[MaxPositions];
             Vector3 steps = (endpos - startpos) / (MaxPositions - 1);

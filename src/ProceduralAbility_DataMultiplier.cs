@@ -93,7 +93,7 @@ public class ProceduralAbility_DataMultiplier : MonoBehaviour, IProceduralAbilit
                             else if (modifier.FieldType == typeof(int))
                             {
                                 int prevValue = (int)modifier.GetValue(item);
-                                modifier.SetValue(item, prevValue * (int)CurrentValue);
+                                modifier.SetValue(item, (int)(prevValue * CurrentValue));
                             }
                             else
                             {
@@ -138,7 +138,7 @@ public class ProceduralAbility_DataMultiplier : MonoBehaviour, IProceduralAbilit
             {
                 if (FieldKey.Equals("localScale"))
                 {
-                    target.transform.localScale = Vector3.one * CurrentValue;
+                    PredictedFieldValues.Add(PredictedValueMultiplier); // the scale it would get, leaving its own
                 }
                 else
                 {

@@ -121,7 +121,8 @@ public class GameobjectData : MonoBehaviour {
         OnRegenerationCalculation?.Invoke(RegenerationCalculationArguments);
 
         //Set dataslots.
-        Health += RegenerationCalculationArguments.HealthRegeneration / 60;
+        if (Health > 0 || !Killable) // a lethal hit waits for its death check in Update
+            Health += RegenerationCalculationArguments.HealthRegeneration / 60;
         Mana += RegenerationCalculationArguments.ManaRegeneration / 60;
 
         Health = Math.Clamp(Health, 0, MaxHealth);

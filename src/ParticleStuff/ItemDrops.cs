@@ -33,7 +33,7 @@ public class ItemDrop : MonoBehaviour
         objectdata.OnKilled.AddListener(()=>
         {
             int Items = 0;
-            while (Items < MinItems)
+            while (Items < Mathf.Min(MinItems, MaxItems) && DropTable.Exists(entry => entry.Probability > 0)) // ends when no more can drop
             {
                 DropTable.Shuffle();
                 for (int i = 0; i < DropTable.Count; i++)

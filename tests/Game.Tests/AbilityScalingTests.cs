@@ -90,6 +90,19 @@ namespace Game.Tests
             Assert.Equal((10, caster, 75f, 3), (bolt.gameObject.layer, bolt.Owner, bolt.Damage, bolt.ImpactEmissionRate)); // 10 * (1 + 0.5 * 2 + 3) * 0.5 * 3, no SIZE; 1 * 3
             Assert.InRange(bolt.transform.localScale.x, 1, 2);
             Assert.True(bolt.transform.position == Vector3.up * 2); // the offset along its turned x
+            spell.SpawnModeType = SpellSpawner.SpawnMode.Random;
+            spell._SpawnInstant();
+            Assert.Equal(2, spell.GetComponentsInChildren<DamageZone>().Length);
+
+            var crate = Add<ItemDrop>("Crate", null, typeof(GameobjectData));
+            crate.MaxItems = 4;
+            var half = crate.gameObject.AddComponent<ProceduralAbility_DataMultiplier>();
+            (half.Targets, half.FieldKey) = (new[] { crate.gameObject }, "MaxItems");
+            half.Modifiers.Add(Mod("SIZE", 0.5f));
+            half.ModifyAbility(new System.Collections.Generic.Dictionary<string, float> { ["SIZE"] = 1 });
+            half.FieldKey = "localScale";
+            half.OnValidate(); // the editor's prediction
+            Assert.Equal((2, Vector3.one), (crate.MaxItems, crate.transform.localScale));
         }
 
         [Fact]

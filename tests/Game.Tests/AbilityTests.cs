@@ -114,6 +114,12 @@ namespace Game.Tests
             });
             var dome = ship.transform.Find("PROCEDURALROOT");
             RunUntil(() => dome.GetComponentInChildren<MeshRenderer>(true));
+            var gate = Add<BasicShield_Target>("Gate"); // shields a pylon, and is no ship
+            gate.ProtectionTargets.Add(Add<GameobjectData>("Pylon"));
+            Add<BasicShield>("GateShield", gate.transform);
+            EngineLoop.Step(Frame);
+            gate.ProtectionTargets[0].DoDamage(10, null);
+            Assert.Equal(90f, gate.ProtectionTargets[0].Health);
 
             shield.ActivateAbility();
             ship.DoDamage(30, null);

@@ -44,8 +44,8 @@ namespace Game.Tests
             EngineLoop.Run(1f);
             Assert.Equal(100, target.Health);
 
-            target.DoDamage(1000, null);
-            EngineLoop.Step(Frame);
+            target.DoDamage(200.5f, null); // just past its health, with a point of regeneration in the next fixed step
+            EngineLoop.Step(Time.fixedDeltaTime);
             Assert.Equal(1, killed);
             Assert.False(target.gameObject.activeSelf);
             Assert.False(target.Alive);

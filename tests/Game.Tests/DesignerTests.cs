@@ -34,6 +34,12 @@ namespace Game.Tests
             EngineLoop.Run(0.3f);
             sequence._Abortsequence();
             EngineLoop.Run(1f);
+            var twice = Add<EventSequence>("Twice"); // started again while it runs: the abort stops both runs
+            (twice.TimedEvents, twice.AbortEvents) = (new[] { new TimedEvent { Event = Note("x"), TImeUntilNextEvent = 0.5f }, new TimedEvent { Event = Note("y") } }, new UnityEvent[0]);
+            twice._Startsequence();
+            twice._Startsequence();
+            twice._Abortsequence();
+            EngineLoop.Run(1f);
 
             var counter = Add<Counter>("Counter");
             (counter.TargetValue, counter.OnExact, counter.OnLesser) = (3, Note("exact"), Note("lesser"));
@@ -54,7 +60,7 @@ namespace Game.Tests
             radar.OnMeasure.AddListener(v => measured = v);
             EngineLoop.Step(Time.fixedDeltaTime);
 
-            Assert.Equal(new[] { "a", "b", "aborted", "lesser", "lesser", "exact", "0", "1", "4", "wrong", "open" }, events);
+            Assert.Equal(new[] { "a", "b", "aborted", "x", "x", "lesser", "lesser", "exact", "0", "1", "4", "wrong", "open" }, events);
             Assert.Equal(0.75f, measured);
         }
 

@@ -19,6 +19,8 @@ namespace Game.Tests
                 foreach (var (loot, chance) in new[] { ("Scrap", 100), ("Gem", 100), ("Core", 0) })
                     drone.DropTable.Add(new ItemDrop.ItemDropEntry { Object = Add<SphereCollider>(loot, drone.transform).gameObject, Probability = chance });
                 for (int i = 0; i < 8; i++) Object.Instantiate(drone, new Vector3(i, 0, 0), Quaternion.identity);
+                var husk = Add<ItemDrop>("Husk", null, typeof(GameobjectData)); // its table holds nothing that can drop
+                husk.DropTable.Add(new ItemDrop.ItemDropEntry { Object = Add<SphereCollider>("Dust", husk.transform).gameObject });
             });
 
             foreach (var drone in Object.FindObjectsOfType<GameobjectData>()) drone.DoDamage(1000, null);
@@ -97,6 +99,7 @@ namespace Game.Tests
                 (boost.BuffIdentifier, boost.Duration, buff.BuffToApply) = ("Boost", 5, boost);
                 stops = new Component[] { Object.Instantiate(relic, tracker.transform), Object.Instantiate(relic, tracker.transform),
                     Add<FullHeal>("Heal"), Add<IncreaseLife>("Life"), Add<IncreaseManaReg>("Mana"), Add<SpeedUp>("Speed"), buff };
+                ((ItemCollectible)stops[1]).PickupEffect = null; // one without a pickup effect
                 for (int i = 0; i < stops.Length; i++)
                     (stops[i].transform.position, stops[i].gameObject.AddComponent<SphereCollider>().isTrigger) = (new Vector3(5 * i + 5, 0, 0), true);
             });
@@ -113,6 +116,7 @@ namespace Game.Tests
             RunUntil(() => !sparks.parent, 0.5f);
             Assert.Equal(4.1f, sparks.position.x, 2); // detached where the effect reached the ship
             FlyInto(1);
+            CollectibleTracker.UpdateCollectibleTrack(); // another collectible, elsewhere
             Assert.Equal(new[] { "Relic@Ship", "Relic@Ship", "all" }, log);
 
             for (int i = 2; i < stops.Length; i++) FlyInto(i);

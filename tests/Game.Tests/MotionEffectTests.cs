@@ -65,7 +65,7 @@ namespace Game.Tests
             var (pendulum, floating, grow, mirror, fader, light) = Scene(() =>
             {
                 var p = At<Pendulum>(0, 0);
-                p.RandomAdditor = false;
+                (p.RandomAdditor, p.transform.localEulerAngles) = (false, new Vector3(0, 30, 0)); // swings about its own turn
                 var f = At<Floating>(0, 2);
                 (f.Density, f.a, f.b) = (100, 1000, 1);
                 var g = At<ScaleGrow>(0, 0);
@@ -85,6 +85,7 @@ namespace Game.Tests
             FixedSteps(4);
 
             Assert.Equal(15 * Mathf.Sin(0.08f), pendulum.localEulerAngles.z, 2);
+            Assert.Equal(30f, pendulum.localEulerAngles.y, 2);
             float r = 3 * Mathf.Cos(400); // 4 steps of 100
             Near(new Vector3(r * Mathf.Cos(400), 2 + r * Mathf.Sin(400), 0), floating.position);
             Assert.Equal(new[] { "max", "min" }, events);
@@ -117,7 +118,7 @@ namespace Game.Tests
             }
             var line = bolt.LineDrawer;
             var points = Enumerable.Range(0, line.positionCount).Select(line.GetPosition).ToArray();
-            Assert.Equal(new[] { 2f, 3, 4, 5 }, points.Select(p => p.x)); // MaxPositions + 1 (4.4-m)
+            Assert.Equal(new[] { 3f, 4, 5 }, points.Select(p => p.x)); // MaxPositions
             Assert.All(points, p => Assert.InRange(Math.Abs(p.y), 1e-6f, 0.5f)); // jittered
             Assert.Equal(points.Select(p => (Vector2)(p - bolt.transform.position)), bolt.edgecollider.points);
 

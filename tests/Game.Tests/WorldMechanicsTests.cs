@@ -27,9 +27,9 @@ namespace Game.Tests
                 EngineLoop.Step(Time.fixedDeltaTime);
             }
 
-            Assert.Equal(new[] { 2f, 4f, 6f, 8f }, bolt.PositionsArray.Select(p => p.x));
+            Assert.Equal(new[] { 4f, 6f, 8f }, bolt.PositionsArray.Select(p => p.x));
             Assert.All(bolt.PositionsArray, p => Assert.InRange(p.y, -1, 1));
-            Assert.Equal(new[] { -6f, -4f, -2f, 0f }, bolt.edgecollider.points.Select(p => p.x));
+            Assert.Equal(new[] { -4f, -2f, 0f }, bolt.edgecollider.points.Select(p => p.x));
             bolt.enabled = false;
             Assert.Equal((0, false), (bolt.PositionsArray.Length, bolt.edgecollider.enabled));
         }

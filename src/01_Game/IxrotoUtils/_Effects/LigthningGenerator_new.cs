@@ -39,7 +39,7 @@ public class LigthningGenerator_new : MonoBehaviour
             if (Positions.Count == 0) position = transform.TransformPoint(0,0,0);            
             endpos = position;
             Positions.Enqueue(position);
-            if (count > MaxPositions)
+            if (count >= MaxPositions)
             {
                 Positions.Dequeue();
             }

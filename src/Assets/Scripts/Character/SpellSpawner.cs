@@ -39,6 +39,15 @@ public class SpellSpawner : MonoBehaviour
                         }
                         break;
                     }
+                case SpawnMode.Random:
+                    for (int x = 0; x < spawns; x++)
+                        for (int i = Random.Range(SpawnsPerCycleMinMax.x, SpawnsPerCycleMinMax.y); i > 0; i--)
+                        {
+                            SpawnPoint spawnpoint = spawners[Random.Range(0, spawners.Length)];
+                            if (spawnpoint.IsValid())
+                                spawnpoint.SpawnObject(ObjectsToSpawn[Random.Range(0, ObjectsToSpawn.Count)].gameObject);
+                        }
+                    break;
             }
 
 

@@ -69,7 +69,7 @@ public class GemstoneCarrier : MonoBehaviour
 		{
 			var info = ItemSelector._ITEM.DownCast<Gemstone>().AttachPreviewModel(selection.transform);
 			if (info.ItemAttachment)
-				info.ItemAttachment.localRotation = Quaternion.Euler(0, 0, ItemSelector.DirectionGemstone);
+				info.ItemAttachment.localRotation = Quaternion.Euler(0, ItemSelector.DirectionGemstone, 0); // as the placed gemstone
 			if (Input.GetMouseButton(0))
 			{
 				Item = ItemSelector._ITEM;

@@ -22,7 +22,7 @@ public class ItemSlot : MonoBehaviour, IOwnable
 	{
 		if (InitialItem == null)
 			InitialItem = BasicItem.NullObject;
-		if (Item != InitialItem)
+		if (Item != InitialItem && !Application.isPlaying) // the editor's preview, not a change made in play
 			Item = InitialItem;
     }
 

@@ -39,7 +39,11 @@ public class CollectibleTracker : MonoBehaviour
             if (collectibles[i].gameObject.activeInHierarchy)
                 quest = false;
         }
-        if (quest) OnCollectEvent.Invoke();
+        if (quest)
+        {
+            staticcollectevent -= ItemCollectible_staticcollectevent; // complete: once
+            OnCollectEvent.Invoke();
+        }
     }
 
     private void OnDestroy()

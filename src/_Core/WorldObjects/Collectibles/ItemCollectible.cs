@@ -31,7 +31,8 @@ public class ItemCollectible : MonoBehaviour
         isCollected = true;
 
         OnCollectEvent?.Invoke(itemslot.Item,player);
-        Instantiate(PickupEffect, transform.position, Quaternion.identity).transform.localScale = transform.localScale;
+        if (PickupEffect)
+            Instantiate(PickupEffect, transform.position, Quaternion.identity).transform.localScale = transform.localScale;
         if (PickupAnimation)
         {
             PickupAnimation.Play();

@@ -22,7 +22,7 @@ public class DamageAuraBuff : BasicBuff
         currentAura.CollisionEffect = CollisionEffect;
         currentAura.CollisionEffectEmissionRate = CollisionEffectEmissionRate;
         currentAura.DamageType = DamageType;
-        currentAura.transform.localScale = currentAura.transform.localScale * 1.1f;
+        currentAura.transform.localScale = currentAura.transform.localScale * ColliderScale;
 
         foreach (var item in currentAura.GetComponentsInChildren<Collider>(true))
         {

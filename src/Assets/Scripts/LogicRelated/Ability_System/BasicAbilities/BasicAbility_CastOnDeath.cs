@@ -27,12 +27,14 @@ public class BasicAbility_CastOnDeath : MonoBehaviour, IOwnable, IBasicAbilityCo
 
             if(Owner)
             {
+                Owner.OnKilled.RemoveListener(_ActivateAbility); // added by an earlier enable
                 Owner.OnKilled.AddListener(_ActivateAbility);
             }
         }
 
         SelfOwner = GetComponent<GameobjectData>();
 
+        SelfOwner.OnKilled.RemoveListener(_ActivateAbility);
         SelfOwner.OnKilled.AddListener(_ActivateAbility);
     }
     

@@ -65,7 +65,7 @@ public class BasicAbility_Speed : MonoBehaviour
         {
             var emission = ParticleSystems[i].particleSystem.emission;
 
-            emission.rateOverDistanceMultiplier = ParticleSystems[i].EmissionRate * value;
+            emission.rateOverTimeMultiplier = ParticleSystems[i].EmissionRate * value;
         }
 
         // Handle speedup

@@ -80,7 +80,7 @@ public class BasicShield : BasicAbility
 
     private void BasicShield_OnRegenerationCalculation(RegenerationCalculationEventArgs obj)
     {
-        if (proceduralcaller.gameObject.activeSelf)
+        if (proceduralcaller && proceduralcaller.gameObject.activeSelf) // no caller without a ship: never raised
         {
             obj.ManaRegeneration *= ManaRegenerationMultiplier;
                        
@@ -99,7 +99,7 @@ public class BasicShield : BasicAbility
 
     private void BasicShield_OnDamageCalculation1(DamageCalculationEventArgs obj)
     {
-        if (proceduralcaller.gameObject.activeSelf)
+        if (proceduralcaller && proceduralcaller.gameObject.activeSelf) // no caller without a ship: never raised
         {
             if(obj.Victim.Mana >= obj.Damage * ManaDamageMultiplier)
             {

@@ -45,7 +45,7 @@ public class EventSequence : MonoBehaviour
         if (!Locked)
         {
             IsRunning = false;
-            if (runningSequence != null) StopCoroutine(runningSequence);
+            StopAllCoroutines(); // each run started, not only the last
             runningSequence = null;
             for (int i = 0; i < AbortEvents.Length; i++)
             {
