@@ -33,10 +33,7 @@ namespace Sollevik.AdvancedGemShader.Inclusion
         public static void MeshToFile(Mesh mf, Material[] mats, string name, string path)
         {
             using (StreamWriter sw = new StreamWriter(path + name)) // closed also when the mesh's text fails
-            {
                 sw.Write(MeshToString(mf, mats, name));
-                sw.Close();
-            }
         }
 
         private static string MeshToString(Mesh mesh, Material[] Mats, string name)

@@ -222,12 +222,14 @@ public static class Movement
     public static void Stop(GameObject movingObj)
     {
         if (movingObj.GetComponent<ConstantForce2D>())
+        {
             movingObj.GetComponent<ConstantForce2D>().force = new Vector2(0, 0);
-        if (movingObj.GetComponent<ConstantForce>())
-            movingObj.GetComponent<ConstantForce>().force = new Vector2(0, 0);
-        if (movingObj.GetComponent<ConstantForce2D>())
             movingObj.GetComponent<ConstantForce2D>().relativeForce = new Vector2(0, 0);
+        }
         if (movingObj.GetComponent<ConstantForce>())
+        {
+            movingObj.GetComponent<ConstantForce>().force = new Vector2(0, 0);
             movingObj.GetComponent<ConstantForce>().relativeForce = new Vector3(0, 0);
+        }
     }
 }
