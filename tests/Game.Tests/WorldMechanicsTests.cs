@@ -44,7 +44,7 @@ namespace Game.Tests
                 OnInside = Note(name + " in"), OnOutside = Note(name + " out")
             };
             var (hour, night, days) = (Window("hour", 0, 1), Window("night", 2, 1), Window("days", 0, 1)); // overnight, begun yesterday
-            (days.DurationDays, days.UseDayOfWeek, days.DayOfWeek) = (1, true, now.AddDays(-1).DayOfWeek); // two days, begun yesterday
+            (days.DurationDays, days.UseDayOfWeek, days.DayOfWeek) = (2, true, now.AddDays(-1).DayOfWeek); // begun yesterday, ends tomorrow
             var clock = Add<ScheduleSystem>("Clock");
             clock.EvaluateIntervalSeconds = 1;
             clock.TimedEvents.AddRange(new[] { hour, night, days });
