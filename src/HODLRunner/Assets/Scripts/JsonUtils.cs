@@ -6,8 +6,7 @@ public static class JsonUtils
 {
   public static Dictionary<string, object> ParseJson(JToken json)
   {
-    var result = ConvertTokenToDictionary(json);
-    return result;
+    return ConvertTokenToDictionary(json);
   }
 
   private static Dictionary<string, object> ConvertTokenToDictionary(JToken token)
@@ -22,11 +21,9 @@ public static class JsonUtils
         }
         return dict;
       case JTokenType.Array:
-        var wrapper = new Dictionary<string, object> { { "_array", ConvertToken(token) } };
-        return wrapper;
+        return new Dictionary<string, object> { { "_array", ConvertToken(token) } };
       default:
-        var valueWrapper = new Dictionary<string, object> { { "_value", ConvertToken(token) } };
-        return valueWrapper;
+        return new Dictionary<string, object> { { "_value", ConvertToken(token) } };
     }
   }
 

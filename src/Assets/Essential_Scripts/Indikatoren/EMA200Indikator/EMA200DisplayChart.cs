@@ -66,7 +66,7 @@ public class EMA200DisplayChart : MonoBehaviour
 
             graphchart.DataSource.EndBatch();
 
-            graphchart.DataSource.VerticalViewSize = (double)Mathf.Abs((float)(candle.DataSource.GetMinYValue() - candle.DataSource.GetMaxYValue()));
+            graphchart.DataSource.VerticalViewSize = Mathf.Abs((float)(candle.DataSource.GetMinYValue() - candle.DataSource.GetMaxYValue()));
             graphchart.DataSource.VerticalViewOrigin = (candle.DataSource.GetMinYValue() + candle.DataSource.GetMaxYValue()) / 2;
         }
     }

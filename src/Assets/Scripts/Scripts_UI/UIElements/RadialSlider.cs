@@ -35,18 +35,18 @@ namespace Essentials.UI.UIElements
             q.w = 1;
 
             // Quaternion to Euler to clamp and then back again
-            float angleX = 114.59156f * Mathf.Atan(q.x); // 2*Rad2Deg
+            float angleX = 2 * Mathf.Rad2Deg * Mathf.Atan(q.x);
             angleX = Mathf.Clamp(angleX, bounds_min.x, bounds_max.x);
 
-            q.x = Mathf.Tan(0.0087266462f * angleX); // Deg2Rad/2
+            q.x = Mathf.Tan(Mathf.Deg2Rad / 2 * angleX);
 
-            float angleY = 114.59156f * Mathf.Atan(q.y); // 2*Rad2Deg
+            float angleY = 2 * Mathf.Rad2Deg * Mathf.Atan(q.y);
             angleY = Mathf.Clamp(angleY, bounds_min.y, bounds_max.y);
-            q.y = Mathf.Tan(0.0087266462f * angleY); // Deg2Rad/2
+            q.y = Mathf.Tan(Mathf.Deg2Rad / 2 * angleY);
 
-            float angleZ = 114.59156f * Mathf.Atan(q.z); // 2*Rad2Deg
+            float angleZ = 2 * Mathf.Rad2Deg * Mathf.Atan(q.z);
             angleZ = Mathf.Clamp(angleZ, bounds_min.z, bounds_max.z);
-            q.z = Mathf.Tan(0.0087266462f * angleZ); // Deg2Rad/2
+            q.z = Mathf.Tan(Mathf.Deg2Rad / 2 * angleZ);
 
             return q.normalized;
         }
