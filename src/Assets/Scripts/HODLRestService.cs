@@ -162,9 +162,9 @@ public partial class HODLRestService : MonoBehaviour
         };
         string jsonUserData = JsonConvert.SerializeObject(userData);
         string p2eServerEndpoint = runtime.GlobalVars.P2EServerEndpoint;
-        string p2eCreateAccountEndpoint = runtime.GlobalVars.P2EChangeUsernameEndpoint;
+        string p2eChangeUsernameEndpoint = runtime.GlobalVars.P2EChangeUsernameEndpoint;
 
-        string url = p2eServerEndpoint + p2eCreateAccountEndpoint;
+        string url = p2eServerEndpoint + p2eChangeUsernameEndpoint;
         RequestResponse responseObj = new RequestResponse();
 
         yield return new WaitForSeconds(2f);
@@ -208,8 +208,8 @@ public partial class HODLRestService : MonoBehaviour
 
         if (Application.isEditor && UseDemodataInEditor)
         {
-            string jsonString2 = LoadJsonFromFile("JSONRetrieveAssetTestData" + assetToRetrieve);
-            HODLRestAPI.RetrieveAsset.Root response = JsonUtility.FromJson<HODLRestAPI.RetrieveAsset.Root>(jsonString2);
+            string jsonString = LoadJsonFromFile("JSONRetrieveAssetTestData" + assetToRetrieve);
+            HODLRestAPI.RetrieveAsset.Root response = JsonUtility.FromJson<HODLRestAPI.RetrieveAsset.Root>(jsonString);
 
             if (response.status == "ok")
             {
@@ -241,8 +241,8 @@ public partial class HODLRestService : MonoBehaviour
 
         string url = p2eServerEndpoint + p2eRetrieveAssetEndpoint;
 
-        string jsonOject = JsonUtility.ToJson(userData);
-        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonOject)) + runtime.GlobalVars.InitialisationVector;
+        string jsonObject = JsonUtility.ToJson(userData);
+        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonObject)) + runtime.GlobalVars.InitialisationVector;
 
         UnityWebRequest request_asset = UnityWebRequest.Get(url);
         request_asset.SetRequestHeader("k", result);
@@ -295,11 +295,11 @@ public partial class HODLRestService : MonoBehaviour
         };
 
         string p2eServerEndpoint = runtime.GlobalVars.P2EServerEndpoint;
-        string p2eRetrieveAssetEndpoint = runtime.GlobalVars.P2EAddAssetEndpoint;
+        string p2eAddAssetEndpoint = runtime.GlobalVars.P2EAddAssetEndpoint;
 
-        string url = p2eServerEndpoint + p2eRetrieveAssetEndpoint;
-        string jsonOject = JsonUtility.ToJson(userData);
-        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonOject)) + runtime.GlobalVars.InitialisationVector;
+        string url = p2eServerEndpoint + p2eAddAssetEndpoint;
+        string jsonObject = JsonUtility.ToJson(userData);
+        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonObject)) + runtime.GlobalVars.InitialisationVector;
 
         UnityWebRequest request_asset = UnityWebRequest.Get(url);
         request_asset.method = "POST";
@@ -335,7 +335,7 @@ public partial class HODLRestService : MonoBehaviour
         }
     }
 
-    public IEnumerator _UseAssetRestAPI(string assetToAdd, float amount, Action callback = null)
+    public IEnumerator _UseAssetRestAPI(string assetToUse, float amount, Action callback = null)
     {
         yield return RetrieveKey();
 
@@ -344,17 +344,17 @@ public partial class HODLRestService : MonoBehaviour
             username = runtime.GlobalVars.CurrentUsername,
             password = runtime.GlobalVars.CurrentPassword,
             wallet = runtime.GlobalVars.Wallet,
-            asset = assetToAdd,
+            asset = assetToUse,
             source = runtime.GlobalVars.P2EGameID,
             qty = amount
         };
 
         string p2eServerEndpoint = runtime.GlobalVars.P2EServerEndpoint;
-        string p2eRetrieveAssetEndpoint = runtime.GlobalVars.P2EUseAssetEndpoint;
+        string p2eUseAssetEndpoint = runtime.GlobalVars.P2EUseAssetEndpoint;
 
-        string url = p2eServerEndpoint + p2eRetrieveAssetEndpoint;
-        string jsonOject = JsonUtility.ToJson(userData);
-        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonOject)) + runtime.GlobalVars.InitialisationVector;
+        string url = p2eServerEndpoint + p2eUseAssetEndpoint;
+        string jsonObject = JsonUtility.ToJson(userData);
+        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonObject)) + runtime.GlobalVars.InitialisationVector;
 
         UnityWebRequest request_asset = UnityWebRequest.Get(url);
         request_asset.method = "POST";
@@ -371,21 +371,21 @@ public partial class HODLRestService : MonoBehaviour
             if (response.status == "ok")
             {
 
-                OnUseAssetSuccessful?.Invoke(response, assetToAdd);
+                OnUseAssetSuccessful?.Invoke(response, assetToUse);
                 callback?.Invoke();
             }
             else
             {
                 StatusText = "Consuming asset failed! " + response.status;
 
-                OnUseAssetFailed?.Invoke(response, assetToAdd);
+                OnUseAssetFailed?.Invoke(response, assetToUse);
             }
         }
         catch (Exception e) // no answer, or one that is not the asset's JSON
         {
-            Debug.LogError($"Failed to retrieve asset: {assetToAdd}, {e}");
+            Debug.LogError($"Failed to retrieve asset: {assetToUse}, {e}");
 
-            OnUseAssetFailed?.Invoke(null, assetToAdd);
+            OnUseAssetFailed?.Invoke(null, assetToUse);
         }
     }
 
@@ -408,8 +408,8 @@ public partial class HODLRestService : MonoBehaviour
         string p2ESubmitScoreEndpoint = runtime.GlobalVars.P2ESubmitScoreEndpoint;
         string url = p2eServerEndpoint + p2ESubmitScoreEndpoint;
 
-        string jsonOject = JsonUtility.ToJson(userData);
-        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonOject)) + runtime.GlobalVars.InitialisationVector;
+        string jsonObject = JsonUtility.ToJson(userData);
+        string result = (HODLCryptoLibrary.EncryptMessage(runtime.GlobalVars.InitialisationVector, jsonObject)) + runtime.GlobalVars.InitialisationVector;
 
         var request = UnityWebRequest.PostWwwForm(url, "");
         request.SetRequestHeader("k", result);
@@ -456,8 +456,8 @@ public partial class HODLRestService : MonoBehaviour
     {
         if (Application.isEditor && UseDemodataInEditor)
         {
-            string jsonString2 = LoadJsonFromFile("JSONLeaderBoardTestData");
-            HODLRestAPI.LeaderBoard.Root response = JsonUtility.FromJson<HODLRestAPI.LeaderBoard.Root>(jsonString2);
+            string jsonString = LoadJsonFromFile("JSONLeaderBoardTestData");
+            HODLRestAPI.LeaderBoard.Root response = JsonUtility.FromJson<HODLRestAPI.LeaderBoard.Root>(jsonString);
             if (response.success)
             {
                 if (response != null)
@@ -483,24 +483,24 @@ public partial class HODLRestService : MonoBehaviour
         string p2eHighscoresEndpoint = runtime.GlobalVars.P2EHighscoresEndpoint;
         string url = p2eServerEndpoint + p2eHighscoresEndpoint;
 
-        UnityWebRequest request_asset = UnityWebRequest.Get(url);
-        request_asset.SetRequestHeader("Content-Type", "application/json");
-        request_asset.SetRequestHeader("game", runtime.GlobalVars.P2EGameID);
-        request_asset.SetRequestHeader("difficulty", (difficulty + 1).ToString());
-        request_asset.SetRequestHeader("useramount", entryCount.ToString());
+        UnityWebRequest request = UnityWebRequest.Get(url);
+        request.SetRequestHeader("Content-Type", "application/json");
+        request.SetRequestHeader("game", runtime.GlobalVars.P2EGameID);
+        request.SetRequestHeader("difficulty", (difficulty + 1).ToString());
+        request.SetRequestHeader("useramount", entryCount.ToString());
 
         Debug.Log("Retrieve Leaderboard: " + url);
         Debug.Log("Send request: ");
-        yield return request_asset.SendWebRequest();
+        yield return request.SendWebRequest();
 
         Debug.Log("Leaderboard... wait for answer ");
-        Debug.Log("Leaderboard: " + request_asset.downloadHandler.text);
+        Debug.Log("Leaderboard: " + request.downloadHandler.text);
         Debug.Log("Wait to retrieve Leaderboard...");
         try
         {
-            if (request_asset.result == UnityWebRequest.Result.Success)
+            if (request.result == UnityWebRequest.Result.Success)
             {
-                HODLRestAPI.LeaderBoard.Root response = JsonUtility.FromJson<HODLRestAPI.LeaderBoard.Root>(request_asset.downloadHandler.text);
+                HODLRestAPI.LeaderBoard.Root response = JsonUtility.FromJson<HODLRestAPI.LeaderBoard.Root>(request.downloadHandler.text);
                 if (response.success)
                 {
                     if (response != null)
@@ -514,7 +514,7 @@ public partial class HODLRestService : MonoBehaviour
                         response.season.remainingDays = daysUntilSeason1Ends;
 
 
-                        Debug.Log("LeaderboardInfo:" + request_asset.downloadHandler.text);
+                        Debug.Log("LeaderboardInfo:" + request.downloadHandler.text);
 
                         OnRetrieveLeaderboardSuccess?.Invoke(difficulty, response);
 
@@ -529,16 +529,16 @@ public partial class HODLRestService : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Failed to retrieve highscore. Status: " + request_asset.error);
+                Debug.LogError("Failed to retrieve highscore. Status: " + request.error);
 
-                OnRetrieveLeaderboardFailed?.Invoke("Failed to retrieve highscore. Status: " + request_asset.error);
+                OnRetrieveLeaderboardFailed?.Invoke("Failed to retrieve highscore. Status: " + request.error);
             }
         }
         catch (HttpRequestException)
         {
-            Debug.LogError("Failed to retrieve highscore. Status: " + request_asset.error);
+            Debug.LogError("Failed to retrieve highscore. Status: " + request.error);
 
-            OnRetrieveLeaderboardFailed?.Invoke("Failed to retrieve highscore. Status: " + request_asset.error);
+            OnRetrieveLeaderboardFailed?.Invoke("Failed to retrieve highscore. Status: " + request.error);
         }
     }
 
@@ -552,11 +552,11 @@ public partial class HODLRestService : MonoBehaviour
             callback?.Invoke(false, message, null);
             yield break;
         }
-        valid = ValidateUsername(out string message3, username);
+        valid = ValidateUsername(out string usernameMessage, username);
         if (!valid)
         {
-            StatusText = message3;
-            callback?.Invoke(false, message3, null);
+            StatusText = usernameMessage;
+            callback?.Invoke(false, usernameMessage, null);
             yield break;
         }
         StatusText = "Creating account...";
@@ -640,9 +640,9 @@ public partial class HODLRestService : MonoBehaviour
         };
         string jsonUserData = JsonConvert.SerializeObject(userData);
         string p2eServerEndpoint = runtime.GlobalVars.P2EServerEndpoint;
-        string p2eCreateAccountEndpoint = runtime.GlobalVars.P2ELinkWalletEndpoint;
+        string p2eLinkWalletEndpoint = runtime.GlobalVars.P2ELinkWalletEndpoint;
 
-        string url = p2eServerEndpoint + p2eCreateAccountEndpoint;
+        string url = p2eServerEndpoint + p2eLinkWalletEndpoint;
         RequestResponse responseObj = new RequestResponse();
 
         yield return new WaitForSeconds(2f);
@@ -667,9 +667,9 @@ public partial class HODLRestService : MonoBehaviour
         };
         string jsonUserData = JsonConvert.SerializeObject(userData);
         string p2eServerEndpoint = runtime.GlobalVars.P2EServerEndpoint;
-        string p2eCreateAccountEndpoint = runtime.GlobalVars.P2ERecoverPasswordEndpoint;
+        string p2eRecoverPasswordEndpoint = runtime.GlobalVars.P2ERecoverPasswordEndpoint;
 
-        string url = p2eServerEndpoint + p2eCreateAccountEndpoint;
+        string url = p2eServerEndpoint + p2eRecoverPasswordEndpoint;
         RequestResponse responseObj = new RequestResponse();
 
         yield return new WaitForSeconds(2f);

@@ -65,32 +65,32 @@ public class IXRATOREquipmentScreen : MonoBehaviour
 
 
 
-    private void ItemCollectible_OnCollectEvent(BasicItem arg1, Player arg2)
+    private void ItemCollectible_OnCollectEvent(BasicItem item, Player player)
     {
-        if (arg1.itemType == ItemType.Cores)
+        if (item.itemType == ItemType.Cores)
         {
             GemstoneInventory.AddItem(AttackSlot.ITEM, 0);
             AttackSlot.RemoveItem();
-            AttackSlot.setItem(arg1);
+            AttackSlot.setItem(item);
             GamePlayStatics.CurrentPlayer.ship.EquipItem(AttackSlot.ITEM, "MainCore", 0);
         }
-        if (arg1.itemType == ItemType.Defense)
+        if (item.itemType == ItemType.Defense)
         {
             GemstoneInventory.AddItem(DefenseSlot.ITEM, 0);
             DefenseSlot.RemoveItem();
-            DefenseSlot.setItem(arg1);
+            DefenseSlot.setItem(item);
             GamePlayStatics.CurrentPlayer.ship.EquipItem(DefenseSlot.ITEM, "DefenseCore", 0);
         }
-        if(arg1.itemType == ItemType.Spell)
+        if(item.itemType == ItemType.Spell)
         {
             if (!SpellSlot_1.ITEM.Validate)
             {
-                SpellSlot_1.setItem(arg1);
+                SpellSlot_1.setItem(item);
                 GamePlayStatics.CurrentPlayer.ship.EquipItem(SpellSlot_1.ITEM, "Spell_1", 0);
             }
             else if (!SpellSlot_2.ITEM.Validate)
             {
-                SpellSlot_2.setItem(arg1);
+                SpellSlot_2.setItem(item);
                 GamePlayStatics.CurrentPlayer.ship.EquipItem(SpellSlot_2.ITEM, "Spell_2", 0);
             }
             else
@@ -100,14 +100,14 @@ public class IXRATOREquipmentScreen : MonoBehaviour
                 {
                     GemstoneInventory.AddItem(SpellSlot_1.ITEM, 0);
                     SpellSlot_1.RemoveItem();
-                    SpellSlot_1.setItem(arg1);
+                    SpellSlot_1.setItem(item);
                     GamePlayStatics.CurrentPlayer.ship.EquipItem(SpellSlot_1.ITEM, "Spell_1", 0);
                 }
                 else
                 {
                     GemstoneInventory.AddItem(SpellSlot_2.ITEM, 0);
                     SpellSlot_2.RemoveItem();
-                    SpellSlot_2.setItem(arg1);
+                    SpellSlot_2.setItem(item);
                     GamePlayStatics.CurrentPlayer.ship.EquipItem(SpellSlot_2.ITEM, "Spell_2", 0);
                 }
             }
@@ -480,10 +480,10 @@ public class IXRATOREquipmentScreen : MonoBehaviour
         {
             foreach (KeyValuePair<string, object> item in obj.GetAssetList())
             {
-                string data_dis = item.Key;
+                string key = item.Key;
                 Dictionary<string, object> data = item.Value as Dictionary<string, object>;
 
-                IXRATORGemstone gem = IXRATORGemstoneConverter.ConvertToIXRATORGemstone(data_dis, data);
+                IXRATORGemstone gem = IXRATORGemstoneConverter.ConvertToIXRATORGemstone(key, data);
 
                 if (attack == gem.NFTID)
                     AttackSlot.setItem(gem);

@@ -19,7 +19,7 @@ public class HODLController : MonoBehaviour
         }
     }
 
-    public const int EnergyPerScore = 30000;
+    public const int ScorePerEnergy = 30000;
     public const int EnergyCost_Easy = 5;
 
     public static HODLDifficulty CurrentDifficulty;
@@ -47,7 +47,7 @@ public class HODLController : MonoBehaviour
     {
         get
         {
-            return HODLController.Score / (float)EnergyPerScore;
+            return HODLController.Score / (float)ScorePerEnergy;
         }
     }
 
@@ -471,7 +471,7 @@ public class HODLController : MonoBehaviour
 
         HODLAntiCheat.AddDivine(1, 3, scoreToSubmit);
         HODLAntiCheat.AddDivine(2, 3, HODLController.EnergyEarned);
-        HODLAntiCheat.AddDivine(3, 3, HODLController.EnergyPerScore);
+        HODLAntiCheat.AddDivine(3, 3, HODLController.ScorePerEnergy);
 
         if (PlayButton)
             PlayButton.interactable = false;

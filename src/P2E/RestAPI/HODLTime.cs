@@ -10,19 +10,19 @@ public class HODLTime : MonoBehaviour
     {
 		Label = GetComponent<TextMeshProUGUI>();
 
-		HODLGameTimer.OnTimeChanged -= HODLController_OnTimeChanged;
-		HODLGameTimer.OnTimeChanged += HODLController_OnTimeChanged;
+		HODLGameTimer.OnTimeChanged -= HODLGameTimer_OnTimeChanged;
+		HODLGameTimer.OnTimeChanged += HODLGameTimer_OnTimeChanged;
 	}
 
-	private void HODLController_OnTimeChanged(int score)
+	private void HODLGameTimer_OnTimeChanged(int time)
 	{
-		int minutes = score/60;
-		int seconds = score % 60;
+		int minutes = time/60;
+		int seconds = time % 60;
 		Label.text = string.Format("{0}:{1:00}", minutes, seconds);
 	}
 
 	private void OnDestroy()
 	{
-		HODLGameTimer.OnTimeChanged -= HODLController_OnTimeChanged;
+		HODLGameTimer.OnTimeChanged -= HODLGameTimer_OnTimeChanged;
 	}
 }

@@ -19,11 +19,11 @@ public class SaveSystem:MonoBehaviour
     {
         SaveableBehaviourMap = new Dictionary<string, SaveableBehaviour>();
         instance = this;
-        MasterScene_Manager._onBeginUnloadingLevel += SceneManagement_onBeginUnloadingLevel;
+        MasterScene_Manager._onBeginUnloadingLevel += MasterScene_Manager__onBeginUnloadingLevel;
         MasterScene_Manager._onFinishedLoadingLevel += () => _ApplyData();
     }
 
-    void SceneManagement_onBeginUnloadingLevel()
+    void MasterScene_Manager__onBeginUnloadingLevel()
     {
         SaveableBehaviourMap = new Dictionary<string, SaveableBehaviour>();
     }

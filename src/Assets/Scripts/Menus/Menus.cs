@@ -23,17 +23,17 @@ public class Menus : MonoBehaviour
     {
         menu = this;
         Initialize();
-        MasterScene_Manager._onFinishedLoadingLevel += SceneManagement__onFinishedLoadingLevel;
+        MasterScene_Manager._onFinishedLoadingLevel += MasterScene_Manager__onFinishedLoadingLevel;
     }
 
-    private void SceneManagement__onFinishedLoadingLevel()
+    private void MasterScene_Manager__onFinishedLoadingLevel()
     {
         disablemenues();
     }
 
     private void OnDestroy()
     {
-        MasterScene_Manager._onFinishedLoadingLevel -= SceneManagement__onFinishedLoadingLevel;
+        MasterScene_Manager._onFinishedLoadingLevel -= MasterScene_Manager__onFinishedLoadingLevel;
     }
 
     void Initialize()

@@ -13,10 +13,10 @@ namespace Essentials.UI.Screens
         protected override void Awake()
         {
             base.Awake();
-            OnShow += LocalisationPermissionScreen_OnShow;
+            OnShow += SplashScreen_OnShow;
         }
 
-        private void LocalisationPermissionScreen_OnShow()
+        private void SplashScreen_OnShow()
         {
             StartCoroutine(ShowSplashscreen());
         }

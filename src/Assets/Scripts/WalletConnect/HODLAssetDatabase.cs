@@ -19,14 +19,14 @@ public static class HODLAssetDatabase
         HODLRestService.OnUseAssetSuccessful += HODLRestService_OnRetrieveAssetSuccessful;
     }
 
-    private static void HODLRestService_OnRetrieveAssetSuccessful(HODLRestAPI.RetrieveAsset.Root arg1, string arg2)
+    private static void HODLRestService_OnRetrieveAssetSuccessful(HODLRestAPI.RetrieveAsset.Root response, string assetName)
     {
-        if(arg1 != null)
+        if(response != null)
         {
-            Debug.Log("Asset: " + arg2 + " recieved" + arg1.asset.qty);
-            if (float.TryParse(arg1.asset.qty, out var value))
+            Debug.Log("Asset: " + assetName + " recieved" + response.asset.qty);
+            if (float.TryParse(response.asset.qty, out var value))
             {
-                AssetDatabase[arg2] = value;
+                AssetDatabase[assetName] = value;
             }
         }
     }

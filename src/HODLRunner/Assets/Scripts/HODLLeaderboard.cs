@@ -200,7 +200,7 @@ public class HODLLeaderboard : MonoBehaviour
     {
       if (difficulty < RewardAmounts.Count)
       {
-        RewardAmounts[difficulty].text = "1 Energy per " + HODLController.EnergyPerScore + " Score";
+        RewardAmounts[difficulty].text = "1 Energy per " + HODLController.ScorePerEnergy + " Score";
       }
     }
     else
@@ -250,7 +250,7 @@ public class HODLLeaderboard : MonoBehaviour
 
         if (difficulty == 0)
         {
-          HighScoreEntries[i].Reward_HODL.text = (highScoreEntry.highscore / HODLController.EnergyPerScore).ToString() ?? "";
+          HighScoreEntries[i].Reward_HODL.text = (highScoreEntry.highscore / HODLController.ScorePerEnergy).ToString() ?? "";
           HighScoreEntries[i].HighScoreIcon.sprite = Icon_Energy;
         }
         else

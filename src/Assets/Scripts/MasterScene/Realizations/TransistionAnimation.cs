@@ -9,7 +9,7 @@ namespace Sollevik.MasterScene
         void Start()
         {
             AnimationComponent = GetComponent<Animation>();
-            MasterScene_Manager._onTransistioning += SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning += MasterScene_Manager__onTransistioning;
             MasterScene_Manager._onStartTransistioning += MasterScene_Manager__onStartTransistioning;
             MasterScene_Manager._onFinishTransistioning += MasterScene_Manager__onFinishTransistioning;
             if (AnimationComponent)
@@ -34,7 +34,7 @@ namespace Sollevik.MasterScene
             gameObject.SetActive(true);
         }
 
-        private void SceneManagement_onTransistioning(float Transistion)
+        private void MasterScene_Manager__onTransistioning(float Transistion)
         {
             if (AnimationComponent && AnimationComponent.clip != null)
                 AnimationComponent.clip.SampleAnimation(gameObject, Transistion);
@@ -42,7 +42,7 @@ namespace Sollevik.MasterScene
 
         void OnDestroy()
         {
-            MasterScene_Manager._onTransistioning -= SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning -= MasterScene_Manager__onTransistioning;
             MasterScene_Manager._onStartTransistioning -= MasterScene_Manager__onStartTransistioning;
             MasterScene_Manager._onFinishTransistioning -= MasterScene_Manager__onFinishTransistioning;
         }

@@ -8,10 +8,10 @@ namespace Sollevik.MasterScene
         void Start()
         {
             image = GetComponent<Image>();
-            MasterScene_Manager._onTransistioning += SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning += MasterScene_Manager__onTransistioning;
         }
 
-        private void SceneManagement_onTransistioning(float Transistion)
+        private void MasterScene_Manager__onTransistioning(float Transistion)
         {
 
             if (!image)

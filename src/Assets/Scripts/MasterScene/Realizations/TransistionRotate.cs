@@ -8,17 +8,17 @@ namespace Sollevik.MasterScene
 
         void Start()
         {
-            MasterScene_Manager._onTransistioning += SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning += MasterScene_Manager__onTransistioning;
         }
 
-        private void SceneManagement_onTransistioning(float Transistion)
+        private void MasterScene_Manager__onTransistioning(float Transistion)
         {
             GetComponent<RectTransform>().rotation = Quaternion.Euler(Vector3.Lerp(eulerAngles_Start, eulerAngles_End, Transistion));
         }
 
         void OnDestroy()
         {
-            MasterScene_Manager._onTransistioning -= SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning -= MasterScene_Manager__onTransistioning;
         }
 
         

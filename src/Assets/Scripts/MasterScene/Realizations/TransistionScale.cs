@@ -7,17 +7,17 @@ namespace Sollevik.MasterScene
         public Vector3 EndScale;
         void Start()
         {
-            MasterScene_Manager._onTransistioning += SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning += MasterScene_Manager__onTransistioning;
         }
 
-        private void SceneManagement_onTransistioning(float Transistion)
+        private void MasterScene_Manager__onTransistioning(float Transistion)
         {
             transform.localScale = Vector3.Lerp(StartScale, EndScale, Transistion);
         }
 
         void OnDestroy()
         {
-            MasterScene_Manager._onTransistioning -= SceneManagement_onTransistioning;
+            MasterScene_Manager._onTransistioning -= MasterScene_Manager__onTransistioning;
         }
 
     }

@@ -25,7 +25,7 @@ public class HODLNFTViewer : MonoBehaviour
             }
         }
 
-        ViewerSlot._onItemChanged += AttackSlot__onItemChanged;
+        ViewerSlot._onItemChanged += ViewerSlot__onItemChanged;
 
         for (int i = 0; i < GemstoneInventory.SlotCollection.childCount; i++)
         {
@@ -92,7 +92,7 @@ public class HODLNFTViewer : MonoBehaviour
         }
     }
 
-    private void AttackSlot__onItemChanged(InventorySlot caller)
+    private void ViewerSlot__onItemChanged(InventorySlot caller)
     {
         ViewerPoint.Item = caller.ITEM;
     }

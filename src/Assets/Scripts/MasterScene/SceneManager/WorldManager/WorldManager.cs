@@ -32,10 +32,10 @@ namespace Sollevik.MasterScene.WorldManager
 
             WorldInformation = new Dictionary<string, Dictionary<string, object>>();
 
-            MasterScene_Manager._onFinishedLoadingLevel += GodSceneManagement__onFinishedLoadingLevel;
+            MasterScene_Manager._onFinishedLoadingLevel += MasterScene_Manager__onFinishedLoadingLevel;
         }
 
-        private void GodSceneManagement__onFinishedLoadingLevel()
+        private void MasterScene_Manager__onFinishedLoadingLevel()
         {
             if (WorldInformation.ContainsKey(MasterScene_Manager._CurrentScene))
             {
@@ -77,7 +77,7 @@ namespace Sollevik.MasterScene.WorldManager
 
         public void UpdateWorld()
         {
-            GodSceneManagement__onFinishedLoadingLevel();
+            MasterScene_Manager__onFinishedLoadingLevel();
         }
     }
 }
