@@ -47,9 +47,6 @@ public class PhysicalBullet3D : BulletScript
             if (Origin)
             {
                 Vector3 directiontoOrigin = Origin.transform.position - bullet.transform.position;
-                float distnacetoOrigin = directiontoOrigin.magnitude;
-                float distancetoOriginsqrd = directiontoOrigin.sqrMagnitude;
-
                 float strength = 0.01f * Force;
                 movement += directiontoOrigin.normalized * strength;
             }

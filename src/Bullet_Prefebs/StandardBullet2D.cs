@@ -28,9 +28,6 @@ public class StandardBullet2D : BulletScript
             if (Origin)
             {
                 Vector3 directiontoOrigin = Origin.transform.position - bullet.transform.position;
-                float distnacetoOrigin = directiontoOrigin.magnitude;
-                float distancetoOriginsqrd = directiontoOrigin.sqrMagnitude;
-
                 float strength = 0.01f * Force;
                 movement += directiontoOrigin.normalized * strength;
             }

@@ -83,10 +83,10 @@ public class Logic_Requirement : MonoBehaviour
     void OnEnable()
     {
         if (DoAutoCheck)
-            checkRoutine = StartCoroutine(Time());
+            checkRoutine = StartCoroutine(AutoCheckRoutine());
     }
 
-    public IEnumerator Time()
+    public IEnumerator AutoCheckRoutine()
     {
         while (true)
         {

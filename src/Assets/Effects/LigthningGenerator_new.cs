@@ -29,13 +29,13 @@ public class LigthningGenerator_new : MonoBehaviour
 
     void FixedUpdate()
     {
-        float globalcaling = transform.lossyScale.x;
+        float globalScaling = transform.lossyScale.x;
 
         //--------- Setup PositionArray Queue ---------//
         setrate--;
         if (setrate <= 0)
         {
-            Vector3 position = transform.TransformPoint(0, Random.Range(-Amplitude, Amplitude) * globalcaling, 0);
+            Vector3 position = transform.TransformPoint(0, Random.Range(-Amplitude, Amplitude) * globalScaling, 0);
             if (Positions.Count == 0) position = transform.TransformPoint(0,0,0);            
             endpos = position;
             Positions.Enqueue(position);
@@ -60,7 +60,7 @@ public class LigthningGenerator_new : MonoBehaviour
             }
 
 
-            MeshGenerators.GenerateCurve(ref mesh, PositionsArray, StartWidth * globalcaling, transform, false);
+            MeshGenerators.GenerateCurve(ref mesh, PositionsArray, StartWidth * globalScaling, transform, false);
         }
     }
 

@@ -239,7 +239,7 @@ public class AI_Defense : AI_Base
     public IEnumerator RandomAttack()
     {
         AI_AttackElementPattern pat = DefenseAttacks;
-        float durantion = UnityEngine.Random.Range(pat.Duration_MinMax.x, pat.Duration_MinMax.y);
+        float duration = UnityEngine.Random.Range(pat.Duration_MinMax.x, pat.Duration_MinMax.y);
         float frequency = UnityEngine.Random.Range(pat.ActivationFrequency_MinMax.x, pat.ActivationFrequency_MinMax.y);
 
         do
@@ -251,10 +251,10 @@ public class AI_Defense : AI_Base
             }
 
             frequency -= Time.fixedDeltaTime;
-            durantion -= Time.fixedDeltaTime;
+            duration -= Time.fixedDeltaTime;
             yield return new YieldInstruction();
         }
-        while (!(durantion < 0f));
+        while (!(duration < 0f));
 
         yield return new YieldInstruction();
     }

@@ -31,7 +31,7 @@ public class AI_MoveAroundTarget : AI_Base
         currentAngle = 0f;
         if (randomizeDirectionAtStart)
         {
-            directionMultiplier = ((Random.value > 0.5f) ? 1 : (-1));
+            directionMultiplier = Random.value > 0.5f ? 1 : -1;
         }
     }
 
@@ -51,7 +51,7 @@ public class AI_MoveAroundTarget : AI_Base
         }
           
         currentAngle += RotationSpeed * directionMultiplier * Time.deltaTime;        
-        float angleInRadians = currentAngle * ((float)System.Math.PI / 180f); 
+        float angleInRadians = currentAngle * Mathf.Deg2Rad;
    
         newpos = new Vector2(AI._Target.transform.position.x + Mathf.Cos(angleInRadians) * DistanceToTarget,
            AI._Target.transform.position.y + Mathf.Sin(angleInRadians) * DistanceToTarget);

@@ -157,10 +157,10 @@ public class BulletScript : MonoBehaviour
             }
             if (_ImpactEffect)
             {
-                var one = Instantiate(_ImpactEffect, gameObject.transform.position, transform.rotation);
-                one.transform.localScale = Vector3.one * ImpactEffectScale;
-                one.gameObject.layer = gameObject.layer;
-                one.Play();
+                var impactEffect = Instantiate(_ImpactEffect, gameObject.transform.position, transform.rotation);
+                impactEffect.transform.localScale = Vector3.one * ImpactEffectScale;
+                impactEffect.gameObject.layer = gameObject.layer;
+                impactEffect.Play();
             }
         }
         OnBulletImpact?.Invoke(col.gameObject);
@@ -172,7 +172,7 @@ public class BulletScript : MonoBehaviour
     }
 
 
-    Vector3 OriginMoveDifferenc;
+    Vector3 OriginMoveDifference;
     Vector3 OldOriginPosition;
 
     void FixedUpdate()
@@ -180,7 +180,7 @@ public class BulletScript : MonoBehaviour
         if (init)
         {
             init = false;
-            OriginMoveDifferenc = new Vector3(0, 0, 0);
+            OriginMoveDifference = new Vector3(0, 0, 0);
             if (Origin)
             {
                 OldOriginPosition = Origin.transform.position;
@@ -209,8 +209,8 @@ public class BulletScript : MonoBehaviour
 
         if (FollowOrigin && Origin)
         {
-            OriginMoveDifferenc = (OldOriginPosition - Origin.transform.position);
-            movement += OriginMoveDifferenc * -1;
+            OriginMoveDifference = (OldOriginPosition - Origin.transform.position);
+            movement += OriginMoveDifference * -1;
             OldOriginPosition = Origin.transform.position;
         }
 
@@ -249,23 +249,22 @@ public class BulletScript : MonoBehaviour
     {
         init = true;
         expired = false;
-        var other = TemplateBullet;
 
-        transform.localScale = other.transform.localScale;
-        Origin = other.Origin;
-        moveDirection = other.moveDirection;
-        moveSpeed = other.moveSpeed;
+        transform.localScale = TemplateBullet.transform.localScale;
+        Origin = TemplateBullet.Origin;
+        moveDirection = TemplateBullet.moveDirection;
+        moveSpeed = TemplateBullet.moveSpeed;
         additionalmovement = Vector3.zero;
-        angularSpeed = other.angularSpeed;
-        angularDirection = other.angularDirection;
-        Health = other.Health;
-        Damage = other.Damage;
-        Type = other.Type;
-        Lifetime = other.Lifetime;
+        angularSpeed = TemplateBullet.angularSpeed;
+        angularDirection = TemplateBullet.angularDirection;
+        Health = TemplateBullet.Health;
+        Damage = TemplateBullet.Damage;
+        Type = TemplateBullet.Type;
+        Lifetime = TemplateBullet.Lifetime;
         currentLifetime = Lifetime;
-        OrbitsOrigin = other.OrbitsOrigin;
-        FollowOrigin = other.FollowOrigin;
-        ImpactEffectScale = other.ImpactEffectScale;
+        OrbitsOrigin = TemplateBullet.OrbitsOrigin;
+        FollowOrigin = TemplateBullet.FollowOrigin;
+        ImpactEffectScale = TemplateBullet.ImpactEffectScale;
         Power = 1;
 
         if (!_ObjectData)

@@ -19,11 +19,11 @@ public class BulletSinus : MonoBehaviour
         bullet = GetComponent<BulletScript>();
         if (bullet)
         {
-            bullet.OnBulletReset += Bullet_OnBulletLaunched;
+            bullet.OnBulletReset += Bullet_OnBulletReset;
         }
     }
 
-    private void Bullet_OnBulletLaunched()
+    private void Bullet_OnBulletReset()
     {
         Amplitude = InitialAmplitude;
         Frequency = InitialFrequency;
@@ -44,7 +44,7 @@ public class BulletSinus : MonoBehaviour
     {
         if (bullet)
         {
-            bullet.OnBulletReset -= Bullet_OnBulletLaunched;
+            bullet.OnBulletReset -= Bullet_OnBulletReset;
         }
     }
 }

@@ -124,8 +124,7 @@ public static class AIMovement
     {
         if (normalized)
             dist = dist.normalized;
-        Vector3 dir = dist;
-        ai.targetForce += dir * speed;
+        ai.targetForce += dist * speed;
     }
 
     public static void Stop(GameObject movingObj)

@@ -62,16 +62,16 @@ public class RosaryObject : MonoBehaviour
                 if (RosaryElements[i] == null || RosaryElements[i].RigidBody == null) continue;
 
                 Rigidbody rb = RosaryElements[i].RigidBody;
-                Vector3 localTargetPos = transform.TransformPoint(InitialPositions[i]);
-                Quaternion localTargetRot = transform.rotation * InitialRotations[i];
+                Vector3 targetPos = transform.TransformPoint(InitialPositions[i]);
+                Quaternion targetRot = transform.rotation * InitialRotations[i];
 
-                Vector3 currentPosDiff = localTargetPos - rb.position;
+                Vector3 currentPosDiff = targetPos - rb.position;
                 Vector3 desiredLinearVelocity = currentPosDiff * 10f;
                 Vector3 linearVelocityError = desiredLinearVelocity - rb.velocity * 0.5f;
 
                 rb.AddForce(linearVelocityError, ForceMode.Acceleration);
 
-                Quaternion currentRotDiff = localTargetRot * Quaternion.Inverse(rb.rotation);
+                Quaternion currentRotDiff = targetRot * Quaternion.Inverse(rb.rotation);
                 currentRotDiff.ToAngleAxis(out float angle, out Vector3 axis);
                 if (angle > 180f) angle -= 360f;
 

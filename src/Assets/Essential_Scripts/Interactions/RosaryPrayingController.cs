@@ -33,7 +33,7 @@ public class RosaryPrayingController : MonoBehaviour
 
     private int currentIndex = 0;
     private int currentStep = 0;
-    private bool currentTestStepFinished = false;
+    private bool currentTextStepFinished = false;
     private bool prayerStepFinished;
     private bool continueText;
 
@@ -86,7 +86,7 @@ public class RosaryPrayingController : MonoBehaviour
         {
             currentStep = page;
 
-            currentTestStepFinished = true;
+            currentTextStepFinished = true;
             continueText = false;
         };
 
@@ -195,19 +195,19 @@ public class RosaryPrayingController : MonoBehaviour
                     {
                         TitleText.text = entry.PrayingTitle;
                         PrayerText.WriteText(entry.PrayingText);
-                        yield return new WaitUntil(() => !PrayerText.IsWriting || prayerStepFinished || currentTestStepFinished);
-                        yield return WaitForSecondsOrUntil(0.5f, () => prayerStepFinished || currentTestStepFinished);
+                        yield return new WaitUntil(() => !PrayerText.IsWriting || prayerStepFinished || currentTextStepFinished);
+                        yield return WaitForSecondsOrUntil(0.5f, () => prayerStepFinished || currentTextStepFinished);
 
                         SuffixText.WriteText(entry.PrayingSuffix);
-                        yield return new WaitUntil(() => !SuffixText.IsWriting || prayerStepFinished || currentTestStepFinished);
-                        yield return WaitForSecondsOrUntil(1f, () => prayerStepFinished || currentTestStepFinished);
+                        yield return new WaitUntil(() => !SuffixText.IsWriting || prayerStepFinished || currentTextStepFinished);
+                        yield return WaitForSecondsOrUntil(1f, () => prayerStepFinished || currentTextStepFinished);
 
                         if (!string.IsNullOrEmpty(entry.PrayingTextPostfix))
                         {
                             PostPrayerText.WriteText(entry.PrayingTextPostfix);
-                            yield return new WaitUntil(() => !PostPrayerText.IsWriting || prayerStepFinished || currentTestStepFinished);
+                            yield return new WaitUntil(() => !PostPrayerText.IsWriting || prayerStepFinished || currentTextStepFinished);
 
-                            yield return WaitForSecondsOrUntil(1f, () => prayerStepFinished || currentTestStepFinished);
+                            yield return WaitForSecondsOrUntil(1f, () => prayerStepFinished || currentTextStepFinished);
                         }
 
                         
@@ -225,12 +225,12 @@ public class RosaryPrayingController : MonoBehaviour
                             TitleText.text = additionalEntry.PrayingTitle;
 
                             PrayerText.WriteText(additionalEntry.PrayingText);
-                            yield return new WaitUntil(() => !PrayerText.IsWriting || prayerStepFinished || currentTestStepFinished);
-                            yield return WaitForSecondsOrUntil(0.5f, () => prayerStepFinished || currentTestStepFinished);
+                            yield return new WaitUntil(() => !PrayerText.IsWriting || prayerStepFinished || currentTextStepFinished);
+                            yield return WaitForSecondsOrUntil(0.5f, () => prayerStepFinished || currentTextStepFinished);
 
                             SuffixText.WriteText(additionalEntry.PrayingSuffix);
-                            yield return new WaitUntil(() => !SuffixText.IsWriting || prayerStepFinished || currentTestStepFinished);
-                            yield return WaitForSecondsOrUntil(1f, () => prayerStepFinished || currentTestStepFinished);
+                            yield return new WaitUntil(() => !SuffixText.IsWriting || prayerStepFinished || currentTextStepFinished);
+                            yield return WaitForSecondsOrUntil(1f, () => prayerStepFinished || currentTextStepFinished);
                         }
                     }
                 }
@@ -240,7 +240,7 @@ public class RosaryPrayingController : MonoBehaviour
                     PrayerStepButton.interactable = true;
                 }
 
-                yield return WaitForSecondsOrUntil(2f, () => prayerStepFinished || currentTestStepFinished);
+                yield return WaitForSecondsOrUntil(2f, () => prayerStepFinished || currentTextStepFinished);
 
                 if (continueText)
                 {
@@ -248,7 +248,7 @@ public class RosaryPrayingController : MonoBehaviour
                 }
                 else
                 {
-                    yield return new WaitUntil(() => prayerStepFinished || currentTestStepFinished);
+                    yield return new WaitUntil(() => prayerStepFinished || currentTextStepFinished);
                 }
 
                 if (prayerStepFinished)
@@ -256,7 +256,7 @@ public class RosaryPrayingController : MonoBehaviour
                     break;
                 }
 
-                currentTestStepFinished = false;
+                currentTextStepFinished = false;
 
                 yield return new WaitForFixedUpdate();                
             }
@@ -290,14 +290,14 @@ public class RosaryPrayingController : MonoBehaviour
     public void NextTextPage()
     {
         currentStep++;
-        currentTestStepFinished = true;
+        currentTextStepFinished = true;
         continueText = false;
     }
 
     public void PreviousTextPage()
     {
         currentStep--;
-        currentTestStepFinished = true;
+        currentTextStepFinished = true;
         continueText = false;
     }
 

@@ -99,11 +99,11 @@ public class NavigationGraph : MonoBehaviour
             neighbours.Clear();
             for (int i = 0; i < current.Neighbours.Count; i++)
             {
-                Node tmp = Nodes[current.Neighbours[i]];
+                Node neighbour = Nodes[current.Neighbours[i]];
 
-                if (tmp.Open)
+                if (neighbour.Open)
                 {
-                    neighbours.Add(tmp);
+                    neighbours.Add(neighbour);
                 }
             }
 

@@ -64,10 +64,10 @@ public class BulletParticle : MonoBehaviour
             col.gameObject.GetComponentInParent<GameobjectData>().DoDamage(Damage, Origin, Type, null);
             if (_ImpactEffect)
             {
-                ParticleSystem psrt = Instantiate(_ImpactEffect, colevent.intersection, this.transform.rotation);
-                psrt.transform.localScale = transform.lossyScale;
-                psrt.gameObject.layer = this.gameObject.layer;
-                psrt.Play();
+                ParticleSystem impactEffect = Instantiate(_ImpactEffect, colevent.intersection, this.transform.rotation);
+                impactEffect.transform.localScale = transform.lossyScale;
+                impactEffect.gameObject.layer = this.gameObject.layer;
+                impactEffect.Play();
             }
         }
     }

@@ -15,11 +15,11 @@ public class BulletLightning : MonoBehaviour
         bullet = GetComponent<BulletScript>();
         if (bullet)
         {
-            bullet.OnBulletReset += Bullet_OnBulletLaunched;
+            bullet.OnBulletReset += Bullet_OnBulletReset;
         }
     }
 
-    private void Bullet_OnBulletLaunched()
+    private void Bullet_OnBulletReset()
     {
         Jitter = InitialJitter;
     }
@@ -33,7 +33,7 @@ public class BulletLightning : MonoBehaviour
     {
         if (bullet)
         {
-            bullet.OnBulletReset -= Bullet_OnBulletLaunched;
+            bullet.OnBulletReset -= Bullet_OnBulletReset;
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace PritaRel.Basics
 {
     /// <summary>
-    /// An indicator system that can be put under the player to display the current braking staugs of
+    /// An indicator system that can be put under the player to display the current braking status of
     /// the AutoScroller circular wheel system via particles
     /// </summary>
     public class AutoScrollerBrakeIndicator : MonoBehaviour

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace PritaRel.Basics
 {
     /// <summary>
-    /// A indicator system that can be put under the player to display the current speed stagus of
+    /// A indicator system that can be put under the player to display the current speed status of
     /// the AutoScroller via particles and sounds
     ///</summary>
     public class AutoScrollerSpeedIndicator : MonoBehaviour

@@ -68,14 +68,13 @@ public class HODLMusicEngine : MonoBehaviour, IProceduralLevelElement
                     item.pitch = Random.Range(randomPitch_Min, randomPitch_Max);
                 }
 
-                float fadeDuration = fadeInTime;
                 float targetVolume = 0.5f; // Adjust this value as needed
                 float elapsedTime = 0;
 
-                while (elapsedTime < fadeDuration)
+                while (elapsedTime < fadeInTime)
                 {
                     elapsedTime += Time.deltaTime;
-                    float newVolume = Mathf.Lerp(0f, targetVolume, elapsedTime / fadeDuration);
+                    float newVolume = Mathf.Lerp(0f, targetVolume, elapsedTime / fadeInTime);
                     foreach (var item in audioSources)
                     {
                         item.volume = newVolume;
