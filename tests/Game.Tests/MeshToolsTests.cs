@@ -31,7 +31,7 @@ namespace Game.Tests
 
             ship.UpdateItemMesh("Cannon");
 
-            var combiner = ship.combniners["Cannon"];
+            var combiner = ship.combiners["Cannon"];
             Assert.Equal("_ITEMMESH/_Cannon", combiner.transform.parent.name + "/" + combiner.name);
             Assert.False(left.renderer.enabled || right.renderer.enabled);
             var part = combiner.GetComponentInChildren<MeshFilter>();

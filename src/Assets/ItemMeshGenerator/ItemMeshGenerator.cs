@@ -7,7 +7,7 @@ public class ItemMeshGenerator : MonoBehaviour
 {
 
     public Dictionary<string, List<ItemAttachmentInfo>> components = new Dictionary<string, List<ItemAttachmentInfo>>();
-    public Dictionary<string,LargeMeshCombiner> combniners = new Dictionary<string, LargeMeshCombiner>();
+    public Dictionary<string,LargeMeshCombiner> combiners = new Dictionary<string, LargeMeshCombiner>();
     public float Scale = 1f;
 
     public void UpdateItemMesh(string target)
@@ -25,7 +25,7 @@ public class ItemMeshGenerator : MonoBehaviour
         }
         
         LargeMeshCombiner Combiner = null;
-        if (!combniners.ContainsKey(target))
+        if (!combiners.ContainsKey(target))
         {
             Combiner = new GameObject("_" + target).AddComponent<LargeMeshCombiner>();
             Combiner.MaxVertex = 6000;
@@ -33,10 +33,10 @@ public class ItemMeshGenerator : MonoBehaviour
             Combiner.transform.localPosition = new Vector3();
             Combiner.transform.localRotation = Quaternion.identity;
             Combiner.transform.localScale = Vector3.one;
-            combniners[target] = Combiner;
+            combiners[target] = Combiner;
         }
 
-		Combiner = combniners[target];
+		Combiner = combiners[target];
 
 		//Add attachments to the combiners
 		List<ItemAttachmentInfo> components = this.components[target];

@@ -23,10 +23,10 @@ public class Timer : MonoBehaviour
 
     void OnEnable()
     {
-        timerRoutine = StartCoroutine(Time());
+        timerRoutine = StartCoroutine(RunTimer());
     }
 
-    public IEnumerator Time()
+    public IEnumerator RunTimer()
     {
         while (true)
         {

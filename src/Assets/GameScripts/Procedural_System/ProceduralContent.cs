@@ -112,8 +112,6 @@ public class ProceduralContent : MonoBehaviour
         //Create mesh combine instances
         foreach (KeyValuePair<Material, List<MeshFilter>> kvp in meshesbymaterial)
         {
-            Mesh m = new Mesh();
-            m.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
             Mesh combinedmesh = combineMeshes(kvp.Value);
 
             //Add to information
@@ -141,8 +139,7 @@ public class ProceduralContent : MonoBehaviour
             Vector3 targetpos = pieces[i].transform.position;
             Quaternion targetrot = pieces[i].transform.rotation;
 
-            //Get local posenvironment
-            Vector3 euler = targetrot.eulerAngles;
+            //Get local position
             Quaternion localRot = Quaternion.Inverse(this.transform.rotation) * targetrot;
             piecescale.x = piecescale.x / this.transform.lossyScale.x;
             piecescale.y = piecescale.y / this.transform.lossyScale.y;

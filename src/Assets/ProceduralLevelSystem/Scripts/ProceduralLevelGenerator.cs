@@ -42,11 +42,11 @@ namespace PritaRel.Basics
                 var child = transform.GetChild(i);
                 if (child.gameObject.activeInHierarchy)
                 {
-                    var num = child.GetComponent<IProceduralLevelElement>();
-                    if (num != null)
+                    var element = child.GetComponent<IProceduralLevelElement>();
+                    if (element != null)
                     {
-                        GenerationMessage = num.GeneratorMessage();
-                        yield return num.GenerateLevelElements(this);
+                        GenerationMessage = element.GeneratorMessage();
+                        yield return element.GenerateLevelElements(this);
                     }
                 }
             }
@@ -56,11 +56,11 @@ namespace PritaRel.Basics
                 var child = transform.GetChild(i);
                 if (child.gameObject.activeInHierarchy)
                 {
-                    var num = child.GetComponent<IProceduralLevelElement>();
-                    if (num != null)
+                    var element = child.GetComponent<IProceduralLevelElement>();
+                    if (element != null)
                     {
                         GenerationMessage = "Finalize Dimension";
-                        yield return num.FinalizeLevelElements(this);
+                        yield return element.FinalizeLevelElements(this);
                     }
                 }
             }
@@ -108,10 +108,10 @@ namespace PritaRel.Basics
             {
                 var child = transform.GetChild(i);
 
-                var num = child.GetComponent<IProceduralLevelElement>();
-                if (num != null)
+                var element = child.GetComponent<IProceduralLevelElement>();
+                if (element != null)
                 {
-                    num.DebugGenerate(this);
+                    element.DebugGenerate(this);
                 }
             }
             OnGenerationComplete?.Invoke(this);
@@ -127,10 +127,10 @@ namespace PritaRel.Basics
             {
                 var child = transform.GetChild(i);
 
-                var num = child.GetComponent<IProceduralLevelElement>();
-                if (num != null)
+                var element = child.GetComponent<IProceduralLevelElement>();
+                if (element != null)
                 {
-                    num.CleanUp();
+                    element.CleanUp();
                 }
 
 

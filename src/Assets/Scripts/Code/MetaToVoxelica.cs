@@ -86,10 +86,10 @@ public class MetaToVoxelica : MonoBehaviour
                             float cellsize = chunk.RootSize / currentconversion.Cell_Subdivision;
                             float voxelSize = cellsize / currentconversion.Width;
 
-                            int Min_Cell_2_Subdivision = currentconversion.Cell_Subdivision * currentconversion.Cell_Subdivision * currentconversion.Cell_Subdivision;
+                            int cellCount = currentconversion.Cell_Subdivision * currentconversion.Cell_Subdivision * currentconversion.Cell_Subdivision;
 
                             //iterate the small grid cells overriding the results
-                            for (int cell = 0; cell < Min_Cell_2_Subdivision; cell++)
+                            for (int cell = 0; cell < cellCount; cell++)
                             {
                                 MetaToUniformGridConverter.ConvertChunk(chunk.Offset, cell, cellsize, voxelSize, currentconversion.Width, currentconversion.Cell_Subdivision, chunk.Data[dim]);
 

@@ -30,11 +30,11 @@ public class HODLGemstoneAbility : MonoBehaviour, IItemAttachmentObject
         gemstoneEffects["DAMAGE"] = damage;
         gemstoneEffects["CLARITY"] = clarity;
 
-        var electricAbilities = GetComponentsInChildren<IProceduralAbility>(true);
+        var proceduralAbilities = GetComponentsInChildren<IProceduralAbility>(true);
 
-        foreach (var speed in electricAbilities)
+        foreach (var ability in proceduralAbilities)
         {
-            speed.ModifyAbility(gemstoneEffects);
+            ability.ModifyAbility(gemstoneEffects);
         }
 
     }

@@ -18,9 +18,9 @@ public class HODLGemstonePallete : MonoBehaviour
         int inclusions = 5;
 
         var toBeDeleted = GetComponentsInChildren<HODLGemstoneObject>();
-        foreach (var mesh in toBeDeleted)
+        foreach (var gemstone in toBeDeleted)
         {
-            GameObject.DestroyImmediate(mesh.gameObject);
+            GameObject.DestroyImmediate(gemstone.gameObject);
         }
 
         for (int c = 0; c < inclusions; c++)

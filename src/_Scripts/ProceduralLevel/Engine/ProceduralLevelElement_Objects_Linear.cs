@@ -33,7 +33,7 @@ public class ProceduralLevelElement_Objects_Linear : HODLLevelElement
             }
         }
 
-        var density = (int)Random.Range((float)DensityMin, (float)DensityMax);
+        var density = (int)Random.Range(DensityMin, DensityMax);
 
         fitness = GetComponentsInChildren<ProceduralLevelElement_FitnessFunction>();
 

@@ -31,8 +31,6 @@ namespace PritaRel.Basics
             var rotation = Quaternion.identity;
             var scale = Vector3.one;
 
-            var minDistance = RangeMin / DensityMin;
-            var maxDistance = RangeMin / DensityMax;
 
             if (Application.isPlaying)
             {
@@ -76,7 +74,6 @@ namespace PritaRel.Basics
                     if (SurfaceOrientation)
                     {
                         var hitRot = Quaternion.LookRotation(Vector3.forward, surface).eulerAngles;
-                        var hitOrientation = Quaternion.Euler(hitRot);
                         rotation *= Quaternion.Euler(hitRot);
                     }
 

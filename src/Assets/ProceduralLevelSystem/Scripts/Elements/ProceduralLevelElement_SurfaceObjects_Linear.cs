@@ -34,8 +34,6 @@ namespace PritaRel.Basics
             var rotation = Quaternion.identity;
             var scale = Vector3.one;
 
-            var minDistance = RangeMin / DensityMin;
-            var maxDistance = RangeMin / DensityMax;
 
             if (Application.isPlaying)
             {
@@ -80,7 +78,6 @@ namespace PritaRel.Basics
                     if (SurfaceOrientation)
                     {
                         var hitRot = Quaternion.LookRotation(Vector3.forward, surface).eulerAngles;
-                        var hitOrientation = Quaternion.Euler(hitRot);
                         rotation *= Quaternion.Euler(hitRot);
                     }
 

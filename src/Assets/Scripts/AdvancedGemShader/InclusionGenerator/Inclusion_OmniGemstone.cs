@@ -120,11 +120,11 @@ namespace Sollevik.AdvancedGemShader.Inclusion
 
 			for (int i = 0; i < UVs.Length; i++)
 			{
-				float fUV_Translate = UVs[i].x;
-				float cUV_Translate = UVs[i].y;
+				float u = UVs[i].x;
+				float v = UVs[i].y;
 
-				UVs[i].x = (CosRotation * fUV_Translate) - (SinRotation * cUV_Translate);
-				UVs[i].y = (SinRotation * fUV_Translate) + (CosRotation * cUV_Translate);
+				UVs[i].x = (CosRotation * u) - (SinRotation * v);
+				UVs[i].y = (SinRotation * u) + (CosRotation * v);
 
 				UVs[i] += UV_Translate;
 			}

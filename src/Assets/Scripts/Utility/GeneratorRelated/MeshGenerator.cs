@@ -36,10 +36,8 @@ namespace Sollevik.AdvancedGemShader.Inclusion
                 sw.Write(MeshToString(mf, mats, name));
         }
 
-        private static string MeshToString(Mesh mesh, Material[] Mats, string name)
+        private static string MeshToString(Mesh m, Material[] mats, string name)
         {
-            Mesh m = mesh;
-            Material[] mats = Mats;
             StringBuilder sb = new StringBuilder();
 
             sb.Append("g ").Append(name).Append("\n");

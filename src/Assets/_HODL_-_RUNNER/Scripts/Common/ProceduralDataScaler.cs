@@ -73,8 +73,7 @@ public class ProceduralDataScaler : MonoBehaviour
     private void OnDrawGizmosSelected()
     {
         ScaleEntries = this.GetComponentsInChildren<ProceduralDataScaler_ScaleEntry>(true);
-        var val = Vector3.LerpUnclamped(StartScale, EndScale, Value);
-        transform.localScale = val;
+        transform.localScale = Vector3.LerpUnclamped(StartScale, EndScale, Value);
         SetDataValues(Value);
     }
     private void Start()
@@ -130,15 +129,13 @@ public class ProceduralDataScaler : MonoBehaviour
     }
     void SetDataValues(float scale)
     {
-        var val = Vector3.LerpUnclamped(StartScale, EndScale, Value);
-        transform.localScale = val;
+        transform.localScale = Vector3.LerpUnclamped(StartScale, EndScale, Value);
         for (int i = 0; i < FloatEntries.Length; i++)
         {
             var t = FloatEntries[i];
             if (t.Target)
             {
                 MonoBehaviour targetDeep = t.Target;
-                var name = targetDeep.GetType().Name;
                 FieldInfo info = targetDeep.GetType().GetField(t.FieldKey);
                 if (info != null)
                 {
@@ -167,7 +164,6 @@ public class ProceduralDataScaler : MonoBehaviour
             if (t.Target)
             {
                 MonoBehaviour targetDeep = t.Target;
-                var name = targetDeep.GetType().Name;
                 FieldInfo info = targetDeep.GetType().GetField(t.FieldKey);
                 if (info != null)
                 {
@@ -191,16 +187,16 @@ public class ProceduralDataScaler : MonoBehaviour
         for (int i = 0; i < ParticleEntries.Length; i++)
         {
             var t = ParticleEntries[i];
-            var val2 = t.ValueCurve.Evaluate(Value);
+            var curveValue = t.ValueCurve.Evaluate(Value);
             var emissionModule = t.Target.emission;
-            emissionModule.rateOverTimeMultiplier = val2 * t.EmissionMultiplier;
+            emissionModule.rateOverTimeMultiplier = curveValue * t.EmissionMultiplier;
         }
         for (int i = 0; i < AudioEntries.Length; i++)
         {
             var t = AudioEntries[i];
-            var val2 = t.ValueCurve.Evaluate(Value);
-            t.Target.volume = Mathf.LerpUnclamped(t.VolumeMinMax.x, t.VolumeMinMax.y, val2);
-            t.Target.pitch = Mathf.LerpUnclamped(t.PitchMinMax.x, t.PitchMinMax.y, val2);
+            var curveValue = t.ValueCurve.Evaluate(Value);
+            t.Target.volume = Mathf.LerpUnclamped(t.VolumeMinMax.x, t.VolumeMinMax.y, curveValue);
+            t.Target.pitch = Mathf.LerpUnclamped(t.PitchMinMax.x, t.PitchMinMax.y, curveValue);
         }
     }
     public void SetScale(float scale)
@@ -239,7 +235,6 @@ public class ProceduralDataScaler : MonoBehaviour
             if (t.Target)
             {
                 MonoBehaviour targetDeep = t.Target;
-                var name = targetDeep.GetType().Name;
                 FieldInfo info = targetDeep.GetType().GetField(t.FieldKey);
                 t.IsValid = info != null;
             }
@@ -263,7 +258,6 @@ public class ProceduralDataScaler : MonoBehaviour
             if (t.Target)
             {
                 MonoBehaviour targetDeep = t.Target;
-                var name = targetDeep.GetType().Name;
                 FieldInfo info = targetDeep.GetType().GetField(t.FieldKey);
                 if (info != null)
                 {

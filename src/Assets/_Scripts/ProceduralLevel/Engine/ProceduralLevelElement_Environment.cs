@@ -54,16 +54,13 @@ public class ProceduralLevelElement_Environment : MonoBehaviour, IProceduralLeve
         {
             if (entry.AffectedLight != null)
             {
-                float value = EnvironmentValue;
-                entry.AffectedLight.intensity = Mathf.Lerp(entry.IntensityMinMax.x, entry.IntensityMinMax.y, value);
-                value = EnvironmentValue;
-                entry.AffectedLight.color = entry.ColorGradient.Evaluate(value);
+                entry.AffectedLight.intensity = Mathf.Lerp(entry.IntensityMinMax.x, entry.IntensityMinMax.y, EnvironmentValue);
+                entry.AffectedLight.color = entry.ColorGradient.Evaluate(EnvironmentValue);
             }
         }
         RenderSettings.fog = true;
-        float gradientval = EnvironmentValue;
 
-        RenderSettings.fogColor = FogGradient.Evaluate(gradientval);
+        RenderSettings.fogColor = FogGradient.Evaluate(EnvironmentValue);
         FogBackgroundMaterial.SetColor("_Color", RenderSettings.fogColor);
 
         EnvironmentProbe.intensity = Mathf.Lerp(ReflectionIntensityMinMax.x, ReflectionIntensityMinMax.y, EnvironmentValue);

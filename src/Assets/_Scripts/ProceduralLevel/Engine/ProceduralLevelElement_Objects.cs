@@ -81,7 +81,7 @@ public class ProceduralLevelElement_Objects : HODLLevelElement
                 }
             }
         }
-        var density = (int)Random.Range((float)DensityMin, (float)DensityMax);
+        var density = (int)Random.Range(DensityMin, DensityMax);
 
         fitness = GetComponentsInChildren<ProceduralLevelElement_FitnessFunction>();
 

@@ -26,8 +26,6 @@ namespace PritaRel.Basics
             var rotation = Quaternion.identity;
             var scale = Vector3.one;
 
-            var minDistance = RangeMin / DensityMin;
-            var maxDistance = RangeMin / DensityMax;
 
             if (Application.isPlaying)
             {

@@ -42,11 +42,11 @@ public class HODLLevelElement_CrystalGenerator : HODLLevelElement
                 var go = CreateProceduralEntity(prefab.gameObject, transform, pos, rot, scale);
                 CreatedObjects.Add(go);
 
-                var metaobjects = go.GetComponentsInChildren<CrystalGenerator>();
-                for (int i = 0; i < metaobjects.Length; i++)
+                var crystals = go.GetComponentsInChildren<CrystalGenerator>();
+                for (int i = 0; i < crystals.Length; i++)
                 {
-                    CrystalGenerator metaobject = metaobjects[i];
-                    ProceduralDataRandomizer randomizer = metaobject.GetComponent<ProceduralDataRandomizer>();
+                    CrystalGenerator crystal = crystals[i];
+                    ProceduralDataRandomizer randomizer = crystal.GetComponent<ProceduralDataRandomizer>();
                     if (randomizer)
                     {
                         randomizer._RandomizeData();
@@ -57,7 +57,7 @@ public class HODLLevelElement_CrystalGenerator : HODLLevelElement
                     var growth = UnityEngine.Random.Range(CrystalGrowthMinMax.x, CrystalGrowthMinMax.y);
                     for (int c = 0; c < growth; c++)
                     {
-                        metaobject.CrystalGrowth();
+                        crystal.CrystalGrowth();
                     }
                 }
             }

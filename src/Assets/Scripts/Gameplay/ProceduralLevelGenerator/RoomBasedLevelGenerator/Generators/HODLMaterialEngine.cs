@@ -252,19 +252,17 @@ public class HODLMaterialEngine : MonoBehaviour , IProceduralLevelElement
     private void assignMaterial(Material referenceMaterial, Material targetMaterial , int slot)
     {
 
-        Material RefMat = referenceMaterial;
+        Texture2D AO = extracttexture(referenceMaterial , "_OcclusionMap");
 
-        Texture2D AO = extracttexture(RefMat , "_OcclusionMap");
+        Texture2D diffuse = extracttexture(referenceMaterial, "_MainTex");
 
-        Texture2D diffuse = extracttexture(RefMat, "_MainTex");
+        Texture2D emission = extracttexture(referenceMaterial, "_EmissionMap");
 
-        Texture2D emission = extracttexture(RefMat, "_EmissionMap");
+        Texture2D height = extracttexture(referenceMaterial, "_ParallaxMap");
 
-        Texture2D height = extracttexture(RefMat, "_ParallaxMap");
+        Texture2D roughness = extracttexture(referenceMaterial, "_MetallicGlossMap");
 
-        Texture2D roughness = extracttexture(RefMat, "_MetallicGlossMap");
-
-        Texture2D normal = extracttexture(RefMat, "_BumpMap");
+        Texture2D normal = extracttexture(referenceMaterial, "_BumpMap");
 
 
 
@@ -293,11 +291,10 @@ public class HODLMaterialEngine : MonoBehaviour , IProceduralLevelElement
         {
 
 
-            float metallic = extractfloat(RefMat, "_Metallic");
+            float metallic = extractfloat(referenceMaterial, "_Metallic");
 
 
 
-            float smoothness = extractfloat(RefMat, "_Glossiness");
 
 
 
@@ -350,19 +347,17 @@ public class HODLMaterialEngine : MonoBehaviour , IProceduralLevelElement
     private void assignBaseMaterial(Material referenceMaterial, Material targetMaterial)
     {
 
-        Material RefMat = referenceMaterial;
+        Texture2D AO = extracttexture(referenceMaterial, "_OcclusionMap");
 
-        Texture2D AO = extracttexture(RefMat, "_OcclusionMap");
+        Texture2D diffuse = extracttexture(referenceMaterial, "_MainTex");
 
-        Texture2D diffuse = extracttexture(RefMat, "_MainTex");
+        Texture2D emission = extracttexture(referenceMaterial, "_EmissionMap");
 
-        Texture2D emission = extracttexture(RefMat, "_EmissionMap");
+        Texture2D height = extracttexture(referenceMaterial, "_ParallaxMap");
 
-        Texture2D height = extracttexture(RefMat, "_ParallaxMap");
+        Texture2D roughness = extracttexture(referenceMaterial, "_MetallicGlossMap");
 
-        Texture2D roughness = extracttexture(RefMat, "_MetallicGlossMap");
-
-        Texture2D normal = extracttexture(RefMat, "_BumpMap");
+        Texture2D normal = extracttexture(referenceMaterial, "_BumpMap");
 
 
 
@@ -391,11 +386,10 @@ public class HODLMaterialEngine : MonoBehaviour , IProceduralLevelElement
         {
 
 
-            float metallic = extractfloat(RefMat, "_Metallic");
+            float metallic = extractfloat(referenceMaterial, "_Metallic");
 
 
 
-            float smoothness = extractfloat(RefMat, "_Glossiness");
 
 
 

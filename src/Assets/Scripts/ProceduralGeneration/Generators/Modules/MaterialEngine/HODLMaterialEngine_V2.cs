@@ -297,7 +297,6 @@ public class HODLMaterialEngine_V2 : MonoBehaviour, IProceduralLevelElement
         if (metallicGlossMap == null)
         {
             float metallic = extractfloat(targetMat, "_Metallic");
-            float glossiness = extractfloat(targetMat, "_Glossiness");
              
             if (metallic > 0.5f)
                 metallicGlossMap = WhiteDefaultTexture;
@@ -373,7 +372,6 @@ public class HODLMaterialEngine_V2 : MonoBehaviour, IProceduralLevelElement
         if (metallicGlossMap == null)
         {
             float metallic = extractfloat(targetMat, "_Metallic");
-            float glossiness = extractfloat(targetMat, "_Glossiness");
              
             if (metallic > 0.5f)
                 metallicGlossMap = WhiteDefaultTexture;
@@ -459,7 +457,6 @@ public class HODLMaterialEngine_V2 : MonoBehaviour, IProceduralLevelElement
         if (metallicGlossMap == null)
         {
             float metallic = extractfloat(targetMat, "_Metallic");
-            float glossiness = extractfloat(targetMat, "_Glossiness");
              
             if (metallic > 0.5f)
                 metallicGlossMap = WhiteDefaultTexture;

@@ -33,7 +33,7 @@ public class MaterialDatabaseEntry : ScriptableObject
 
 public class MaterialTag : ScriptableObject
 {
-    public string Tag = ""; // used for enginng
+    public string Tag = ""; // used for engine
 }
 
 [Serializable]
