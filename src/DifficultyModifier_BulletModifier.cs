@@ -15,8 +15,8 @@ public class DifficultyModifier_BulletModifier : DefaultObjectModifier, IModifie
     public override string Description {
         get {
             if (Classifiers.Count > 0) {
-                string triggersDescription = string.Join(", ", Classifiers);
-                return $"{triggersDescription} have a {CurrentProbability * 100:F1}% chance to apply following effect to attack gemstones:" + DescriptionText;
+                string classifierDescription = string.Join(", ", Classifiers);
+                return $"{classifierDescription} have a {CurrentProbability * 100:F1}% chance to apply following effect to attack gemstones:" + DescriptionText;
             } else {
                 return $"Enemies have a {CurrentProbability * 100:F1}% chance to apply following effect to attack gemstones:" + DescriptionText;
             }
@@ -34,12 +34,12 @@ public class DifficultyModifier_BulletModifier : DefaultObjectModifier, IModifie
 
         if (gameObjectData.GetComponent<Player>() == false) {
             //Add special attachment
-            var slot = gameObjectData.GetComponentsInChildren<ItemSlot>();
-            for (int i = 0; i < slot.Length; i++) {
-                if (slot[i].InitialItem == null)
+            var slots = gameObjectData.GetComponentsInChildren<ItemSlot>();
+            for (int i = 0; i < slots.Length; i++) {
+                if (slots[i].InitialItem == null)
                     continue;
 
-                if (slot[i].InitialItem.itemType != ItemType.Cores) //Only modify attacks
+                if (slots[i].InitialItem.itemType != ItemType.Cores) //Only modify attacks
                     continue;
 
                 if (Random.value > CurrentProbability) continue;
@@ -48,12 +48,12 @@ public class DifficultyModifier_BulletModifier : DefaultObjectModifier, IModifie
 
                 //Replace slot parent with modified parent
 
-                var ModifierParent = Instantiate(ModifierList[Random.Range(0, ModifierList.Length)].gameObject, slot[i].transform.parent);
+                var ModifierParent = Instantiate(ModifierList[Random.Range(0, ModifierList.Length)].gameObject, slots[i].transform.parent);
                 ModifierParent.transform.localPosition = Vector3.zero;
                 ModifierParent.transform.localRotation = Quaternion.identity;
                 ModifierParent.transform.localScale = Vector3.one;
-                slot[i].transform.SetParent(ModifierParent.transform, false);
-                slot[i].GetComponentInChildren<BulletLauncherController>().UpdateModifiers();
+                slots[i].transform.SetParent(ModifierParent.transform, false);
+                slots[i].GetComponentInChildren<BulletLauncherController>().UpdateModifiers();
             }
         }
     }

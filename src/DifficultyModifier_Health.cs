@@ -27,15 +27,15 @@ public class DifficultyModifier_Health : DefaultObjectModifier, IModifierObjectE
         if (Classifiers.Count > 0 && !Classifiers.Contains(gameObjectData.Classifier))
             return;
 
-        float reward = 1f + UnityEngine.Random.Range(
+        float healthFactor = 1f + UnityEngine.Random.Range(
             HealthIncrease_Min + HealthIncreasePerDifficultyMinMax.x * Difficulty,
             HealthIncrease_Max + HealthIncreasePerDifficultyMinMax.y * Difficulty) * 0.01f;
 
-        if (reward < -0.95f)
-            reward = -0.95f;
+        if (healthFactor < -0.95f)
+            healthFactor = -0.95f;
 
 
-        gameObjectData.MaxHealth *= reward;
+        gameObjectData.MaxHealth *= healthFactor;
         if (gameObjectData.MaxHealth < 1f) {
             gameObjectData.MaxHealth = 1f;
         }

@@ -16,8 +16,8 @@ public class DifficultyModifier_HealthRegen : DefaultObjectModifier, IModifierOb
 
     public override void ApplyObjectModifier(GameobjectData gameObjectData) {
         if (gameObjectData.GetComponent<EnemyAI>()) {
-            var reward = UnityEngine.Random.Range(BaseHealthRegeneration_Min * Difficulty, BaseHealthRegeneration_Max * Difficulty);
-            gameObjectData.Healthregeneration_Second += reward;
+            var regeneration = UnityEngine.Random.Range(BaseHealthRegeneration_Min * Difficulty, BaseHealthRegeneration_Max * Difficulty);
+            gameObjectData.Healthregeneration_Second += regeneration;
         }
     }
 

@@ -36,9 +36,9 @@ public class DifficultyModifier_IncreaseSpawns : MonoBehaviour, IModifierLevelEl
 
     public void ApplyLevelModifier(ProceduralLevelGenerator generator, IProceduralLevelElement[] levelElements) {
         for (int i = 0; i < levelElements.Length; i++) {
-            if (levelElements[i] is HODLLevelElement hODLLevelElement) {
-                if (hODLLevelElement.Classifier == IProceduralLevelElement.LevelElementClassifier.Spawn) {
-                    var prefabs = hODLLevelElement.GetPrefabs();
+            if (levelElements[i] is HODLLevelElement hodlLevelElement) {
+                if (hodlLevelElement.Classifier == IProceduralLevelElement.LevelElementClassifier.Spawn) {
+                    var prefabs = hodlLevelElement.GetPrefabs();
                     if (prefabs.Count == 0)
                         continue;
 
@@ -53,8 +53,8 @@ public class DifficultyModifier_IncreaseSpawns : MonoBehaviour, IModifierLevelEl
                     }
 
                     if (containsClassifier) {
-                        hODLLevelElement.DensityMin += DensityIncrease_Min * Difficulty;
-                        hODLLevelElement.DensityMax += DensityIncrease_Max * Difficulty;
+                        hodlLevelElement.DensityMin += DensityIncrease_Min * Difficulty;
+                        hodlLevelElement.DensityMax += DensityIncrease_Max * Difficulty;
                     }
                 }
             }

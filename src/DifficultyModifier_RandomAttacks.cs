@@ -13,8 +13,8 @@ public class DifficultyModifier_RandomAttacks : DefaultObjectModifier, IModifier
     public override string Description {
         get {
             if (Classifiers.Count > 0) {
-                string triggersDescription = string.Join(", ", Classifiers);
-                return $"{triggersDescription} have a {CurrentProbability * 100:F1}% chance to possess a random attack gemstone.";
+                string classifierDescription = string.Join(", ", Classifiers);
+                return $"{classifierDescription} have a {CurrentProbability * 100:F1}% chance to possess a random attack gemstone.";
             } else {
                 return $"Enemies have a {CurrentProbability * 100:F1}% chance to possess a random attack gemstone.";
             }
@@ -32,18 +32,18 @@ public class DifficultyModifier_RandomAttacks : DefaultObjectModifier, IModifier
 
         if (gameObjectData.GetComponent<Player>() == false) {
             //Add special attachment
-            var slot = gameObjectData.GetComponentsInChildren<ItemSlot>();
-            for (int i = 0; i < slot.Length; i++) {
-                if (slot[i].InitialItem == null)
+            var slots = gameObjectData.GetComponentsInChildren<ItemSlot>();
+            for (int i = 0; i < slots.Length; i++) {
+                if (slots[i].InitialItem == null)
                     continue;
 
-                if (slot[i].InitialItem.itemType != ItemType.Cores) //Only modify attacks
+                if (slots[i].InitialItem.itemType != ItemType.Cores) //Only modify attacks
                     continue;
 
                 if (Random.value > CurrentProbability) continue;
 
-                slot[i].InitialItem = AttackItemList[Random.Range(0, AttackItemList.Length)];
-                slot[i].Item = slot[i].InitialItem;
+                slots[i].InitialItem = AttackItemList[Random.Range(0, AttackItemList.Length)];
+                slots[i].Item = slots[i].InitialItem;
             }
         }
     }

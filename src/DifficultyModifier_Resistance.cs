@@ -17,8 +17,8 @@ public class DifficultyModifier_Resistance : DefaultObjectModifier, IModifierObj
     public override void ApplyObjectModifier(GameobjectData gameObjectData) {
 
         if (gameObjectData.GetComponent<EnemyAI>()) {
-            var reward = UnityEngine.Random.Range(ResistMin * Difficulty, ResistMax * Difficulty);
-            DamageResist.AddResist(ResistType, gameObjectData, reward);
+            var resist = UnityEngine.Random.Range(ResistMin * Difficulty, ResistMax * Difficulty);
+            DamageResist.AddResist(ResistType, gameObjectData, resist);
         }
     }
 

@@ -32,8 +32,8 @@ public class MeshEffect_Invisibility : MonoBehaviour
         }
         if (IncludeColliders)
         {
-            Collider[] meshRenderers2 = Root.GetComponentsInChildren<Collider>();
-            foreach (var item in meshRenderers2)
+            Collider[] colliders = Root.GetComponentsInChildren<Collider>();
+            foreach (var item in colliders)
             {
                 if (!item.isTrigger)
                     item.enabled = true;
@@ -52,8 +52,8 @@ public class MeshEffect_Invisibility : MonoBehaviour
             }
             if (IncludeColliders)
             {
-                Collider[] meshRenderers2 = Root.GetComponentsInChildren<Collider>();
-                foreach (var item in meshRenderers2)
+                Collider[] colliders = Root.GetComponentsInChildren<Collider>();
+                foreach (var item in colliders)
                 {
                     if (!item.isTrigger)
                         item.enabled = false;

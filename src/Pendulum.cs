@@ -22,20 +22,20 @@ public class Pendulum : MonoBehaviour
     void FixedUpdate()
     {
         CurrentValue = Mathf.Sin(Additor + (Time.fixedTime * Speed)) * Treshold;
-        Vector3 keke = new Vector3();
+        Vector3 swing = new Vector3();
         if (X)
         {
-            keke.x = CurrentValue;
+            swing.x = CurrentValue;
         }
         if (Y)
         {
-            keke.y = CurrentValue;
+            swing.y = CurrentValue;
         }
         if (Z)
         {
-            keke.z = CurrentValue;
+            swing.z = CurrentValue;
         }
 
-        transform.localEulerAngles = StartRotation + keke; // swinging about its own start rotation
+        transform.localEulerAngles = StartRotation + swing; // swinging about its own start rotation
     }
 }

@@ -33,10 +33,10 @@ public class DamageAura : MonoBehaviour
     public void ApplyDamage(Collider other, Collider current)
     {
 
-        GameobjectData temp_data = other.transform.GetComponentInParent<GameobjectData>();
-        if (temp_data != null)
+        GameobjectData otherData = other.transform.GetComponentInParent<GameobjectData>();
+        if (otherData != null)
         {
-            temp_data.DoDamage(Damage, objectdata, DamageType);
+            otherData.DoDamage(Damage, objectdata, DamageType);
             if (CollisionEffect)
             {
                 CollisionEffect.transform.position = other.transform.position;

@@ -45,23 +45,23 @@ public class DamageResist : MonoBehaviour
 
     public void AddResist(ElementType type, float value)
     {
-        var temp_resist = ResistList.Find(r => r.Type == type);
-        temp_resist.Value += value;
-        UpdateResist(temp_resist);
+        var resist = ResistList.Find(r => r.Type == type);
+        resist.Value += value;
+        UpdateResist(resist);
     }
 
     public void SubtractResist(ElementType type, float value)
     {
-        var temp_resist = ResistList.Find(r => r.Type == type);
-        temp_resist.Value -= value;
-        UpdateResist(temp_resist);
+        var resist = ResistList.Find(r => r.Type == type);
+        resist.Value -= value;
+        UpdateResist(resist);
 
     }
 
     public float GetResist(ElementType type)
     {
-        var temp_resist = ResistList.Find(r => r.Type == type);
-        return temp_resist.Value;
+        var resist = ResistList.Find(r => r.Type == type);
+        return resist.Value;
     }
 
     public void ResetResists()

@@ -104,8 +104,7 @@ public class Inventory : MonoBehaviour, IInventory
 
     public InventorySlot GetSlot(int Index)
     {
-        var x = SlotCollection.GetComponentsInChildren<InventorySlot>(true)[Index].GetComponent<InventorySlot>();
-        return x;
+        return SlotCollection.GetComponentsInChildren<InventorySlot>(true)[Index].GetComponent<InventorySlot>();
     }
 
 

@@ -57,13 +57,13 @@ public class InventoryMultiPage : MonoBehaviour, IInventoryBehavior
         BaseInventory.OnRemoveAllItems -= BaseInventory_OnRemoveAllItems;
     }
 
-    private void InventoryTemplate_OnInventoryFull(BasicItem arg1, int arg2)
+    private void InventoryTemplate_OnInventoryFull(BasicItem item, int position)
     {
         for(int i=1;i< AdditionalInventories.Count; i++)
         {
             if(AdditionalInventories[i].FindEmptySlot() != -1)
             {
-                AdditionalInventories[i].AddItem(arg1, AdditionalInventories[i].FindEmptySlot());
+                AdditionalInventories[i].AddItem(item, AdditionalInventories[i].FindEmptySlot());
                 SetPage(CurrentPage);
                 return;
             } 
@@ -71,7 +71,7 @@ public class InventoryMultiPage : MonoBehaviour, IInventoryBehavior
 
         CreateInventory();
 
-        InventoryTemplate_OnInventoryFull(arg1, arg2);
+        InventoryTemplate_OnInventoryFull(item, position);
     }
 
     private void CreateInventory()

@@ -20,11 +20,11 @@ public class ItemHoverEffect : MonoBehaviour, IPointerEnterHandler, IPointerExit
 
     private void FixedUpdate()
     {
-        var si = transform.GetComponentInChildren<SlotContent>();
+        var slotContent = transform.GetComponentInChildren<SlotContent>();
          
         if (isDragSlot)
         {
-            if (si)
+            if (slotContent)
             {
                 state = true;
             }

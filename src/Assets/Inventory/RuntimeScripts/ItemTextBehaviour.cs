@@ -19,11 +19,11 @@ public class ItemTextBehaviour : MonoBehaviour
 
     void Awake()
     {
-        TargetSlot._onItemChanged += SlotBehaviour__onItemChanged;
-        SlotBehaviour__onItemChanged(TargetSlot);
+        TargetSlot._onItemChanged += TargetSlot__onItemChanged;
+        TargetSlot__onItemChanged(TargetSlot);
     }
 
-    private void SlotBehaviour__onItemChanged(InventorySlot caller)
+    private void TargetSlot__onItemChanged(InventorySlot caller)
     { 
         ItemInformation.Clear();
         caller.ITEM.CreateTooltipInformation(ItemInformation); 
@@ -46,6 +46,6 @@ public class ItemTextBehaviour : MonoBehaviour
 
     private void OnDestroy()
     {
-        TargetSlot._onItemChanged -= SlotBehaviour__onItemChanged;
+        TargetSlot._onItemChanged -= TargetSlot__onItemChanged;
     }
 }

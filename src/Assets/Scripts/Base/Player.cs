@@ -58,24 +58,24 @@ public class Player : MonoBehaviour
         Invoke(nameof(InitializeEquipment),1f);
     }
 
-    void EquipItem(BasicItem arg1, Player arg2)
+    void EquipItem(BasicItem item, Player collector)
     {
-        if (arg1 == null) return;
-        if(arg2 == this)
+        if (item == null) return;
+        if(collector == this)
         {
             if(ship)
             {
-                if(arg1.itemType == ItemType.Cores)
+                if(item.itemType == ItemType.Cores)
                 {
                     ship.CoreGroups["MainCore"][0].IgnoreInitialItem = true;
-                    ship.CoreGroups["MainCore"][0].Item = arg1;
+                    ship.CoreGroups["MainCore"][0].Item = item;
                 }
-                if (arg1.itemType == ItemType.Defense)
+                if (item.itemType == ItemType.Defense)
                 {
                     ship.CoreGroups["DefenseCore"][0].IgnoreInitialItem = true;
-                    ship.CoreGroups["DefenseCore"][0].Item = arg1;
+                    ship.CoreGroups["DefenseCore"][0].Item = item;
                 }
-                if (arg1.itemType == ItemType.Spell)
+                if (item.itemType == ItemType.Spell)
                 {
                     ItemSlot spell1 = ship.CoreGroups["Spell_1"][0];
                     ItemSlot spell2 = ship.CoreGroups["Spell_2"][0];
@@ -83,12 +83,12 @@ public class Player : MonoBehaviour
                     if (spell1.Item.itemType != ItemType.Spell)
                     {
                         spell1.IgnoreInitialItem = true;
-                        spell1.Item = arg1;
+                        spell1.Item = item;
                     }
                     else if (spell2.Item.itemType != ItemType.Spell)
                     {
                         spell2.IgnoreInitialItem = true;
-                        spell2.Item = arg1;
+                        spell2.Item = item;
                     }
                 }
                 UpdateEquipment();

@@ -131,19 +131,19 @@ public class AI_AttackElement : MonoBehaviour
 
     public IEnumerator RandomAttack()
     {
-        float durantion;
+        float duration;
 
         if (Spells.Length > 0) //Spell activation
         {
             AI_SpellElementPattern spell = Spells[Random.Range(0, Spells.Length)];
-            durantion = spell.ActivateSpell(ship);
+            duration = spell.ActivateSpell(ship);
 
             while (true)
             {
-                durantion -= Time.fixedDeltaTime;
+                duration -= Time.fixedDeltaTime;
                 yield return new YieldInstruction();
 
-                if (durantion < 0)
+                if (duration < 0)
                 {
                     break;
                 }
@@ -156,7 +156,7 @@ public class AI_AttackElement : MonoBehaviour
         {
             AI_AttackElementPattern pat = Attacks[Random.Range(0, Attacks.Length)];
 
-            durantion = Random.Range(pat.Duration_MinMax.x, pat.Duration_MinMax.y);
+            duration = Random.Range(pat.Duration_MinMax.x, pat.Duration_MinMax.y);
             float frequency = Random.Range(pat.ActivationFrequency_MinMax.x, pat.ActivationFrequency_MinMax.y);
 
             while (true)
@@ -168,9 +168,9 @@ public class AI_AttackElement : MonoBehaviour
                 }
 
                 frequency -= Time.fixedDeltaTime;
-                durantion -= Time.fixedDeltaTime;
+                duration -= Time.fixedDeltaTime;
                 yield return new YieldInstruction();
-                if (durantion < 0)
+                if (duration < 0)
                 {
                     Debug.Log("Next Attack");
                     break;
@@ -188,14 +188,14 @@ public class AI_AttackElement : MonoBehaviour
     {  
         for (int i = 0; i < Spells.Length; i++)
         {
-            float durantion = Spells[i].ActivateSpell(ship);
+            float duration = Spells[i].ActivateSpell(ship);
 
             while (true)
             {
-                durantion -= Time.fixedDeltaTime;
+                duration -= Time.fixedDeltaTime;
                 yield return new YieldInstruction();
 
-                if (durantion < 0)
+                if (duration < 0)
                 {
                     break;
                 }
@@ -208,7 +208,7 @@ public class AI_AttackElement : MonoBehaviour
         {
             AI_AttackElementPattern pat = Attacks[j];
 
-            float durantion = Random.Range(pat.Duration_MinMax.x, pat.Duration_MinMax.y);
+            float duration = Random.Range(pat.Duration_MinMax.x, pat.Duration_MinMax.y);
             float frequency = Random.Range(pat.ActivationFrequency_MinMax.x, pat.ActivationFrequency_MinMax.y);
 
             while (true)
@@ -220,9 +220,9 @@ public class AI_AttackElement : MonoBehaviour
                 }
 
                 frequency -= Time.fixedDeltaTime;
-                durantion -= Time.fixedDeltaTime;
+                duration -= Time.fixedDeltaTime;
                 yield return new YieldInstruction();
-                if (durantion < 0)
+                if (duration < 0)
                 {
                     Debug.Log("Next Attack");
                     break;
@@ -360,7 +360,7 @@ public class AI_SpellElementPattern
 
     public float ActivateSpell(ShipController ship)
     {
-        float durantion = 0;
+        float duration = 0;
         for (int i = 0; i < SpellToActivate.Count; i++)
         {
             if ((Random.value * 100) > SpellToActivate[i].Probability) continue;
@@ -380,14 +380,14 @@ public class AI_SpellElementPattern
                 ship._ActivateSpell(spell, SpellToActivate[i].ActivationStyle);
             }
 
-            durantion = Random.Range(Duration_MinMax.x, Duration_MinMax.y);
+            duration = Random.Range(Duration_MinMax.x, Duration_MinMax.y);
             if (!AllowMultiCast)
                 break;
         }
 
-        CurrentDuration = durantion;
+        CurrentDuration = duration;
         IsActivated = true;
-        return durantion;
+        return duration;
     }
 
     public void DeactivateSpell(ShipController ship)

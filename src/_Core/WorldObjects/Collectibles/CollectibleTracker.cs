@@ -17,10 +17,10 @@ public class CollectibleTracker : MonoBehaviour
         {
             collectibles[i] = transform.GetChild(i);
         }
-        staticcollectevent += ItemCollectible_staticcollectevent;
+        staticcollectevent += CollectibleTracker_staticcollectevent;
     }
 
-    private void ItemCollectible_staticcollectevent()
+    private void CollectibleTracker_staticcollectevent()
     {
         CheckCollectible();
     }
@@ -41,13 +41,13 @@ public class CollectibleTracker : MonoBehaviour
         }
         if (quest)
         {
-            staticcollectevent -= ItemCollectible_staticcollectevent; // complete: once
+            staticcollectevent -= CollectibleTracker_staticcollectevent; // complete: once
             OnCollectEvent.Invoke();
         }
     }
 
     private void OnDestroy()
     {
-        staticcollectevent -= ItemCollectible_staticcollectevent;
+        staticcollectevent -= CollectibleTracker_staticcollectevent;
     }
 }

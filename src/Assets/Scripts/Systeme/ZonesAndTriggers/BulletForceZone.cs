@@ -58,9 +58,7 @@ public class BulletForceZone : TriggerZone, IOwnable
                     return;
                 }
 
-                Vector3 forceDir = Direction;
-
-                rb.AddForce(forceDir.normalized * Force);
+                rb.AddForce(Direction.normalized * Force);
             }
         }
     }

@@ -7,9 +7,9 @@ public class ProceduralAbilityObject : MonoBehaviour, IItemAttachmentObject
     {
         Dictionary<ProceduralAbilityType, float> modifierStats = new Dictionary<ProceduralAbilityType, float>();
         ProceduralAbilityModifierSource[] modifierSources = GetComponentsInParent<ProceduralAbilityModifierSource>();
-        foreach (var sources in modifierSources)
+        foreach (var source in modifierSources)
         {
-            sources.ApplyModifier(modifierStats) ;  
+            source.ApplyModifier(modifierStats) ;  
         }
 
         var abilities = GetComponentsInChildren<IProceduralAbility2>(true);

@@ -19,14 +19,14 @@ public class BasicCharging : BasicAbility
 
         root = gameObject.GetComponentInParent<ShipController>().transform;
 
-        root.GetComponent<GameobjectData>().OnRegenerationCalculation += BasicShield_OnRegenerationCalculation;
+        root.GetComponent<GameobjectData>().OnRegenerationCalculation += GameobjectData_OnRegenerationCalculation;
 
         OnStopCharging?.Invoke();
     }
 
     
 
-    private void BasicShield_OnRegenerationCalculation(RegenerationCalculationEventArgs obj)
+    private void GameobjectData_OnRegenerationCalculation(RegenerationCalculationEventArgs obj)
     {
         if (IsActive)
         {
@@ -69,7 +69,7 @@ public class BasicCharging : BasicAbility
         {
             if (root)
             {
-                root.GetComponent<GameobjectData>().OnRegenerationCalculation -= BasicShield_OnRegenerationCalculation;
+                root.GetComponent<GameobjectData>().OnRegenerationCalculation -= GameobjectData_OnRegenerationCalculation;
             }
         }
     }

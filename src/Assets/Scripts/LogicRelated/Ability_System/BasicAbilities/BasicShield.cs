@@ -58,8 +58,6 @@ public class BasicShield : BasicAbility
         proceduralcaller.transform.localRotation = Quaternion.identity;
         proceduralcaller.transform.localScale = Vector3.one;
 
-        var content = gameObject.GetComponentInParent<ProceduralContent>();
-
         proceduralcaller.Key = gameObject.GetComponentInParent<ProceduralContent>().Key;
         proceduralcaller.MaterialOverride.Add(ShieldMaterial);
 
@@ -67,12 +65,12 @@ public class BasicShield : BasicAbility
 
         proceduralcaller.gameObject.SetActive(false);
 
-        var tana = root.GetComponent<GameobjectData>();
+        var rootData = root.GetComponent<GameobjectData>();
 
-        if (tana )
+        if (rootData )
         {
-            tana.OnDamageCalculation += BasicShield_OnDamageCalculation1;
-            tana.OnRegenerationCalculation += BasicShield_OnRegenerationCalculation;
+            rootData.OnDamageCalculation += BasicShield_OnDamageCalculation1;
+            rootData.OnRegenerationCalculation += BasicShield_OnRegenerationCalculation;
         }
 
         OnDeactivateShield?.Invoke();
@@ -180,12 +178,12 @@ public class BasicShield : BasicAbility
         {
             if(root)
             {
-                var tana = root.GetComponent<GameobjectData>();
+                var rootData = root.GetComponent<GameobjectData>();
 
-                if (tana)
+                if (rootData)
                 {
-                    tana.OnDamageCalculation -= BasicShield_OnDamageCalculation1;
-                    tana.OnRegenerationCalculation -= BasicShield_OnRegenerationCalculation;
+                    rootData.OnDamageCalculation -= BasicShield_OnDamageCalculation1;
+                    rootData.OnRegenerationCalculation -= BasicShield_OnRegenerationCalculation;
                 }
             }
 

@@ -30,14 +30,14 @@ public class CodeSequence : MonoBehaviour
 
         if (ignoreOrder)
         {
-            List<int> temp = new();
-            temp.AddRange(CorrectEntry);
-            temp.Sort();
+            List<int> sortedCorrectEntry = new();
+            sortedCorrectEntry.AddRange(CorrectEntry);
+            sortedCorrectEntry.Sort();
             entries.Sort();
 
             for (int i = 0; i < entries.Count; i++)
             {
-                if (temp[i] == entries[i]) corr++;
+                if (sortedCorrectEntry[i] == entries[i]) corr++;
             }
         }
         else
